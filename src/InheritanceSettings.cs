@@ -2432,7 +2432,7 @@ namespace torneTec.PlatformObjects
                     }
                     // Automation passes a platform name, which is mapped to a GUID. The UI editor
                     // already supplies the id.
-                    parentGUID = InheritanceHelpers.GetGuidFromPlatformName(supportedPlatforms: (this.device as InheritanceDeviceExtensionBase)?.SupportedPlatforms, platformName: parentGUID);
+                    parentGUID = InheritanceHelpers.GetGuidFromPlatformName(supportedPlatforms: (this.device as InheritanceDeviceExtensionBase)?.SupportedPlatforms, name: parentGUID);
                 }
                 if (!string.IsNullOrEmpty(parentGUID))
                 {

@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects.CAN.Resources;
 using torneTec.PlatformObjects.CAN.UIAutomation;

@@ -21,7 +21,7 @@ namespace torneTec.PlatformObjects.CAN
         /// </summary>
         List<PmCANChannel> m_ChannelCollection;
 
-        private torneTec.Common.Automation.STAInvoker m_STAInvoker = new Common.Automation.STAInvoker();
+        private torneTec.Common.Automation.STAInvoker m_STAInvoker = new torneTec.Common.Automation.STAInvoker();
         #endregion
 
         #region Constructor
@@ -222,12 +222,12 @@ namespace torneTec.PlatformObjects.CAN
             {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    torneTec.Common.Automation.STAInvoker.STACallWrapper<System.Int32> sTACallWrapper = new Common.Automation.STAInvoker.STACallWrapper<System.Int32>(delegate { return ((PlatformManagement.Automation.IPmCANChannels)this).Count; });
+                    torneTec.Common.Automation.STAInvoker.STACallWrapper<System.Int32> sTACallWrapper = new torneTec.Common.Automation.STAInvoker.STACallWrapper<System.Int32>(delegate { return ((PlatformManagement.Automation.IPmCANChannels)this).Count; });
                     return m_STAInvoker.Call<System.Int32>(sTACallWrapper);
                 }
                 else
                 {
-                    using (new Common.Automation.AutomationFlag(true))
+                    using (new torneTec.Common.Automation.AutomationFlag(true))
                     {
 				        return Count;
 			        }
@@ -242,12 +242,12 @@ namespace torneTec.PlatformObjects.CAN
 
             if (m_STAInvoker.InvokeRequired)
             {
-                torneTec.Common.Automation.STAInvoker.STACallWrapper<System.Collections.IEnumerator> sTACallWrapper = new Common.Automation.STAInvoker.STACallWrapper<System.Collections.IEnumerator>(delegate { return ((PlatformManagement.Automation.IPmCANChannels)this).GetEnumerator(); });
+                torneTec.Common.Automation.STAInvoker.STACallWrapper<System.Collections.IEnumerator> sTACallWrapper = new torneTec.Common.Automation.STAInvoker.STACallWrapper<System.Collections.IEnumerator>(delegate { return ((PlatformManagement.Automation.IPmCANChannels)this).GetEnumerator(); });
                 return m_STAInvoker.Call<System.Collections.IEnumerator>(sTACallWrapper);
             }
             else
             {
-                using (new Common.Automation.AutomationFlag(true))
+                using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
                     return GetEnumerator();
 			     }
@@ -260,12 +260,12 @@ namespace torneTec.PlatformObjects.CAN
         PlatformManagement.Automation.IPmCANChannel PlatformManagement.Automation.IPmCANChannels.Item(Object Index) {
             if (m_STAInvoker.InvokeRequired)
             {
-                torneTec.Common.Automation.STAInvoker.STACallWrapper<torneTec.PlatformManagement.Automation.IPmCANChannel, System.Object> sTACallWrapper = new Common.Automation.STAInvoker.STACallWrapper<torneTec.PlatformManagement.Automation.IPmCANChannel, System.Object>(delegate(System.Object value1) { return ((PlatformManagement.Automation.IPmCANChannels)this).Item(value1); });
+                torneTec.Common.Automation.STAInvoker.STACallWrapper<torneTec.PlatformManagement.Automation.IPmCANChannel, System.Object> sTACallWrapper = new torneTec.Common.Automation.STAInvoker.STACallWrapper<torneTec.PlatformManagement.Automation.IPmCANChannel, System.Object>(delegate(System.Object value1) { return ((PlatformManagement.Automation.IPmCANChannels)this).Item(value1); });
                 return m_STAInvoker.Call<torneTec.PlatformManagement.Automation.IPmCANChannel, System.Object>(sTACallWrapper, Index);
             }
             else
             {
-                using (new Common.Automation.AutomationFlag(true))
+                using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
 				    return Item(Index);
 			     }
@@ -278,12 +278,12 @@ namespace torneTec.PlatformObjects.CAN
         PlatformManagement.Automation.IPmCANChannel PlatformManagement.Automation.IPmCANChannels.ItemByControllerIndex(Int32 ControllerIndex) {
             if (m_STAInvoker.InvokeRequired)
             {
-                torneTec.Common.Automation.STAInvoker.STACallWrapper<torneTec.PlatformManagement.Automation.IPmCANChannel, System.Int32> sTACallWrapper = new Common.Automation.STAInvoker.STACallWrapper<torneTec.PlatformManagement.Automation.IPmCANChannel, System.Int32>(delegate(System.Int32 value1) { return ((PlatformManagement.Automation.IPmCANChannels)this).ItemByControllerIndex(value1); });
+                torneTec.Common.Automation.STAInvoker.STACallWrapper<torneTec.PlatformManagement.Automation.IPmCANChannel, System.Int32> sTACallWrapper = new torneTec.Common.Automation.STAInvoker.STACallWrapper<torneTec.PlatformManagement.Automation.IPmCANChannel, System.Int32>(delegate(System.Int32 value1) { return ((PlatformManagement.Automation.IPmCANChannels)this).ItemByControllerIndex(value1); });
                 return m_STAInvoker.Call<torneTec.PlatformManagement.Automation.IPmCANChannel, System.Int32>(sTACallWrapper, ControllerIndex);
             }
             else
             {
-                using (new Common.Automation.AutomationFlag(true))
+                using (new torneTec.Common.Automation.AutomationFlag(true))
                 {
 				    return ItemByControllerIndex(ControllerIndex);
 			     }

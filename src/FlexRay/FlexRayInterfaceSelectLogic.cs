@@ -513,8 +513,8 @@ namespace torneTec.PlatformObjects.FlexRay
                 // takes the else branch.
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    Common.Automation.STAInvoker.STACallWrapper<bool> invokeGetter;
-                    invokeGetter = new Common.Automation.STAInvoker.STACallWrapper<bool>(() => ((torneTec.PlatformManagement.Automation.IPmFlexRayInterfaceSelection)this).AutomaticAssignment);
+                    torneTec.Common.Automation.STAInvoker.STACallWrapper<bool> invokeGetter;
+                    invokeGetter = new torneTec.Common.Automation.STAInvoker.STACallWrapper<bool>(() => ((torneTec.PlatformManagement.Automation.IPmFlexRayInterfaceSelection)this).AutomaticAssignment);
                     return m_STAInvoker.Call<bool>(invokeGetter);
                 }
                 else
@@ -531,15 +531,15 @@ namespace torneTec.PlatformObjects.FlexRay
             {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    Common.Automation.STAInvoker.STACallWrapperVoid<bool> invokeSetter;
+                    torneTec.Common.Automation.STAInvoker.STACallWrapperVoid<bool> invokeSetter;
                     // The setter re-enters the explicit interface member, not the public property,
                     // so the configuration check below also runs on the STA thread.
-                    invokeSetter = new Common.Automation.STAInvoker.STACallWrapperVoid<bool>(newValue => ((torneTec.PlatformManagement.Automation.IPmFlexRayInterfaceSelection)this).AutomaticAssignment = newValue);
+                    invokeSetter = new torneTec.Common.Automation.STAInvoker.STACallWrapperVoid<bool>(newValue => ((torneTec.PlatformManagement.Automation.IPmFlexRayInterfaceSelection)this).AutomaticAssignment = newValue);
                     m_STAInvoker.Call<bool>(invokeSetter, value);
                 }
                 else
                 {
-                    using (Common.Automation.AutomationFlag automationFlag = new Common.Automation.AutomationFlag(true))
+                    using (torneTec.Common.Automation.AutomationFlag automationFlag = new torneTec.Common.Automation.AutomationFlag(true))
                     {
                         // check if configuration change is allowed (UIF-Mode)
                         object[] param = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
@@ -572,8 +572,8 @@ namespace torneTec.PlatformObjects.FlexRay
             {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    Common.Automation.STAInvoker.STACallWrapper<PlatformManagement.Automation.IPmFlexRaySelectedController> invokeGetter;
-                    invokeGetter = new Common.Automation.STAInvoker.STACallWrapper<PlatformManagement.Automation.IPmFlexRaySelectedController>(() => ((torneTec.PlatformManagement.Automation.IPmFlexRayInterfaceSelection)this).SelectedController);
+                    torneTec.Common.Automation.STAInvoker.STACallWrapper<PlatformManagement.Automation.IPmFlexRaySelectedController> invokeGetter;
+                    invokeGetter = new torneTec.Common.Automation.STAInvoker.STACallWrapper<PlatformManagement.Automation.IPmFlexRaySelectedController>(() => ((torneTec.PlatformManagement.Automation.IPmFlexRayInterfaceSelection)this).SelectedController);
                     return m_STAInvoker.Call<PlatformManagement.Automation.IPmFlexRaySelectedController>(invokeGetter);
                 }
                 else
@@ -592,8 +592,8 @@ namespace torneTec.PlatformObjects.FlexRay
             {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    Common.Automation.STAInvoker.STACallWrapper<PlatformManagement.Automation.IPmFlexRayInterfaceVendors> invokeGetter;
-                    invokeGetter = new Common.Automation.STAInvoker.STACallWrapper<PlatformManagement.Automation.IPmFlexRayInterfaceVendors>(() => ((torneTec.PlatformManagement.Automation.IPmFlexRayInterfaceSelection)this).Vendors);
+                    torneTec.Common.Automation.STAInvoker.STACallWrapper<PlatformManagement.Automation.IPmFlexRayInterfaceVendors> invokeGetter;
+                    invokeGetter = new torneTec.Common.Automation.STAInvoker.STACallWrapper<PlatformManagement.Automation.IPmFlexRayInterfaceVendors>(() => ((torneTec.PlatformManagement.Automation.IPmFlexRayInterfaceSelection)this).Vendors);
                     return m_STAInvoker.Call<PlatformManagement.Automation.IPmFlexRayInterfaceVendors>(invokeGetter);
                 }
                 else
@@ -612,8 +612,8 @@ namespace torneTec.PlatformObjects.FlexRay
             {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    Common.Automation.STAInvoker.STACallWrapper<PlatformManagement.Automation.IPmFlexRayControllers> invokeGetter;
-                    invokeGetter = new Common.Automation.STAInvoker.STACallWrapper<PlatformManagement.Automation.IPmFlexRayControllers>(() => ((torneTec.PlatformManagement.Automation.IPmFlexRayInterfaceSelection)this).AvailableControllers);
+                    torneTec.Common.Automation.STAInvoker.STACallWrapper<PlatformManagement.Automation.IPmFlexRayControllers> invokeGetter;
+                    invokeGetter = new torneTec.Common.Automation.STAInvoker.STACallWrapper<PlatformManagement.Automation.IPmFlexRayControllers>(() => ((torneTec.PlatformManagement.Automation.IPmFlexRayInterfaceSelection)this).AvailableControllers);
                     return m_STAInvoker.Call<PlatformManagement.Automation.IPmFlexRayControllers>(invokeGetter);
                 }
                 else

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using torneTec.Common.ManagedResources;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects.CAN;
-using torneTec.Common.Automation.STAInvoker;
 using torneTec.Common.Automation;
 
 namespace torneTec.PlatformObjects.KLine

@@ -26,7 +26,7 @@ namespace torneTec.PlatformObjects.XCP
 		/// Decides whether a COM call arrived off the STA thread and, if so, marshals it back
 		/// before touching platform state.
 		/// </summary>
-		private torneTec.Common.Automation.STAInvoker m_STAInvoker = new Common.Automation.STAInvoker();
+		private torneTec.Common.Automation.STAInvoker m_STAInvoker = new torneTec.Common.Automation.STAInvoker();
 		/// <summary>
 	    /// Gets or sets a value indicating whether to activate the Slave Block Mode (only selectable for XCP master).
 	    /// </summary>
@@ -38,14 +38,14 @@ namespace torneTec.PlatformObjects.XCP
                 {
                     // The delegate re-enters this same interface member, which then runs on the
                     // STA thread and takes the else branch.
-                    Common.Automation.STAInvoker.STACallWrapper<bool> sTACallWrapper = new Common.Automation.STAInvoker.STACallWrapper<bool>(delegate { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; return objectWithProperties.SLAVE_BLOCK_MODE; });
+                    torneTec.Common.Automation.STAInvoker.STACallWrapper<bool> sTACallWrapper = new torneTec.Common.Automation.STAInvoker.STACallWrapper<bool>(delegate { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; return objectWithProperties.SLAVE_BLOCK_MODE; });
                     return m_STAInvoker.Call<bool>(sTACallWrapper);
                 }
                 else
                 {
                     // AutomationFlag marks the call as coming from automation for the duration of
                     // the public property access.
-                    using (new Common.Automation.AutomationFlag(true))
+                    using (new torneTec.Common.Automation.AutomationFlag(true))
                     {
 				        return SLAVE_BLOCK_MODE;
 			        }
@@ -56,12 +56,12 @@ namespace torneTec.PlatformObjects.XCP
 		    set {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    Common.Automation.STAInvoker.STACallWrapperVoid<bool> sTACallWrapperVoid = new Common.Automation.STAInvoker.STACallWrapperVoid<bool>(delegate(System.Boolean value1) { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; objectWithProperties.SLAVE_BLOCK_MODE = value1; });
+                    torneTec.Common.Automation.STAInvoker.STACallWrapperVoid<bool> sTACallWrapperVoid = new torneTec.Common.Automation.STAInvoker.STACallWrapperVoid<bool>(delegate(System.Boolean value1) { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; objectWithProperties.SLAVE_BLOCK_MODE = value1; });
                     m_STAInvoker.Call<bool>(sTACallWrapperVoid, value);
                 }
                 else
                 {
-                    using (new Common.Automation.AutomationFlag(true))
+                    using (new torneTec.Common.Automation.AutomationFlag(true))
                     {
 				        // The AppDomain slot is expected to hold exactly two items: a bool that
 				        // allows configuration and a message used when it does not.
@@ -92,12 +92,12 @@ namespace torneTec.PlatformObjects.XCP
             get {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    Common.Automation.STAInvoker.STACallWrapper<bool> sTACallWrapper = new Common.Automation.STAInvoker.STACallWrapper<bool>(delegate { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; return objectWithProperties.MASTER_BLOCK_MODE; });
+                    torneTec.Common.Automation.STAInvoker.STACallWrapper<bool> sTACallWrapper = new torneTec.Common.Automation.STAInvoker.STACallWrapper<bool>(delegate { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; return objectWithProperties.MASTER_BLOCK_MODE; });
                     return m_STAInvoker.Call<bool>(sTACallWrapper);
                 }
                 else
                 {
-                    using (new Common.Automation.AutomationFlag(true))
+                    using (new torneTec.Common.Automation.AutomationFlag(true))
                     {
 				        return MASTER_BLOCK_MODE;
 			        }
@@ -107,12 +107,12 @@ namespace torneTec.PlatformObjects.XCP
 		    set {
                  if (m_STAInvoker.InvokeRequired)
                 {
-            Common.Automation.STAInvoker.STACallWrapperVoid<bool> sTACallWrapperVoid = new Common.Automation.STAInvoker.STACallWrapperVoid<bool>(delegate(System.Boolean value1) { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; objectWithProperties.MASTER_BLOCK_MODE = value1; });
+            torneTec.Common.Automation.STAInvoker.STACallWrapperVoid<bool> sTACallWrapperVoid = new torneTec.Common.Automation.STAInvoker.STACallWrapperVoid<bool>(delegate(System.Boolean value1) { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; objectWithProperties.MASTER_BLOCK_MODE = value1; });
                     m_STAInvoker.Call<bool>(sTACallWrapperVoid, value);
                 }
                 else
                 {
-                    using (new Common.Automation.AutomationFlag(true))
+                    using (new torneTec.Common.Automation.AutomationFlag(true))
                     {
 				        object[] objArray = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
 				        if (objArray != null && objArray.Length == 2 && objArray[0] is bool && !((bool)objArray[0])) {
@@ -135,12 +135,12 @@ namespace torneTec.PlatformObjects.XCP
             get {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    Common.Automation.STAInvoker.STACallWrapper<int> sTACallWrapper = new Common.Automation.STAInvoker.STACallWrapper<int>(delegate { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; return objectWithProperties.MASTER_BLOCK_MODE_MAX_BS; });
+                    torneTec.Common.Automation.STAInvoker.STACallWrapper<int> sTACallWrapper = new torneTec.Common.Automation.STAInvoker.STACallWrapper<int>(delegate { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; return objectWithProperties.MASTER_BLOCK_MODE_MAX_BS; });
                     return m_STAInvoker.Call<int>(sTACallWrapper);
                 }
                 else
                 {
-                    using (new Common.Automation.AutomationFlag(true))
+                    using (new torneTec.Common.Automation.AutomationFlag(true))
                     {
 				        return MASTER_BLOCK_MODE_MAX_BS;
 			        }
@@ -150,12 +150,12 @@ namespace torneTec.PlatformObjects.XCP
 		    set {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    Common.Automation.STAInvoker.STACallWrapperVoid<int> sTACallWrapperVoid = new Common.Automation.STAInvoker.STACallWrapperVoid<int>(delegate(System.Int32 value1) { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; objectWithProperties.MASTER_BLOCK_MODE_MAX_BS = value1; });
+                    torneTec.Common.Automation.STAInvoker.STACallWrapperVoid<int> sTACallWrapperVoid = new torneTec.Common.Automation.STAInvoker.STACallWrapperVoid<int>(delegate(System.Int32 value1) { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; objectWithProperties.MASTER_BLOCK_MODE_MAX_BS = value1; });
                     m_STAInvoker.Call<int>(sTACallWrapperVoid, value);
                 }
                 else
                 {
-                    using (new Common.Automation.AutomationFlag(true))
+                    using (new torneTec.Common.Automation.AutomationFlag(true))
                     {
 				        object[] objArray = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
 				        if (objArray != null && objArray.Length == 2 && objArray[0] is bool && !((bool)objArray[0])) {
@@ -179,12 +179,12 @@ namespace torneTec.PlatformObjects.XCP
             get {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    Common.Automation.STAInvoker.STACallWrapper<int> sTACallWrapper = new Common.Automation.STAInvoker.STACallWrapper<int>(delegate { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; return objectWithProperties.MASTER_BLOCK_MODE_MIN_ST; });
+                    torneTec.Common.Automation.STAInvoker.STACallWrapper<int> sTACallWrapper = new torneTec.Common.Automation.STAInvoker.STACallWrapper<int>(delegate { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; return objectWithProperties.MASTER_BLOCK_MODE_MIN_ST; });
                     return m_STAInvoker.Call<int>(sTACallWrapper);
                 }
                 else
                 {
-                    using (new Common.Automation.AutomationFlag(true))
+                    using (new torneTec.Common.Automation.AutomationFlag(true))
                     {
 				        return MASTER_BLOCK_MODE_MIN_ST;
 			        }
@@ -195,12 +195,12 @@ namespace torneTec.PlatformObjects.XCP
 		    set {
                 if (m_STAInvoker.InvokeRequired)
                 {
-                    Common.Automation.STAInvoker.STACallWrapperVoid<int> sTACallWrapperVoid = new Common.Automation.STAInvoker.STACallWrapperVoid<int>(delegate(System.Int32 value1) { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; objectWithProperties.MASTER_BLOCK_MODE_MIN_ST = value1; });
+                    torneTec.Common.Automation.STAInvoker.STACallWrapperVoid<int> sTACallWrapperVoid = new torneTec.Common.Automation.STAInvoker.STACallWrapperVoid<int>(delegate(System.Int32 value1) { PlatformManagement.Automation.IPmXCPCommunicationModes objectWithProperties = (PlatformManagement.Automation.IPmXCPCommunicationModes)this; objectWithProperties.MASTER_BLOCK_MODE_MIN_ST = value1; });
                     m_STAInvoker.Call<int>(sTACallWrapperVoid, value);
                 }
                 else
                 {
-                    using (new Common.Automation.AutomationFlag(true))
+                    using (new torneTec.Common.Automation.AutomationFlag(true))
                     {
 				        object[] objArray = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
 				        if (objArray != null && objArray.Length == 2 && objArray[0] is bool && !((bool)objArray[0])) {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using torneTec.Common.Automation;
+using torneTec.Common.Types.Automation;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformManagement.Foundation;
 

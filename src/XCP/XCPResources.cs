@@ -31,10 +31,10 @@ namespace torneTec.PlatformObjects.XCP
         // The invoker re-enters this same getter on its own thread, where InvokeRequired is false,
         // so the device read always happens on that thread.
         if (m_STAInvoker.InvokeRequired)
-          return m_STAInvoker.Call(new Common.Automation.STAInvoker.STACallWrapper<ECUStateFlag>(() => ((IPmXCPResources)this).CAL_PAG));
+          return m_STAInvoker.Call(new torneTec.Common.Automation.STAInvoker.STACallWrapper<ECUStateFlag>(() => ((IPmXCPResources)this).CAL_PAG));
         ECUStateFlag p;
         // The flag is scoped by using, so it is disposed even if the device read throws.
-        using (new Common.Automation.AutomationFlag(true))
+        using (new torneTec.Common.Automation.AutomationFlag(true))
         {
           p = CAL_PAG;
         }
@@ -47,9 +47,9 @@ namespace torneTec.PlatformObjects.XCP
       get
       {
         if (m_STAInvoker.InvokeRequired)
-          return m_STAInvoker.Call(new Common.Automation.STAInvoker.STACallWrapper<ECUStateFlag>(() => ((IPmXCPResources)this).DAQ));
+          return m_STAInvoker.Call(new torneTec.Common.Automation.STAInvoker.STACallWrapper<ECUStateFlag>(() => ((IPmXCPResources)this).DAQ));
         ECUStateFlag e;
-        using (new Common.Automation.AutomationFlag(true))
+        using (new torneTec.Common.Automation.AutomationFlag(true))
         {
           e = DAQ;
         }
@@ -62,9 +62,9 @@ namespace torneTec.PlatformObjects.XCP
       get
       {
         if (m_STAInvoker.InvokeRequired)
-          return m_STAInvoker.Call(new Common.Automation.STAInvoker.STACallWrapper<ECUStateFlag>(() => ((IPmXCPResources)this).STIM));
+          return m_STAInvoker.Call(new torneTec.Common.Automation.STAInvoker.STACallWrapper<ECUStateFlag>(() => ((IPmXCPResources)this).STIM));
         ECUStateFlag a;
-        using (new Common.Automation.AutomationFlag(true))
+        using (new torneTec.Common.Automation.AutomationFlag(true))
         {
           a = STIM;
         }
@@ -77,9 +77,9 @@ namespace torneTec.PlatformObjects.XCP
       get
       {
         if (m_STAInvoker.InvokeRequired)
-          return m_STAInvoker.Call(new Common.Automation.STAInvoker.STACallWrapper<ECUStateFlag>(() => ((IPmXCPResources)this).PGM));
+          return m_STAInvoker.Call(new torneTec.Common.Automation.STAInvoker.STACallWrapper<ECUStateFlag>(() => ((IPmXCPResources)this).PGM));
         ECUStateFlag a;
-        using (new Common.Automation.AutomationFlag(true))
+        using (new torneTec.Common.Automation.AutomationFlag(true))
         {
           a = PGM;
         }

@@ -28,7 +28,7 @@ namespace torneTec.PlatformObjects.Controls.UserInfo
       {
         // A missing entry reads as 1, so a dialog is enabled until it is turned off; any nonzero
         // value counts as enabled.
-        return this.configurationAccess.ReadInt32(this.Section, this.Name, value: 1) != 0;
+        return this.configurationAccess.ReadInt32(this.Section, this.Name, valueDefault: 1) != 0;
       }
 
       set => this.configurationAccess.WriteInt32(this.Section, this.Name, value ? 1 : 0);
