@@ -7,7 +7,6 @@ using System.Runtime.InteropServices.ComTypes;
 using System.Windows.Forms;
 using System.Xml;
 
-using torneTec.Common.Serialization;
 using torneTec.Common.Wizard;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 
@@ -268,9 +267,10 @@ namespace torneTec.PlatformObjects
 
 
                 }
-                // The base object is disposed only after all sinks have been unadvised.
-                base.Dispose(disposing);
             }
+
+            // The base object is disposed only after all sinks have been unadvised, on both paths.
+            base.Dispose(disposing);
         }
         #endregion
 
@@ -294,73 +294,73 @@ namespace torneTec.PlatformObjects
             // id.
             switch (platformType)
             {
-                case PlatformType.DS1005:
+                case torneTec.PlatformManagement.Automation.PlatformType.DS1005:
                     CLSID = new Guid("06B47EE2-6DBA-43BA-9C5B-1FA841E815CA");
                     break;
-                case PlatformType.DS1006:
+                case torneTec.PlatformManagement.Automation.PlatformType.DS1006:
                     CLSID = new Guid("FB41FABE-DFF9-4653-8901-E372B9452854");
                     break;
-                case PlatformType.DS1103:
+                case torneTec.PlatformManagement.Automation.PlatformType.DS1103:
                     CLSID = new Guid("F05CD3BB-D11A-4CCE-B2E6-EC4E3E17814A");
                     break;
-                case PlatformType.DS1104:
+                case torneTec.PlatformManagement.Automation.PlatformType.DS1104:
                     CLSID = new Guid("5066FABE-9AB1-4EF9-A482-7514BBFD322D");
                     break;
-                case PlatformType.DS1105:
+                case torneTec.PlatformManagement.Automation.PlatformType.DS1105:
                     CLSID = new Guid("20ACB430-5462-48CC-ABDF-56B4895B2527");
                     break;
-                case PlatformType.DS1202:
+                case torneTec.PlatformManagement.Automation.PlatformType.DS1202:
                     CLSID = new Guid("1BB7476B-A7F6-4A27-8423-0146AF7189BF");
                     break;
-                case PlatformType.DS1403:
+                case torneTec.PlatformManagement.Automation.PlatformType.DS1403:
                     CLSID = new Guid("483F24A8-ED35-44F5-A72E-272CF71910A4");
                     break;
-                case PlatformType.DS4002:
+                case torneTec.PlatformManagement.Automation.PlatformType.DS4002:
                     CLSID = new Guid("3D52A2EF-6323-492F-8F21-6C86392110DC");
                     break;
-                case PlatformType.DS4302:
+                case torneTec.PlatformManagement.Automation.PlatformType.DS4302:
                     CLSID = new Guid("4D629D6F-80AE-4017-BBA8-FB215F92EDDC");
                     break;
-                case PlatformType.SCALEXIO:
+                case torneTec.PlatformManagement.Automation.PlatformType.SCALEXIO:
                     CLSID = new Guid("B2B52D5A-4A6C-4882-9F82-926D00344806");
                     break;
-                case PlatformType.SCALEXIOAE:
+                case torneTec.PlatformManagement.Automation.PlatformType.SCALEXIOAE:
                     CLSID = new Guid("1D5EB087-2522-4A12-9418-8D9FD54926D5");
                     break;
-                case PlatformType.DAUGHTERCARD:
+                case torneTec.PlatformManagement.Automation.PlatformType.DAUGHTERCARD:
                     CLSID = new Guid("1D5EB087-2522-4A12-9418-8D9FD54926D5");
                     break;
-                case PlatformType.LABCAR:
+                case torneTec.PlatformManagement.Automation.PlatformType.LABCAR:
                     CLSID = new Guid("84270002-F03F-4FE4-A8F9-7252D57EBEDB");
                     break;
-                case PlatformType.ETAS_LABCAR:
+                case torneTec.PlatformManagement.Automation.PlatformType.ETAS_LABCAR:
                     CLSID = new Guid("E2F24ED0-D252-4176-B95A-97B99D17E0EA");
                     break;
-                case PlatformType.VEOS:
+                case torneTec.PlatformManagement.Automation.PlatformType.VEOS:
                     CLSID = new Guid("7519D9E5-47BC-4CD4-983D-2E7F16FD3E13");
                     break;
-                case PlatformType.MAPORT:
+                case torneTec.PlatformManagement.Automation.PlatformType.MAPORT:
                     CLSID = new Guid("4D930DFE-2CE9-4D42-9933-E83F162888BB");
                     break;
-                case PlatformType.CCOBOXUP:
+                case torneTec.PlatformManagement.Automation.PlatformType.CCOBOXUP:
                     CLSID = new Guid("AF684E11-2DCB-4A8B-9885-7C370CFA302B");
                     break;
-                case PlatformType.DS1007:
+                case torneTec.PlatformManagement.Automation.PlatformType.DS1007:
                     CLSID = new Guid("1D5EB087-2522-4A12-9418-8D9FD54926D5");
                     break;
-                case PlatformType.MCLABCARDEVICE:
+                case torneTec.PlatformManagement.Automation.PlatformType.MCLABCARDEVICE:
                     CLSID = new Guid("46A85122-3A9C-4B52-BAB0-334F418AE8AB");
                     break;
-                case PlatformType.MGM:
+                case torneTec.PlatformManagement.Automation.PlatformType.MGM:
                     CLSID = new Guid("4C9171F7-8A25-4174-89F7-89F42B0A7CD9");
                     break;
-                case PlatformType.CONTROLDESK:
+                case torneTec.PlatformManagement.Automation.PlatformType.CONTROLDESK:
                     CLSID = new Guid("81B97078-87FD-446D-96E8-F999C1CEA25A");
                     break;
-                case PlatformType.LABCAR_PROTO:
+                case torneTec.PlatformManagement.Automation.PlatformType.LABCAR_PROTO:
                     CLSID = new Guid("DE211532-2098-48D6-BE47-0DA3ACC58190");
                     break;
-                case PlatformType.DS4203:
+                case torneTec.PlatformManagement.Automation.PlatformType.DS4203:
                     CLSID = new Guid("F6EEBDEF-6D15-4D50-93AF-DC472E856128");
                     break;
                 default:
@@ -1917,7 +1917,7 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                return PoCapabilities;
+                return (Capabilities)PoCapabilities;
             }
         }
 
@@ -2017,7 +2017,7 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                return ProvidedPlatformType;
+                return (PlatformType)ProvidedPlatformType;
             }
         }
         /// <summary>

@@ -68,5 +68,93 @@ namespace torneTec.PlatformObjects.Properties
                 return ResourceManager.GetString("IDS_PLATFORM_DISPLAYNAME_DESCRIPTION", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Adding the property '{0}' failed: .
+        /// </summary>
+        internal static string AddPropertyValueFailed
+        {
+            get
+            {
+                return ResourceManager.GetString("AddPropertyValueFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Reading the property '{0}' failed: .
+        /// </summary>
+        internal static string GetPropertyValueFailed
+        {
+            get
+            {
+                return ResourceManager.GetString("GetPropertyValueFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Removing the property '{0}' failed: .
+        /// </summary>
+        internal static string RemovePropertyValueFailed
+        {
+            get
+            {
+                return ResourceManager.GetString("RemovePropertyValueFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Writing the property '{0}' failed: .
+        /// </summary>
+        internal static string SetPropertyValueFailed
+        {
+            get
+            {
+                return ResourceManager.GetString("SetPropertyValueFailed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} [{1}: {2}].
+        /// </summary>
+        internal static string DISPLAYNAME_EXPERIMENT_ASSIGNED
+        {
+            get
+            {
+                return ResourceManager.GetString("DISPLAYNAME_EXPERIMENT_ASSIGNED", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} [{1}].
+        /// </summary>
+        internal static string DISPLAYNAME_EXPERIMENT_UNASSIGNED
+        {
+            get
+            {
+                return ResourceManager.GetString("DISPLAYNAME_EXPERIMENT_UNASSIGNED", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} [{1}].
+        /// </summary>
+        internal static string DISPLAYNAME_SCALEXIO_EXPERIMENT_ASSIGNED
+        {
+            get
+            {
+                return ResourceManager.GetString("DISPLAYNAME_SCALEXIO_EXPERIMENT_ASSIGNED", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} [{1}].
+        /// </summary>
+        internal static string DISPLAYNAME_SCALEXIO_EXPERIMENT_UNASSIGNED
+        {
+            get
+            {
+                return ResourceManager.GetString("DISPLAYNAME_SCALEXIO_EXPERIMENT_UNASSIGNED", resourceCulture);
+            }
+        }
     }
 }

@@ -9,7 +9,6 @@ using torneTec.Visualization.PropertyGrid;
 using System.Reflection;
 using System.ComponentModel;
 using torneTec.Common.DataTypes;
-using torneTec.InterfaceDefinitions.DeviceInterfaces;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.PlatformObjects.RDV.Resources;
 

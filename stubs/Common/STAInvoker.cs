@@ -91,6 +91,7 @@ namespace torneTec.Common.Automation
         public static bool IsAutomated
         {
             get { return s_Depth > 0; }
+            set { s_Depth = value ? Math.Max(s_Depth, 1) : 0; }
         }
 
         public void Dispose()
@@ -98,7 +99,7 @@ namespace torneTec.Common.Automation
             if (m_Set)
             {
                 m_Set = false;
-                s_Depth--;
+                s_Depth = Math.Max(0, s_Depth - 1);
             }
         }
     }

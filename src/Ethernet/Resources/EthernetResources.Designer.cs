@@ -211,6 +211,15 @@ namespace torneTec.PlatformObjects.Ethernet.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to  hosted by .
+        /// </summary>
+        internal static string IDS_DISPLAYNAMEBUILDER_HOSTED_BY {
+            get {
+                return ResourceManager.GetString("IDS_DISPLAYNAMEBUILDER_HOSTED_BY", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap NetworkAdapter_InterfaceType {

@@ -9,6 +9,7 @@ namespace torneTec.PlatformManagement.PlatformObjects
 {
     using System;
     using System.ComponentModel;
+    using System.Linq;
     using System.Runtime.InteropServices;
     using System.Runtime.Serialization;
     using System.Threading;
@@ -191,7 +192,7 @@ namespace torneTec.PlatformManagement.PlatformObjects
             Log.Trace("Create device");
             // The CLSID comes from the derived class; if it is not registered,
             // Activator.CreateInstance throws here and the constructor fails.
-            Type type = Type.GetTypeFromCLSID(this.GetDeviceGuid());
+            Type type = GetDeviceType(this.GetDeviceGuid());
             // The result is cast with as, so an object that does not implement _Device leaves
             // device null and every later PoInternalInterfaces access throws the disconnected
             // COMException.
@@ -240,6 +241,36 @@ namespace torneTec.PlatformManagement.PlatformObjects
                         Marshal.ReleaseComObject(cp);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// Gets the class of the CLSID: the COM class where COM exists. Under Mono, creating a COM
+        /// class aborts the process, so there the CLSID names a managed class of a loaded assembly.
+        /// </summary>
+        private static Type GetDeviceType(Guid clsid)
+        {
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                return Type.GetTypeFromCLSID(clsid);
+            }
+
+            return AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(LoadableTypes)
+                .FirstOrDefault(t => t.IsClass && t.IsDefined(typeof(GuidAttribute), false) && t.GUID == clsid);
+        }
+
+        /// <summary>
+        /// Gets the types of the assembly that can be loaded; under Mono, types that need WPF cannot.
+        /// </summary>
+        private static System.Collections.Generic.IEnumerable<Type> LoadableTypes(System.Reflection.Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
             }
         }
 
@@ -1224,11 +1255,9 @@ namespace torneTec.PlatformManagement.PlatformObjects
                         break;
 
                     case PlatformProperty.DeviceDriverName:
-                        // The driver name is read from the unique name key, while SetProperty
-                        // writes a separate key for it.
-                        if (0 != devprop.IsProperty("DeviceUniqueName"))
+                        if (0 != devprop.IsProperty("DeviceDriverName"))
                         {
-                            hr = devprop.GetProperty("DeviceUniqueName", out property);
+                            hr = devprop.GetProperty("DeviceDriverName", out property);
                         }
                         else
                         {
@@ -1283,6 +1312,19 @@ namespace torneTec.PlatformManagement.PlatformObjects
                         if (0 != devprop.IsProperty("EnableTopologyCheck"))
                         {
                             hr = devprop.GetProperty("EnableTopologyCheck", out property);
+                        }
+                        else
+                        {
+                            property = null;
+                            return false;
+                        }
+
+                        break;
+
+                    case PlatformProperty.DisplayName:
+                        if (0 != devprop.IsProperty("DisplayName"))
+                        {
+                            hr = devprop.GetProperty("DisplayName", out property);
                         }
                         else
                         {
@@ -3141,7 +3183,7 @@ namespace torneTec.PlatformManagement.PlatformObjects
             // reflects what the COM object itself supports and not what the managed wrapper type
             // declares. GetIUnknownForObject adds a reference, so every path below must release
             // currentObject exactly once.
-            int hr = Marshal.QueryInterface(currentObject, in GUID, out unknown);
+            int hr = Marshal.QueryInterface(currentObject, ref GUID, out unknown);
             if (hr == 0)
             {
                 // GetObjectForIUnknown takes its own reference through the runtime callable

@@ -1,0 +1,228 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Xml;
+using torneTec.Common.Automation;
+using torneTec.Common.Configuration;
+using torneTec.Common.FeatureManager;
+using torneTec.Common.ServiceProvider;
+using torneTec.Common.Foundation.BasicDataStructureInterfaces;
+using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
+using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
+using torneTec.ControlDeskSequenceController.Interfaces.DoNotUseExceptions;
+using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
+using torneTec.InterfaceDefinitions.PlatformManagement;
+using torneTec.PlatformManagement.Automation;
+using torneTec.PlatformManagement.Foundation.Utils;
+using torneTec.PlatformObjects.ControlDeskPlatform;
+using torneTec.StandIn;
+using Xunit;
+
+namespace torneTec.PlatformObjects.Tests
+{
+    /// <summary>A platform as a plug-in writes it: the device it drives and the type it provides.</summary>
+    public class StandInPlatform : DeviceExtensionBase
+    {
+        public override PfmPlatformType ProvidedPlatformType => PfmPlatformType.ScalexIO;
+
+        protected override Guid GetDeviceGuid() => new Guid(StandInDevice.ClassId);
+
+        public override int OnMultipleDevicePropertiesChanged(ref string[] propertyNames) => 0;
+
+        public override int OnSingleDevicePropertyChanged(string propertyName) => 0;
+    }
+
+    public class CorePlatformTests : IDisposable
+    {
+        private readonly StandInPlatform platform = new StandInPlatform();
+        private readonly PlatformFeatureManager featureManager = new PlatformFeatureManager();
+        private readonly StringWriter messages = new StringWriter();
+        private readonly TextWriter standardError = Console.Error;
+
+        public CorePlatformTests()
+        {
+            Console.SetError(messages);
+        }
+
+        private StandInDevice Device => (StandInDevice)platform.PoInternalInterfaces;
+
+        public void Dispose()
+        {
+            Console.SetError(standardError);
+            platform.Dispose();
+        }
+
+        [Fact]
+        public void Lifecycle_CreateInitialisesTheDevice_AndDisposeReleasesIt()
+        {
+            Assert.Empty(Device.Commands);
+            Assert.True(platform.Create(featureManager, null));
+            Assert.Equal(new[] { "Create", "PreInit", "Initialize" }, Device.Commands);
+
+            StandInDevice device = Device;
+            platform.Dispose();
+            Assert.Equal(new[] { "ExecuteCommand DevCmdRelease", "Destroy" }, device.Commands.Skip(3));
+            Assert.Null(platform.PlatformTree);
+            Assert.False(platform.RefreshPlatformTree());
+        }
+
+        [Fact]
+        public void ConnectVerifyCheckErrorDisconnect_HandDriverMessagesToTheMessageStack()
+        {
+            platform.Create(featureManager, null);
+            platform.SetPlatformState(PlatformStates.Plugged, PlugState.Plugged);
+            Device.ReportAt("ConnectDevice", false, "Firmware is old.");
+
+            platform.Connect();
+            Assert.Equal(ConnectionState.CONNECTION_STATE_OPEN, platform.ConnectionState);
+            Assert.Contains("Firmware is old.", messages.ToString());
+
+            Device.ReportAt("Verify", true, "Variable description does not match.");
+            platform.Verify();
+            Assert.Contains("Variable description does not match.", messages.ToString());
+
+            Device.ReportAt("CheckError", true, "ECU does not answer.");
+            using (new AutomationFlag(true))
+            {
+                Assert.Contains("ECU does not answer.", Assert.Throws<COMException>(() => platform.CheckError()).Message);
+                Device.ReportAt("DisconnectDevice", true, "Link lost.");
+                Assert.Contains("Link lost.", Assert.Throws<LegacyErrorStackException>(() => platform.Disconnect()).Message);
+            }
+
+            Assert.Equal(ConnectionState.CONNECTION_STATE_CLOSED, platform.ConnectionState);
+        }
+
+        [Fact]
+        public void Connect_WithoutThePlug_DetectsNoDevice()
+        {
+            platform.Create(featureManager, null);
+            platform.Connect();
+            Assert.DoesNotContain("ConnectDevice", Device.Commands);
+            Assert.Equal(ConnectionState.CONNECTION_STATE_CLOSED, platform.ConnectionState);
+        }
+
+        [Fact]
+        public void Properties_Information_AndDisplayNames_ComeFromTheDevice()
+        {
+            platform.Create(featureManager, null);
+            Assert.True(platform.AddProperty(PlatformProperty.DeviceType, "DS6001"));
+            Device.Properties["DeviceDriverName"] = string.Empty;
+            Assert.True(platform.SetProperty(PlatformProperty.DeviceDriverName, "standin.drv"));
+            platform.PoDisplayName = "Board";
+            platform.PoExperimentName = "Board_1";
+
+            Assert.True(platform.GetProperty(PlatformProperty.DeviceDriverName, out object driver));
+            Assert.Equal("standin.drv", driver);
+            Assert.False(platform.GetProperty(PlatformProperty.ProcessorName, out object processor));
+            Assert.Equal("DS6001", platform.TypeInternal);
+            Assert.Equal("Board", platform.GetPlatformInformation(PlatformInformation.PlatformInformationDisplayName));
+            Assert.Equal("standin.drv", platform.GetPlatformInformation(PlatformInformation.PlatformInformationDeviceDriver));
+            Assert.Equal("Board_1", platform.ExperimentName);
+            Assert.Equal("Board [DS6001]", DisplayNameBuilder.GetDefaultDisplayName(platform));
+            Assert.Equal("Board [DS6001]", DisplayNameBuilder.GetExperimentDisplayName(platform, featureManager));
+            Assert.Equal(PlatformType.SCALEXIO, platform.Type);
+        }
+
+        [Fact]
+        public void CalibrationAndMeasurement_StartStopAndMemoryImages()
+        {
+            platform.Create(featureManager, null);
+            platform.StartCalibration();
+            Assert.Equal(PlatformCalibrationState.CALIB_STATE_STARTED, platform.CalibrationState);
+            platform.StartMeasurement("Raster10ms");
+            Assert.Equal(MeasurementState.MEASURE_STATE_STARTED, platform.MeasurementState);
+            platform.Download();
+            platform.Upload();
+            platform.StopMeasurement("Raster10ms");
+            platform.StopCalibration();
+            Assert.Equal(PlatformCalibrationState.CALIB_STATE_STOPPED, platform.CalibrationState);
+            Assert.Equal(MeasurementState.MEASURE_STATE_STOPPED, platform.MeasurementState);
+
+            Assert.True(platform.AddMemoryImage((int)MemoryImageType.ImageTypeWorkingPage, 0, out int image));
+            Assert.Equal(image, platform.GetMemoryImageId((int)MemoryImageType.ImageTypeWorkingPage));
+            Assert.True(platform.LoadMemoryImage(image, "ecu.hex", HexFileFormats.IntelHex));
+            Assert.True(platform.RemoveMemoryImage(image));
+            Assert.Equal(-1, platform.GetActiveMemoryImage());
+            Assert.Contains("There is no active memory image.", messages.ToString());
+            Assert.Contains("Download", Device.Commands);
+            Assert.Contains("Upload", Device.Commands);
+            Assert.Contains("LoadMemoryImage " + image + " ecu.hex", Device.Commands);
+        }
+
+        [Fact]
+        public void NavigatorTree_IsBuiltFromTheDeviceNodesAndMenus()
+        {
+            Device.AddNode(null, "Device", "Board");
+            Device.AddNode("Device", "Pages", "Memory pages");
+            Device.AddMenuItem("Device", "Reset", 7, true);
+            Device.AddMenuItem("Device", "Flash", 8, false);
+            platform.Create(featureManager, null);
+
+            Assert.True(platform.RefreshPlatformTree());
+            Assert.False(platform.RefreshPlatformTree());
+            var root = (PlatformNode<INavigatorNodes2>)((PlatformTree<INavigatorNodes2>)platform.PlatformTree).RootNodes.Single();
+            Assert.Equal("Board", root.DisplayText);
+            Assert.Equal("Memory pages", ((PlatformNode<INavigatorNodes2>)root.Children.Single()).DisplayText);
+            var menu = (PlatformContextMenu<INavigatorNodes2>)root.ContextMenu;
+            Assert.Equal(new[] { "Reset", "Flash" }, menu.Items.Select(i => i.DisplayText));
+            Assert.Equal(new[] { true, false }, menu.Items.Select(i => i.Enabled));
+
+            platform.Update(1);
+            Assert.True(platform.RefreshPlatformTree());
+        }
+
+        [Fact]
+        public void SerializeHardware_WritesTheSupportInformation()
+        {
+            platform.Create(featureManager, null);
+            Device.Properties["DeviceType"] = "DS6001";
+            Device.Properties["SerialNumber"] = 4711;
+            Device.Properties["NetworkClient"] = "-";
+            Device.Properties["VersionStream"] = new[] { "<Inventory><Module Name=\"Firmware\" Version=\"5.2\" Status=\"ok\" /></Inventory>" };
+            var document = new XmlDocument();
+            XmlNode node = document.AppendChild(document.CreateElement("Platform"));
+
+            platform.SerializeHardware(node);
+
+            Assert.Equal(new[] { "Name", "Type", "DeviceType", "SerialNumber", "PeripheryBoardCount", "VCM" }, node.ChildNodes.Cast<XmlNode>().Select(n => n.Name));
+            Assert.Equal("SCALEXIO", node["Type"].InnerText);
+            Assert.Equal("4711", node["SerialNumber"].InnerText);
+            Assert.Equal("0", node["PeripheryBoardCount"].InnerText);
+            Assert.Equal("5.2", node["VCM"]["Module"].GetAttribute("Version"));
+        }
+
+        [Fact]
+        public void Create_TakesInitialPropertyValuesFromTheSettingsStore()
+        {
+            var settings = new SettingsStore();
+            settings.WriteString(@"Platforms\SCALEXIO\InitialProperties", "MeasurementOnlyModeEnabled", "True");
+            new ServiceProvider().RegisterService<IReadSettings, SettingsStore>(settings);
+            try
+            {
+                Assert.False(platform.MeasurementOnlyModeEnabled);
+                platform.Create(featureManager, null);
+                Assert.True(platform.MeasurementOnlyModeEnabled);
+            }
+            finally
+            {
+                new ServiceProvider().RegisterService<IReadSettings, SettingsStore>(null);
+            }
+        }
+
+        [Fact]
+        public void LicenseCheck_RefusesAndCannotBeTalkedIntoYes()
+        {
+            platform.Create(featureManager, null);
+            new ServiceProvider().RegisterService<IDSFeatureManager, GrantingFeatureManager>(new GrantingFeatureManager());
+            ILicenseCheck licence = platform;
+            Assert.False(licence.IsLicenseValidForOnlineTransition);
+            Assert.False(licence.IsLicenseValidForMeasurement);
+        }
+
+        private sealed class GrantingFeatureManager : IDSFeatureManager
+        {
+            public bool IsFeatureEnabled(string identifier) => true;
+        }
+    }
+}
