@@ -1,14 +1,9 @@
 using NLog;
-using torneTec.Common.Types.Utilities;
 using torneTec.Common.Automation;
-using torneTec.Common.MdmErrorHandling.Information.Exceptions;
 using torneTec.Common.ManagedResources;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects.KLine;
-using torneTec.PlatformObjects.KLine.Exceptions;
-using torneTec.PlatformObjects.KLine.TreeView;
 using torneTec.ExceptionLogger;
-using torneTec.ExceptionLogger.Core;
 
 namespace torneTec.PlatformObjects.DoIP
 {

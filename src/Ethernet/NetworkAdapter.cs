@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using torneTec.PlatformObjects.Common.Resources;
 using torneTec.Common.Automation;
+using torneTec.PlatformObjects.Controls.InterfaceSelectionControl.Interfaces;
 
 namespace torneTec.PlatformObjects.Ethernet
 {
@@ -11,7 +12,7 @@ namespace torneTec.PlatformObjects.Ethernet
     [System.Runtime.InteropServices.ComVisible(true)]
     [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDispatch)]
     [System.Runtime.InteropServices.ComDefaultInterface(typeof(torneTec.PlatformManagement.Automation.IPmNetworkAdapter))]
-    public class NetworkAdapter : torneTec.PlatformManagement.Automation.IPmNetworkAdapter
+    public class NetworkAdapter : torneTec.PlatformManagement.Automation.IPmNetworkAdapter, IInterfaceSelectionItem
     {
         string m_name;
         string m_descr;
@@ -150,6 +151,21 @@ namespace torneTec.PlatformObjects.Ethernet
             // Refreshes the property grid entry so the new selection shows up after the write.
             m_NetworkAdapterSelection.UpdateXGridProperty("AvailableNetworkAdaptersForPropertyGrid");
         }
+
+        #region IInterfaceSelectionItem
+
+        // An adapter is a leaf under its card and is shown by its IP address.
+        System.Collections.Generic.IReadOnlyCollection<IInterfaceSelectionItem> IInterfaceSelectionItem.Children { get { return null; } }
+
+        string IInterfaceSelectionItem.DisplayName { get { return m_IP; } }
+
+        System.Drawing.Bitmap IInterfaceSelectionItem.Icon { get { return null; } }
+
+        IInterfaceSelectionItem IInterfaceSelectionItem.Parent { get { return null; } }
+
+        bool IEquatable<IInterfaceSelectionItem>.Equals(IInterfaceSelectionItem other) { return Equals(other); }
+
+        #endregion
 
         #region IPmNetworkAdapter
 

@@ -33,7 +33,7 @@ namespace torneTec.PlatformObjects.Ethernet
             // Only adapters that match all three key fields become children; null entries are
             // skipped.
             var filterdByCard = networkAdapters.Where(networkAdapter => networkAdapter != null && networkAdapter.Description == this.description
-                            && networkAdapter.PhysicalAddress == this.DisplayPhysicalAddress
+                            && networkAdapter.physicalAddress == this.DisplayPhysicalAddress
                             && networkAdapter.DefaultGateway == this.DisplayDefaultGateway);
             networkAdaptersList.AddRange(filterdByCard);
         }

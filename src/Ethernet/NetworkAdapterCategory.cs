@@ -38,7 +38,7 @@ namespace torneTec.PlatformObjects.Ethernet
             // Distinct on the value tuple yields one card for each unique (description, physical
             // address, default gateway) combination.
             var partitionedByCard = filteredNetworkAdapters.Select(adapter =>
-                    (adapter.Description, adapter.PhysicalAddress, adapter.DefaultGateway)).Distinct();
+                    (adapter.Description, adapter.physicalAddress, adapter.DefaultGateway)).Distinct();
             foreach (var (description, physicalAddress, defaultGateway) in partitionedByCard)
             {
                 var networkAdapterCard = new NetworkAdapterCard(description, physicalAddress, defaultGateway);

@@ -256,17 +256,17 @@ namespace torneTec.PlatformObjects.Ethernet
 
         /// <summary>
         /// Requires InitData to have set checkedNode, otherwise this throws on null. Returns null
-        /// if the node's Tag is not a NetworkAdapter.
+        /// if the node's Tag is not a NetworkAdapter or the node was unchecked last.
         /// </summary>
         internal NetworkAdapter GetSelectedAdapter()
         {
-            return checkedNode.Tag as NetworkAdapter;
+            return checkedNode.Checked ? checkedNode.Tag as NetworkAdapter : null;
         }
 
         private void SelectionDataTreeView_AfterCheck(object sender, DataGridTreeViewNodeEventArgs e)
         {
-            // The last node whose check state changed is kept, including one that was just
-            // unchecked; the check mode lets several nodes be checked independently.
+            // The last node whose check state changed is kept, also one that was just unchecked
+            // (GetSelectedAdapter then gives none); several nodes can be checked independently.
             checkedNode = e.Node;
         }
 

@@ -1,25 +1,17 @@
 using System.Windows.Forms;
 using System.Security.Permissions;
 
-using torneTec.ExpTypes;
 using torneTec.Common.Wizard;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.Common.ManagedResources;
 using torneTec.Common.HelpAccess;
 
-using torneTec.CmnDSBasicDialogsWrapper;
 using torneTec.PlatformManagement.PlatformObjects;
 using torneTec.PlatformObjects.Common.Resources;
 using torneTec.PlatformObjects.Ethernet.Resources;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
-using torneTec.PlatformObjects.Internal;
-using torneTec.CmnDSTypes;
 using dsBase = torneTec.PlatformObjects;
 using VSPlt = torneTec.PlatformManagement.PlatformObjects;
-using VSManagedHelper = torneTec.PlatformObjects.Tools.VSManagedLibsHelper;
-using VSDevice = torneTec.PlatformManagement.PlatformObjects.Devices;
-using VSDeviceDescription = torneTec.PlatformManagement.PlatformObjects.Devices.DeviceDescriptions;
-using VSAPIs = torneTec.PlatformManagement.PlatformObjects.Devices.APIs;
 
 namespace torneTec.PlatformObjects.Ethernet
 {

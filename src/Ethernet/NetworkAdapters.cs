@@ -11,7 +11,6 @@ using torneTec.PlatformManagement.Automation;
 
 using torneTec.PlatformObjects.Ethernet.Resources;
 
-using torneTec.Common.Utils;
 using torneTec.Common.PropertyGrid;
 using torneTec.Common.Types.Automation;
 using torneTec.Common.Automation;

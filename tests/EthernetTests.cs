@@ -1,0 +1,119 @@
+using System;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using torneTec.Common.Types.DataGridTreeView;
+using torneTec.PlatformManagement.Automation;
+using torneTec.PlatformObjects.Ethernet;
+using torneTec.StandIn;
+using Xunit;
+
+namespace torneTec.PlatformObjects.Tests
+{
+    /// <summary>What the tests of the bus selections share: the controls and tree nodes of a dialog.</summary>
+    internal static class Bus
+    {
+        internal static System.Collections.Generic.IEnumerable<T> Find<T>(Control control) where T : Control
+        {
+            foreach (Control child in control.Controls)
+            {
+                if (child is T found)
+                {
+                    yield return found;
+                }
+                foreach (T inner in Find<T>(child))
+                {
+                    yield return inner;
+                }
+            }
+        }
+
+        internal static System.Collections.Generic.IEnumerable<DataGridTreeViewNode> All(DataGridTreeViewNodeCollection nodes)
+        {
+            return nodes.SelectMany(node => new[] { node }.Concat(All(node.Nodes)));
+        }
+    }
+
+    public class EthernetTests : IDisposable
+    {
+        private readonly StandInPlatform platform = new StandInPlatform();
+        private readonly NetworkAdapterSelection selection;
+
+        public EthernetTests()
+        {
+            // Configured on loopback. (An adapter this machine lacks would be shown in italics, from a
+            // font that Mono can't make once a rotary switch has disposed the default font family.)
+            Device.Properties["XCPTLNetwAdapter"] = "127.0.0.1";
+            Device.Properties["LocalPort"] = 5000;
+            selection = new NetworkAdapterSelection(platform);
+            platform.Create(new torneTec.InterfaceDefinitions.PlatformManagement.PlatformFeatureManager(), null);
+        }
+
+        private StandInDevice Device => (StandInDevice)platform.PoInternalInterfaces;
+
+        public void Dispose() { platform.Dispose(); }
+
+        private static string[] OwnAddresses()
+        {
+            return NetworkInterface.GetAllNetworkInterfaces()
+                .Select(n => n.GetIPProperties().UnicastAddresses.Cast<UnicastIPAddressInformation>()
+                    .FirstOrDefault(a => a.Address.AddressFamily == AddressFamily.InterNetwork))
+                .Where(a => a != null).Select(a => a.Address.ToString()).ToArray();
+        }
+
+        [Fact]
+        public void Dialog_ListsTheAdaptersOfThisMachine_AndTheChosenOneIsStoredOnTheDevice()
+        {
+            NetworkAdapters adapters = selection.AvailableNetworkAdaptersForPropertyGrid;
+            using (NetworkAdapterSelectionDialog dialog = new NetworkAdapterSelectionDialog(adapters))
+            {
+                DataGridTreeView tree = Bus.Find<DataGridTreeView>(dialog).Single();
+                string[] shown = Bus.All(tree.Nodes).Where(n => n.Tag != null).Select(n => (string)n.Cells[1].Value).ToArray();
+                Assert.Equal(OwnAddresses().OrderBy(a => a), shown.OrderBy(a => a));
+
+                Device.Properties["XCPTLNetwAdapter"] = "192.0.2.1";
+                DataGridTreeViewNode loopback = Bus.All(tree.Nodes).First(n => "127.0.0.1".Equals(n.Cells[1].Value));
+                loopback.Checked = false;
+                Assert.Null(dialog.GetSelectedAdapter());
+                loopback.Checked = true;
+                dialog.GetSelectedAdapter().Select();
+            }
+
+            Assert.Equal("127.0.0.1", Device.Properties["XCPTLNetwAdapter"]);
+            Assert.Equal("127.0.0.1", adapters.ToString());
+        }
+
+        [Fact]
+        public void WizardPage_StoresTheCheckedAdapterOnTheDevice()
+        {
+            using (NetworkAdapterSelectionWizardPage page = new NetworkAdapterSelectionWizardPage(selection.AvailableNetworkAdapters))
+            {
+                page.PaneEntered();
+                Device.Properties["XCPTLNetwAdapter"] = "192.0.2.1";
+                DataGridTreeView tree = Bus.Find<DataGridTreeView>(page).Single();
+                DataGridTreeViewNode loopback = Bus.All(tree.Nodes).First(n => "127.0.0.1".Equals(n.Cells[1].Value));
+
+                loopback.Checked = false;
+                loopback.Checked = true;
+                Assert.True(page.IsSwitchToNextPageAllowed);
+                Assert.Equal("127.0.0.1", Device.Properties["XCPTLNetwAdapter"]);
+            }
+        }
+
+        [Fact]
+        public void LocalPort_TheDeviceChecksIt_ClampedInteractively_RefusedUnderAutomation()
+        {
+            Device.ValueRanges[0x02000005] = new[] { 1024, 65535 };
+
+            selection.LocalPort = 70000;
+            Assert.Equal(65535, Device.Properties["LocalPort"]);
+
+            selection.LocalPort = 2000;
+            Assert.Equal(2000, Device.Properties["LocalPort"]);
+
+            Assert.Throws<ArgumentException>(() => ((IPmNetworkAdapterSelection)selection).LocalPort = 80);
+            Assert.Equal(2000, selection.LocalPort);
+        }
+    }
+}
