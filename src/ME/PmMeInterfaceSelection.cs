@@ -5,16 +5,8 @@ using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects;
 using torneTec.PlatformObjects.Common.Resources;
 using DEVICELib;
-using XGridTypes;
-using torneTec.Runtime.InteropServices;
 using torneTec.PlatformManagement.Foundation;
 using torneTec.Common.Automation;
-using torneTec.MessageHandling.Core.Encapsulator;
-using torneTec.Common.DeviceWithMapping;
-using torneTec.Common.XGrid;
-using torneTec.Common.Variables;
-using torneTec.Runtime.InteropServices.Framework;
-using torneTec.Modularization.Framework;
 
 namespace torneTec.PlatformObjects.ME
 {
