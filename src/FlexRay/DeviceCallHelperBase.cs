@@ -2,14 +2,8 @@ using System.Collections.Generic;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP;
 using torneTec.PlatformManagement.PlatformObjects;
-using torneTec.PlatformObjects.Internal;
-using torneTec.CmnDSTypes;
 using dsBase = torneTec.PlatformObjects;
 using VSPlt = torneTec.PlatformManagement.PlatformObjects;
-using VSManagedHelper = torneTec.PlatformObjects.Tools.VSManagedLibsHelper;
-using VSDevice = torneTec.PlatformManagement.PlatformObjects.Devices;
-using VSDeviceDescription = torneTec.PlatformManagement.PlatformObjects.Devices.DeviceDescriptions;
-using VSAPIs = torneTec.PlatformManagement.PlatformObjects.Devices.APIs;
 
 namespace torneTec.PlatformObjects.FlexRay
 {

@@ -154,7 +154,8 @@ namespace torneTec.PlatformObjects.FlexRay
 
         public void SetInterfaceSupportsUserIdProperty(bool newValue)
         {
-            m_BasePlatform.SetDevicePropertyValue(DEV_PROP_XCP_FLEX_RAY_INTERFACE_SUPPORTS_USER_ID, newValue);
+            // Stored as an int, the type GetBoolProperty reads.
+            m_BasePlatform.SetDevicePropertyValue(DEV_PROP_XCP_FLEX_RAY_INTERFACE_SUPPORTS_USER_ID, newValue ? 1 : 0);
         }
 
         public bool GetInterfaceSupportsUserIdProperty()

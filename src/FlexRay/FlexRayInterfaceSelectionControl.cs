@@ -151,7 +151,7 @@ namespace torneTec.PlatformObjects.FlexRay
 
             // Create and fill image list
             // Add one item to the image list for each bitmap that shall occur in the tree
-            this.m_ImageList.Images.Add(NAME_VENDOR_TORNETEC, ControlResources.NodeIcon_Vendor_dSAPCE);
+            this.m_ImageList.Images.Add(NAME_VENDOR_TORNETEC, ControlResources.NodeIcon_Vendor_priveDor);
             this.m_ImageList.Images.Add(NAME_VENDOR_EBERSPAECHER, ControlResources.NodeIcon_Vendor_Eberspaecher);
             this.m_ImageList.Images.Add(NAME_VENDOR_ELEKTROBIT, ControlResources.NodeIcon_Vendor_Elektrobit);
             this.m_ImageList.Images.Add(NAME_VENDOR_VECTOR, ControlResources.NodeIcon_Vendor_Vector);

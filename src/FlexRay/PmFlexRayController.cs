@@ -58,7 +58,7 @@ namespace torneTec.PlatformObjects.FlexRay
     /// <returns>Concatenated string of vendor name, model name and controller index.</returns>
     public override string ToString()
     {
-      return this.GetVendorNameProperty() 
+      return this.Interface.Vendor.Name
         + ", " + this.Interface.ToString() 
         + ", Controller " + this.ControllerIndex.ToString();
     }

@@ -4,9 +4,6 @@ using System.Runtime.InteropServices;
 
 using torneTec.Common;
 using torneTec.Common.Automation;
-using torneTec.Common.Interfaces.DeviceAccess;
-using torneTec.Common.XIL;
-using torneTec.Common.Xml;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformManagement.PlatformObjects;
 
@@ -81,10 +78,11 @@ namespace torneTec.PlatformObjects.FlexRay
             m_BasePlatform.CheckDeviceStateDisconnected();
 
             string tempUserIdentifier = UserIdentifier.Trim();
-            // The ID is trimmed first, so whitespace does not count toward the 1 to 123 length. An
-            // all-blank ID fails the check. The controller index must be 1 to 99.
-            FlexRayRangeCheckHelper.DoIntRangeCheck(tempUserIdentifier.Length, 1, 123, m_BasePlatform);
-            FlexRayRangeCheckHelper.DoIntRangeCheck(ControllerIndex, 1, 99, m_BasePlatform);
+            // The ID is trimmed first, so whitespace does not count toward the 1 to 123 length. The
+            // controller index must be 1 to 99. Automation is refused a value out of range;
+            // interactively a longer ID is cut to 123 characters and the index moved into range.
+            tempUserIdentifier = tempUserIdentifier.Substring(0, Math.Min(tempUserIdentifier.Length, FlexRayRangeCheckHelper.DoIntRangeCheck(tempUserIdentifier.Length, 1, 123, m_BasePlatform)));
+            ControllerIndex = FlexRayRangeCheckHelper.DoIntRangeCheck(ControllerIndex, 1, 99, m_BasePlatform);
 
             // Fields are assigned only after both checks pass, so a failing call leaves the
             // previous values untouched.
