@@ -164,7 +164,7 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal(3, selection.AvailableControllers.Count);
             Device.FlexRayControllers = Device.FlexRayControllers.Take(2).ToArray();
             selection.UpdateCollections();
-            Assert.Equal(0, selection.Vendors.ItemInternal("Vendor B").AvailableInterfaces.Count);
+            Assert.Empty(selection.Vendors.ItemInternal("Vendor B").AvailableInterfaces);
         }
 
         [Fact]

@@ -34,6 +34,7 @@ namespace torneTec.PlatformObjects.KLine
 
     private void OnButtonOkClick(object sender, EventArgs e)
     {
+      this.DialogResult = DialogResult.OK;
       this.Close();
     }
 

@@ -1,6 +1,5 @@
 using System;
 using torneTec.PlatformManagement.Foundation;
-using torneTec.PlatformManagement.Extensions;
 
 namespace torneTec.PlatformObjects.KLine
 {

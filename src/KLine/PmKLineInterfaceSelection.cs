@@ -184,7 +184,8 @@ namespace torneTec.PlatformObjects.KLine
         /// <param name="vendor">K-Line vendor</param>
         /// <param name="interfaceName">Name of the new interface</param>
         /// <param name="serialNumber">Serial number of the new interface</param>
-        private void UpdateInterfaces(PmKLineInterfaceVendor vendor, string interfaceName, string serialNumber)
+        /// <param name="channelIndex">Index of the reported channel</param>
+        private void UpdateInterfaces(PmKLineInterfaceVendor vendor, string interfaceName, string serialNumber, int channelIndex)
         {
             PmKLineInterfaces pmIfaces = vendor.AvailableInterfaces;
             PmKLineInterface  pmIface  = null;
@@ -203,11 +204,11 @@ namespace torneTec.PlatformObjects.KLine
 
             pmIface = vendor.AddInterface(interfaceName,serialNumber);
             // New interfaces start with an empty user identifier, no flash identifier support and
-            // exactly one channel with index 1. This holds even if the platform reports several
-            // channels for the same interface.
+            // exactly one channel, the reported one. This holds even if the platform reports
+            // several channels for the same interface.
             pmIface.UserIdentifier = String.Empty;
             pmIface.FlashUserIdentifierSupported = false;
-            pmIface.AddChannel(1);
+            pmIface.AddChannel(channelIndex);
         }
 
         /// <summary>
@@ -614,7 +615,7 @@ namespace torneTec.PlatformObjects.KLine
                 // When interface configuration is changed in XIL API
                 // the available channel will become more than one anytime.
                 // Therefore only one interface will be added to the vendor
-                this.UpdateInterfaces(vendor, channel.InterfaceName, channel.InterfaceSerialNumber);
+                this.UpdateInterfaces(vendor, channel.InterfaceName, channel.InterfaceSerialNumber, channel.ChannelIndex);
 
                 // Remove used interfaces from comparing hash table
                 // What remains at the end of adding available channels 

@@ -3,9 +3,6 @@ using System.Runtime.InteropServices;
 using System.ComponentModel;
 using System.CodeDom.Compiler;
 using Automation = torneTec.PlatformManagement.Automation;
-using TfsCommonTypes = torneTec.ExpTypes;
-using CmmCommonTypes = torneTec.ExpTypes;
-using PfmCommonTypes = torneTec.PlatformManagement.PlatformObjects.ExpTypes;
 
 namespace torneTec.PlatformObjects.KLine
 {
