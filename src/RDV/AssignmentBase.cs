@@ -779,7 +779,7 @@ namespace torneTec.PlatformObjects.RDV
                 // The helper takes the value by ref, so the value stored may differ from the one
                 // entered. Input it rejects, other than the placeholder, is dropped without
                 // notice.
-                if (NetworkClientsHelper.IsValidIpAddressOrHostName(ref value) || RDVResources.IDS_DEFAULT_VALUE == value)
+                if (RDVResources.IDS_DEFAULT_VALUE == value || torneTec.PlatformObjects.Ethernet.IpAddressHelper.IsValidIpAddressOrHostName(value, out value))
                 {
                     SetInternalStringProperty("NetClientInternal", value);
                     // Add network client name to recent network clients list.

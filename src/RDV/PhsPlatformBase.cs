@@ -10,7 +10,6 @@ using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using DialogResult = System.Windows.Forms.DialogResult;
 using EnumLibAccess = torneTec.Common.InterfaceDefinitions.InternalDeviceEnumsAccess;
 using IPlatformInterfaces = torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
-using IClibPlatformInterfaces = torneTec.InterfaceDefinitions.PlatformManagement.ClibAccess;
 using MenuCommand = torneTec.InterfaceDefinitions.PlatformManagement.MenuCommand;
 using ProcessorState = torneTec.PlatformManagement.Automation.ProcessorState;
 using torneTec.PlatformManagement.Automation;
@@ -50,6 +49,11 @@ namespace torneTec.PlatformObjects.RDV
         /// The assigned platform
         /// </summary>
         protected IPlatformObject assignedPlatform = null;
+
+        /// <summary>
+        /// The register information of the board, set by the derived platform.
+        /// </summary>
+        protected PlatformRegisterInfo m_RegisterInfo = null;
 
         /// <summary>
         /// Constructor

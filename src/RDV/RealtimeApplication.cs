@@ -10,8 +10,6 @@ using torneTec.PlatformManagement.Foundation;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 
-using torneTec.PlatformManagement.Foundation.Manager;
-using torneTec.PlatformManagement.Defines;
 using torneTec.PlatformObjects.Common.Resources;
 using torneTec.PlatformObjects.RDV.Resources;
 using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;

@@ -242,7 +242,7 @@ namespace torneTec.PlatformObjects.RDV
       throw new NotSupportedException();
     }
 
-    PlatformType IPlatformObject.ProvidedPlatformType
+    torneTec.InterfaceDefinitions.CDNGPlatformManagement.PfmPlatformType IPlatformObject.ProvidedPlatformType
     {
       get 
       {

@@ -110,6 +110,7 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
         int GetNextMenuItem(string nodeType, ref int menuId);
         int GetFirstSubMenuItem(string nodeType, int menuId, out int subMenuId);
         int GetMenuItemAttribute(string nodeType, int menuId, int attribute, out object value);
+        int CallMenuItemHandler(string nodeType, int menuId, ref object param1, ref object param2, ref object param3, ref object param4);
     }
 
     public interface INavigatorNodes3

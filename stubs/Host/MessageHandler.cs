@@ -49,6 +49,28 @@ namespace torneTec.Common.MessageHandler.MessageWrapper
         public void Submit(object message, bool wait) { Console.Error.WriteLine("[{0}] {1}", m_ComponentName, message); }
 
         public void SubmitAndForget(BaseMessage message) { Submit(message, false); }
+
+        public void Submit(object message) { Submit(message, false); }
+
+        /// <summary>A context that shows the message when asked to.</summary>
+        public IContext CreateLazyContext(BaseMessage message) { return new LazyContext(this, message); }
+
+        private sealed class LazyContext : IContext
+        {
+            private readonly MessageWrapper m_Wrapper;
+            private readonly BaseMessage m_Message;
+
+            public LazyContext(MessageWrapper wrapper, BaseMessage message) { m_Wrapper = wrapper; m_Message = message; }
+
+            public void Show() { m_Wrapper.Submit(m_Message); }
+
+            public void Dispose() { }
+        }
+    }
+
+    public interface IContext : IDisposable
+    {
+        void Show();
     }
 }
 

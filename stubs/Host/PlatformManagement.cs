@@ -14,6 +14,10 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         string PoDisplayName { get; set; }
         object PoInternalInterfaces { get; }
         PfmPlatformType ProvidedPlatformType { get; }
+        bool PoActive { get; set; }
+        bool Create(object featureManager, object configuration);
+        object[] ProvideWizardPages(WizardPurpose purpose, int commandID);
+        ErrorStates VerifyConfiguration();
     }
 
     public interface IPlatformObjectEvents
@@ -163,7 +167,8 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         DeviceMemoryPageCMD, DeviceMemoryPageDescripton, IsDeviceInExperiment, DeviceDriverName, SerialNumber,
         AssignmentMode, ProcessorName, EnableTopologyCheck, DisplayName, DeviceStatusMask, DeviceCalibrationStateMask,
         DeviceConnectionType, NetClientName, PortNumber, AssignedBoardName, AssignedBoardSerialNumber, propState,
-        PlatformPropertyDisplayName = DisplayName,
+        PlatformPropertyDisplayName = DisplayName, CHANNEL = ProcessorName, VariableDescriptionPath = VariableDescription,
+        BoardName,
     }
 
     public enum PlatformInformation
@@ -174,6 +179,7 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         PlatformInformationIsImageBasedPlatform, PlatformInformationNetworkClient, PlatformInformationPlatformName,
         PlatformInformationPlatformType, PlatformInformationSerialNumber, PlatformInformationDeviceType,
         PlatformType = PlatformInformationPlatformType,
+        ProcessorState, RealTimeApplicationPath, VariableDescriptionPath, BoardName,
     }
 
     public enum PlatformCalibrationState

@@ -110,6 +110,12 @@ namespace torneTec.PlatformManagement.PlatformObjects
         public abstract object PoInternalInterfaces { get; }
 
         /// <summary>
+        /// Gets or sets whether the platform is active in the experiment.
+        /// </summary>
+        [Browsable(false)]
+        public bool PoActive { get; set; } = true;
+
+        /// <summary>
         /// Gets the platform type the platform provides.
         /// </summary>
         [Browsable(false)]

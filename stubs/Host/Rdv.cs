@@ -1,0 +1,201 @@
+// Stand-in for the host's RDV side: the platform register, assignment and real-time application interfaces
+// (torneTec.InterfaceDefinitions.PlatformManagement.*), the transaction state of the application
+// (torneTec.Common.Application), the recent-clients setting, the file dialog wrapper and the restricted
+// enumeration editor of the property grid.
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace torneTec.InterfaceDefinitions.PlatformManagement
+{
+    using torneTec.PlatformManagement.Automation;
+
+    /// <summary>What a board platform registers with the host: its identity and connection.</summary>
+    public interface IPlatformRegisterInfo
+    {
+        InterfaceConnectionType ConnectionType { get; set; }
+        string IPAddress { get; set; }
+        int PortAddress { get; set; }
+        IDictionary<string, object> Configuration { get; set; }
+    }
+
+    public interface IPlatformRegister
+    {
+        IPlatformRegisterInfo RegisterInfo { get; }
+    }
+
+    public interface IConnectionEvents
+    {
+        event EventHandler<EventArgs> PlatformUnplugged;
+    }
+
+    public class UpdatePlatformEventArgs : EventArgs { }
+
+    public class PlatformTreeEventArgs : EventArgs { }
+
+    /// <summary>The events of a platform object as the platform manager subscribes them.</summary>
+    public interface IPlaformObjectEvents
+    {
+        event EventHandler<PlatformDirtyEventArgs> OnPlatformDirty;
+        event EventHandler<EventArgs> OnRecreate;
+        event EventHandler<EventArgs> OnUpdate;
+        event EventHandler<UpdatePlatformEventArgs> OnUpdateNode;
+        event EventHandler<PlatformTreeEventArgs> OnCreatePlatformTree;
+        event EventHandler<PlatformTreeEventArgs> OnRemovePlatformTree;
+    }
+
+    /// <summary>Navigator menu commands the platforms handle themselves.</summary>
+    public enum MenuCommand { RESETAPPLICATION = 1, DEVICEINTERNAL_RUNAPP, RUNAPP, LOADANDRUNAPP }
+
+    public static class PlatformManagementSettings
+    {
+        public const string SettingRecentPhsBoardNetClients = @"PlatformManagement\RecentPhsBoardNetClients";
+    }
+
+    public class RefreshInterfaceConnectionEventArgs : EventArgs { }
+
+    public interface IRefreshInterfaceConnectionProvider
+    {
+        event EventHandler<RefreshInterfaceConnectionEventArgs> InterfaceConnectionsRefreshing;
+    }
+}
+
+namespace torneTec.InterfaceDefinitions.PlatformManagement.Internal
+{
+    public interface IPlatformObjectAccessInternal { }
+
+    public interface IRecentNetworkClients
+    {
+        List<string> RecentNetworkClients { get; set; }
+    }
+}
+
+namespace torneTec.InterfaceDefinitions.PlatformManagement.Assignment
+{
+    public interface IAssignmentInfo { }
+
+    public interface IPlatformAssignment
+    {
+        void SetAssignedPlatform(IPlatformObject platform);
+    }
+}
+
+namespace torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces
+{
+    [Flags]
+    public enum LoadOption { None = 0, FlashLoad = 1, StopRun = 2 }
+
+    public interface IRealTimeApplication
+    {
+        DateTime BuildDateTime { get; }
+        string FullPath { get; }
+        string Name { get; }
+    }
+
+    public interface IRealTimeApplications : IEnumerable<IRealTimeApplication>
+    {
+        int Count { get; }
+    }
+
+    public interface INonControllableRTApplicationSupportingPlatform
+    {
+        IRealTimeApplication LoadRTApplication(string applicationFullPath, LoadOption options);
+        IRealTimeApplications RTApplications { get; }
+        bool StopRtp();
+    }
+}
+
+namespace torneTec.Common.InterfaceDefinitions.InternalDeviceEnumsAccess
+{
+    public enum MenuItems { RESETAPPLICATION = 101, RTRESETDEVICE }
+}
+
+namespace torneTec.Common.Application
+{
+    public enum TransactionType { Activation, Reset, Cleaning, FlashMemoryCleaning, CodeGeneration }
+
+    public enum TransactionState { Changing, Changed }
+
+    public class TransactionStateEventArgs : EventArgs
+    {
+        public bool IsLocalTransaction { get; set; }
+        public TransactionState NewValue { get; set; }
+        public TransactionType Transaction { get; set; }
+        public IList<string> AffectedPlatforms { get; set; }
+    }
+
+    /// <summary>The application's transactions: one at a time, requested, started, then finished or cancelled.</summary>
+    public interface ITransactionState
+    {
+        bool RequestTransaction(TransactionType type, IEnumerable<string> platforms);
+        bool StartTransaction(TransactionType type, IEnumerable<string> platforms, object info);
+        void FinishTransaction(TransactionType type, IEnumerable<string> platforms, object info);
+        void CancelTransaction(TransactionType type);
+    }
+
+    public interface ITransactionStateEvents
+    {
+        event EventHandler<TransactionStateEventArgs> TransactionStateChanging;
+        event EventHandler<TransactionStateEventArgs> TransactionStateChanged;
+    }
+
+    /// <summary>
+    /// The host's feature manager with its transaction state: a transaction is refused while another one
+    /// is open (requested or started and not yet finished or cancelled).
+    /// </summary>
+    public class TransactionFeatureManager : torneTec.InterfaceDefinitions.PlatformManagement.PlatformFeatureManager, ITransactionState, ITransactionStateEvents
+    {
+        public event EventHandler<TransactionStateEventArgs> TransactionStateChanging;
+        public event EventHandler<TransactionStateEventArgs> TransactionStateChanged;
+
+        /// <summary>The open transaction, null if there is none.</summary>
+        public TransactionType? OpenTransaction { get; private set; }
+
+        public bool RequestTransaction(TransactionType type, IEnumerable<string> platforms)
+        {
+            if (OpenTransaction != null)
+            {
+                return false;
+            }
+
+            OpenTransaction = type;
+            return true;
+        }
+
+        public bool StartTransaction(TransactionType type, IEnumerable<string> platforms, object info)
+        {
+            return OpenTransaction == type || RequestTransaction(type, platforms);
+        }
+
+        public void FinishTransaction(TransactionType type, IEnumerable<string> platforms, object info) { OpenTransaction = null; }
+
+        public void CancelTransaction(TransactionType type) { OpenTransaction = null; }
+    }
+}
+
+namespace torneTec.Common
+{
+    /// <summary>The host's file dialog; no user here, so it is always cancelled.</summary>
+    public class DSCFileDialogWrapper
+    {
+        public IEnumerable<string> SelectedFiles { get; } = new string[0];
+
+        public void CreateFileDialog(bool open, string filter, bool multiSelect, string title) { }
+
+        public DialogResult ShowDialog() { return DialogResult.Cancel; }
+
+        public void Destroy() { }
+    }
+}
+
+namespace torneTec.Visualization.PropertyGrid
+{
+    /// <summary>Lets an object restrict the values an enumeration property offers in the grid.</summary>
+    public interface IRestrictEnumeration
+    {
+        bool IsValidEnumValue(string propertyName, Type enumType, object enumValue);
+    }
+
+    /// <summary>The grid's drop-down of the values an <see cref="IRestrictEnumeration"/> allows.</summary>
+    public class RestrictedEnumUITypeEditor : System.Drawing.Design.UITypeEditor { }
+}
