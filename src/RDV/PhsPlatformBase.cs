@@ -213,10 +213,9 @@ namespace torneTec.PlatformObjects.RDV
                     }
                 case PlatformInformation.RealTimeApplicationPath:
                     {
-                        // RealTimeApplicationPath returns the active variable description, while
-                        // VariableDescriptionPath is read from the device property. The two cases
-                        // do not read the same source.
-                        retVal = this.ActiveVariableDescriptionInternal;
+                        // RealTimeApplicationPath returns the path of the loaded application, while
+                        // VariableDescriptionPath is read from the device property.
+                        retVal = new RealTimeApplication(this).FullPath;
                         break;
                     }
                 case PlatformInformation.BoardName:
@@ -368,8 +367,8 @@ namespace torneTec.PlatformObjects.RDV
             {
                 if (tHelper.RequestTransaction(new string[] { this.PoName }))
                 {
-                    // Every early exit cancels the transaction that was requested. A request that
-                    // is left open would otherwise stay pending until the helper is disposed.
+                    // Every early exit, and an exception from resolving the path, cancels the
+                    // transaction that was requested, so that no request is left open.
                     if (ConnectionState == ConnectionState.Disconnected)
                     {
                         tHelper.CancelTransaction();
@@ -379,7 +378,15 @@ namespace torneTec.PlatformObjects.RDV
                     string targetApplicationPath = string.Empty;
                     // The SDF path is resolved into the real application file before the existence
                     // check. An empty or missing result leads to a cancel and a null return.
-                    GetApplicationFilePathFromSDF(applicationFullPath, out targetApplicationPath);
+                    try
+                    {
+                        GetApplicationFilePathFromSDF(applicationFullPath, out targetApplicationPath);
+                    }
+                    catch (Exception)
+                    {
+                        tHelper.CancelTransaction();
+                        throw;
+                    }
                     applicationFullPath = targetApplicationPath;
                     if (string.IsNullOrEmpty(applicationFullPath) || !System.IO.File.Exists(applicationFullPath))
                     {
