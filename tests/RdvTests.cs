@@ -1,13 +1,21 @@
 using System;
+using System.ComponentModel;
+using System.Drawing.Design;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
 using torneTec.Common.Application;
+using torneTec.Common.Configuration;
+using torneTec.Common.ServiceProvider;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement.Assignment;
 using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
 using torneTec.PlatformManagement.Automation;
+using torneTec.PlatformObjects.Controls;
 using torneTec.PlatformObjects.RDV;
 using torneTec.StandIn;
 using Xunit;
@@ -55,6 +63,8 @@ namespace torneTec.PlatformObjects.Tests
 
         public void Dispose()
         {
+            new ServiceProvider().RegisterService<IReadSettings, SettingsStore>(null);
+            new ServiceProvider().RegisterService<IWriteSettings, SettingsStore>(null);
             Console.SetError(standardError);
             platform.Dispose();
             File.Delete(application);
@@ -117,6 +127,161 @@ namespace torneTec.PlatformObjects.Tests
 
             Assert.Throws<COMException>(() => platform.LoadRTApplication(application, LoadOption.None));
             Assert.Null(featureManager.OpenTransaction);
+        }
+
+        /// <summary>A fresh board's assignment, and the settings store the recent network clients go to.</summary>
+        private AssignmentBase NewAssignment()
+        {
+            var settings = new SettingsStore();
+            new ServiceProvider().RegisterService<IReadSettings, SettingsStore>(settings);
+            new ServiceProvider().RegisterService<IWriteSettings, SettingsStore>(settings);
+            Device.BoardName = string.Empty;
+            Device.NetClient = string.Empty;
+            Device.Properties["AssignmentMACAddress"] = string.Empty;
+            Device.Properties["AssignmentAliasName"] = string.Empty;
+            return new AssignmentBase(new AssignmentControllerBase(platform));
+        }
+
+        private static object Edit(object instance, string property, object value, Action<Control> user)
+        {
+            var editor = (UITypeEditor)TypeDescriptor.GetProperties(instance)[property].GetEditor(typeof(UITypeEditor));
+            return editor.EditValue(new Context(new[] { instance }), new DropDown(user), value);
+        }
+
+        private static void Press(Control control, string handler, Keys key)
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { new KeyEventArgs(key) });
+        }
+
+        [Fact]
+        public void Assignment_IsWrittenToTheDevice_AndEditableOnlyOffline()
+        {
+            AssignmentBase assignment = NewAssignment();
+            assignment.Mode = AssignmentMode.TARGET_ETHERNET_ADDRESS;
+            assignment.ConnectionType = InterfaceConnectionType.Netclient;
+            assignment.NetClient = "192.168.140.5";
+            assignment.SerialNumber = 4711;
+            assignment.PortAddressInternal = (string)Edit(assignment, "PortAddressInternal", assignment.PortAddressInternal, c =>
+            {
+                c.Controls.OfType<CheckBox>().Single().Checked = false;
+                ((RotarySwitch)c).Value = "0x3F0";
+            });
+            assignment.BoardName = "rack1";
+            assignment.MACAddress = "00:1A:2B:3C:4D:5E";
+            assignment.AliasName = "left";
+
+            Assert.Equal(new object[] { 2, 1, "192.168.140.5", 4711, 0x3F0, "rack1", "00:1A:2B:3C:4D:5E", "left" },
+                new object[] { Device.AssignmentMode, Device.InterfaceConnection, Device.NetClient, Device.SerialNumber, Device.PortAddress, Device.BoardName, Device.Properties["AssignmentMACAddress"], Device.Properties["AssignmentAliasName"] });
+            Assert.Equal(0x3F0, assignment.PortAddress);
+            Assert.True(assignment.IsSwitchToNextPageAllowed);
+
+            Connect();
+            Assert.False(assignment.ControlAssignmentCategory);
+            Assert.Throws<COMException>(() => assignment.BoardName = "rack2");
+            Assert.Equal("rack1", assignment.BoardName);
+        }
+
+        [Fact]
+        public void NetClient_RecentClientsDropDown_OffersSelectsAndForgetsClients()
+        {
+            AssignmentBase assignment = NewAssignment();
+            assignment.NetClient = "192.168.140.5";
+            assignment.NetClient = "rtpc";
+            assignment.NetClient = "bad name!";
+            Assert.Equal("rtpc", assignment.NetClient);
+            Assert.Equal(new[] { "rtpc", "192.168.140.5" }, assignment.RecentNetworkClients);
+
+            object chosen = Edit(assignment, "NetClientInternal", assignment.NetClientInternal, c =>
+            {
+                var list = (ListBox)c;
+                Assert.Equal(new[] { "rtpc", "192.168.140.5" }, list.Items.Cast<string>());
+                list.SelectedIndex = 1;
+                Press(list, "OnKeyDown", Keys.Return);
+            });
+            Assert.Equal("192.168.140.5", chosen);
+
+            Edit(assignment, "NetClientInternal", "192.168.140.5", c => Press(c, "OnKeyUp", Keys.Delete));
+            Assert.Equal(new[] { "rtpc" }, assignment.RecentNetworkClients);
+        }
+
+        [Fact]
+        public void Assignment_ChecksMacIpAndPortAddresses()
+        {
+            AssignmentBase assignment = NewAssignment();
+            var controller = new AssignmentControllerBase(platform);
+            Assert.True(controller.IsValidMacAddress("00:1a:2B:3C:4D:FF", false));
+            Assert.True(controller.IsValidMacAddress(null, true));
+            Assert.False(controller.IsValidMacAddress(string.Empty, false));
+            Assert.False(controller.IsValidMacAddress("00-1A-2B-3C-4D-5E", true));
+            Assert.False(controller.IsValidMacAddress("00:1A:2B:3C:4D:1FF", true));
+            Assert.True(controller.IsValidIpAddress("192.168.0.1", false));
+            Assert.False(controller.IsValidIpAddress("192.168.0.256", false));
+            Assert.False(controller.IsValidIpAddress("rtpc", false));
+
+            Assert.Throws<ArgumentException>(() => assignment.MACAddress = "00:1A:2B:3C:4D");
+            Assert.Equal(string.Empty, assignment.MACAddress);
+            Assert.Throws<ArgumentException>(() => assignment.Mode = (AssignmentMode)7);
+
+            assignment.PortAddress = 0x300;
+            Assert.Equal("0x300", assignment.PortAddressInternal);
+            assignment.PortAddressInternal = "0x3F1";
+            Assert.Equal(0x300, Device.PortAddress);
+            assignment.PortAddressInternal = string.Empty;
+            Assert.Equal(0, Device.PortAddress);
+            Assert.Throws<COMException>(() => assignment.PortAddress);
+        }
+
+        [Fact]
+        public void WizardPage_RefusesAnIncompleteAssignment()
+        {
+            AssignmentBase assignment = NewAssignment();
+            assignment.Mode = AssignmentMode.SERIAL_NUMBER_OR_BOARD_NAME;
+            Assert.False(assignment.IsSwitchToNextPageAllowed);
+            Assert.Contains("IDS_INVALID_ASSIGNMENT_PARAMS_ANYEQUAL", messages.ToString());
+            Assert.Equal(0x300, Device.PortAddress);
+            Assert.True(assignment.IsSwitchToNextPageAllowed);
+
+            assignment.Mode = AssignmentMode.ASSIGNMENT_EQUAL;
+            Assert.False(assignment.IsSwitchToNextPageAllowed);
+            Assert.Contains("IDS_INVALID_ASSIGNMENT_PARAMS_SERIAL_NUMBER", messages.ToString());
+
+            assignment.SerialNumber = 4711;
+            assignment.ConnectionType = InterfaceConnectionType.Netclient;
+            Assert.False(assignment.IsSwitchToNextPageAllowed);
+            Assert.Contains("IDS_INVALID_ASSIGNMENT_PARAMS_NET_CLIENT", messages.ToString());
+        }
+
+        private sealed class Context : ITypeDescriptorContext
+        {
+            public Context(object instance) { Instance = instance; }
+
+            public IContainer Container => null;
+
+            public object Instance { get; }
+
+            public PropertyDescriptor PropertyDescriptor => null;
+
+            public bool OnComponentChanging() => true;
+
+            public void OnComponentChanged() { }
+
+            public object GetService(Type serviceType) => null;
+        }
+
+        /// <summary>The grid's drop-down: the user works the control it shows.</summary>
+        private sealed class DropDown : IWindowsFormsEditorService, IServiceProvider
+        {
+            private readonly Action<Control> m_User;
+
+            public DropDown(Action<Control> user) { m_User = user; }
+
+            public object GetService(Type serviceType) => serviceType == typeof(IWindowsFormsEditorService) ? this : null;
+
+            public void DropDownControl(Control control) => m_User(control);
+
+            public void CloseDropDown() { }
+
+            public DialogResult ShowDialog(Form dialog) => DialogResult.Cancel;
         }
 
         private sealed class GlobalState : IGlobalStateProvider

@@ -332,7 +332,7 @@ namespace torneTec.PlatformObjects.Controls
             }
             else
             {
-                m_TextFont = new Font(Font.FontFamily, theSmallerOne * 0.1f, FontStyle.Bold);
+                m_TextFont = new Font(Font.FontFamily.Name, theSmallerOne * 0.1f, FontStyle.Bold);
             }
 
             Graphics g = Graphics.FromHwnd(Handle);
