@@ -9,12 +9,14 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using torneTec.Common.Application;
 using torneTec.Common.Configuration;
+using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.Common.ServiceProvider;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement.Assignment;
 using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
 using torneTec.PlatformManagement.Automation;
+using torneTec.PlatformObjects.Common.Resources;
 using torneTec.PlatformObjects.Controls;
 using torneTec.PlatformObjects.RDV;
 using torneTec.StandIn;
@@ -249,6 +251,62 @@ namespace torneTec.PlatformObjects.Tests
             assignment.ConnectionType = InterfaceConnectionType.Netclient;
             Assert.False(assignment.IsSwitchToNextPageAllowed);
             Assert.Contains("IDS_INVALID_ASSIGNMENT_PARAMS_NET_CLIENT", messages.ToString());
+        }
+
+        [Fact]
+        public void BoardDetails_Inventory_AndVersionTree_AreReadFromTheDevice()
+        {
+            Device.Properties["BoardVersion"] = "DS6001 2.0";
+            Device.Properties["Clock"] = "1.2 GHz";
+            Device.Properties["BusClock"] = "133MHz";
+            Device.Properties["PortAddress"] = "0x300";
+            Device.Properties["ProcessorTemperature"] = "45.5°C";
+            Device.Properties["BoardTemperature"] = "38°C";
+            Device.Properties["BatteryVoltage"] = "3.3 V";
+            Device.Properties["ProcessorStatus"] = "flash running";
+            Device.Properties["SlaveProcessorStatus"] = "reset";
+            Device.Properties["SerialNumber"] = 4711;
+            Device.Properties["ModuleVersion"] = " 5.2 ";
+            Device.Properties["VersionStream"] = new[] { "5.2", "<Inventory><Module Name=\"Firmware\" Version=\"5.2\" Status=\"1\"><Module Name=\"FPGA\" Version=\"\" Status=\"0\" TypName=\"XC7\" /></Module></Inventory>" };
+            Connect();
+
+            var details = new BoardDetails(platform);
+            Assert.Equal(new object[] { "DS6001 2.0", 1200.0, 133.0, 0x300, 45.5, 38.0, 3.3, 4711, ProcessorState.FlashRealtimeApplication, ProcessorState.ResetRealtimeApplication },
+                new object[] { details.BoardVersion, details.ProcessorFrequency, details.BusFrequency, details.PortAddress, details.ProcessorTemperature, details.BoardTemperature, details.BatteryVoltage, details.SerialNumber, details.ProcessorState, details.SlaveProcessorState });
+
+            var inventory = new InventoryInformation((IDeviceVersionStream)Device);
+            Assert.Equal("5.2", inventory.ModuleVersion);
+            Assert.StartsWith("<Inventory>", inventory.XMLInventoryInformation);
+            VersionInfo firmware = Child(inventory.VersionInfo, "Firmware");
+            Assert.Equal(new[] { "5.2", "initialized", null }, new[] { firmware.Version, firmware.Status, firmware.Typ });
+            VersionInfo fpga = Child(firmware, "FPGA");
+            Assert.Equal(new[] { "[Default]", "uninitialized", "XC7" }, new[] { fpga.Version, fpga.Status, fpga.Typ });
+        }
+
+        [Fact]
+        public void BoardDetails_RefuseWhileDisconnected_AndMissingOrMalformedValues()
+        {
+            Device.Properties["Clock"] = "fast";
+            Device.Properties["SerialNumber"] = "0";
+            var details = new BoardDetails(platform);
+            Assert.Throws<COMException>(() => details.ProcessorFrequency);
+
+            Connect();
+            Assert.Equal(CommonResources.IDS_EXCEPT_PROP_INVALID_INTERNAL_VALUE, Assert.Throws<COMException>(() => details.ProcessorFrequency).Message);
+            Assert.Equal("[Default]", details.SerialNumberInternal);
+            Assert.Equal(CommonResources.IDS_EXCEPTION_PROPERTY_NOT_AVAILABLE, Assert.Throws<COMException>(() => details.SerialNumber).Message);
+            Assert.Equal(CommonResources.IDS_EXCEPTION_PROPERTY_NOT_AVAILABLE, Assert.Throws<COMException>(() => details.BoardTemperature).Message);
+            Assert.Equal(ProcessorState.Unknown, details.ProcessorState);
+        }
+
+        private static VersionInfo Child(VersionInfo parent, string name)
+        {
+            return (VersionInfo)parent.GetProperties().Cast<PropertyDescriptor>().Single(p => p.DisplayName == name).GetValue(parent);
+        }
+
+        private sealed class BoardDetails : BoardDetailsBase
+        {
+            public BoardDetails(DeviceExtensionBase device) : base(device) { }
         }
 
         private sealed class Context : ITypeDescriptorContext
