@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.IO;
@@ -14,6 +15,7 @@ using torneTec.Common.ServiceProvider;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement.Assignment;
+using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
 using torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects.Common.Resources;
@@ -298,6 +300,37 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal(CommonResources.IDS_EXCEPTION_PROPERTY_NOT_AVAILABLE, Assert.Throws<COMException>(() => details.BoardTemperature).Message);
             Assert.Equal(ProcessorState.Unknown, details.ProcessorState);
         }
+
+        [Fact]
+        public void RegisterInfos_AreFoundByProcessorNameOrPort()
+        {
+            Assert.False(new BoardRegisterInfo().Create(featureManager, null));
+            featureManager.PlatformObjectAccess = new ObjectAccess();
+            var master = new BoardRegisterInfo();
+            Assert.True(master.Create(featureManager, null));
+            var slave = new BoardRegisterInfo { ProcessorName = "Slave", PortAddress = 0x310, IPAddress = "10.0.0.2" };
+            Assert.True(slave.Create(featureManager, null));
+            Assert.Equal(new object[] { "MASTER", "Slave", "SCALEXIO", "10.0.0.2" }, new object[] { master.Configuration["ProcessorName"], slave.Configuration["ProcessorName"], slave.PlatformType, slave.NetClient });
+
+            var infos = new RegisterInfoCollection();
+            infos.Add(master);
+            infos.Add(slave);
+            Assert.True(infos.Contains("slave"));
+            Assert.True(infos.Contains(0x300));
+            Assert.False(infos.Contains("Other"));
+            Assert.False(infos.Contains(0x320));
+            Assert.Same(slave, infos.Item("1"));
+            Assert.Throws<ArgumentException>(() => infos.Item(2));
+            Assert.Throws<ArgumentException>(() => infos.Item(new object()));
+            Assert.Equal(new IPlatformRegisterInfo[] { master, slave }, (IEnumerable<IPlatformRegisterInfo>)infos);
+        }
+
+        private sealed class BoardRegisterInfo : RegisterInfoBase
+        {
+            public override PlatformType Type => torneTec.PlatformManagement.Automation.PlatformType.SCALEXIO;
+        }
+
+        private sealed class ObjectAccess : IPlatformObjectAccessInternal { }
 
         private static VersionInfo Child(VersionInfo parent, string name)
         {

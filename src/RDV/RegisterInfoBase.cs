@@ -152,10 +152,9 @@ namespace torneTec.PlatformObjects.RDV
 
     public virtual bool Create(object featureManager, object configuration)
     {
-      // Create must run before ProcessorName is set, because the setter writes into Configuration.
       m_Configuration = new Dictionary<string,object>();
       // Seeds the entry with the current processor name, "MASTER" unless changed earlier.
-      this.Configuration.Add("ProcessorName", ((object)m_ProcessorName)); 
+      this.Configuration["ProcessorName"] = ((object)m_ProcessorName); 
       // A featureManager that is not an IFeatureManager makes fm null and the next call throws
       // NullReferenceException instead of returning false.
       IFeatureManager fm = featureManager as IFeatureManager;
