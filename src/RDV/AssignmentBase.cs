@@ -776,9 +776,9 @@ namespace torneTec.PlatformObjects.RDV
             }
             set
             {
-                // The helper takes the value by ref, so the value stored may differ from the one
-                // entered. Input it rejects, other than the placeholder, is dropped without
-                // notice.
+                // The helper hands the value back well formatted, so the value stored may differ
+                // from the one entered. Input it rejects, other than the placeholder, is dropped
+                // without notice.
                 if (RDVResources.IDS_DEFAULT_VALUE == value || torneTec.PlatformObjects.Ethernet.IpAddressHelper.IsValidIpAddressOrHostName(value, out value))
                 {
                     SetInternalStringProperty("NetClientInternal", value);

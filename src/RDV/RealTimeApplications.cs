@@ -14,11 +14,6 @@ namespace torneTec.PlatformObjects.RDV
         /// </summary>
         public List<IRealTimeApplication> RTApplications { get; } = new List<IRealTimeApplication>();
 
-        public int Count
-        {
-            get { return RTApplications.Count; }
-        }
-
         public IEnumerator<IRealTimeApplication> GetEnumerator()
         {
             return RTApplications.GetEnumerator();

@@ -8,16 +8,8 @@ using System.Windows.Forms;
 
 namespace torneTec.InterfaceDefinitions.PlatformManagement
 {
-    using torneTec.PlatformManagement.Automation;
-
     /// <summary>What a board platform registers with the host: its identity and connection.</summary>
-    public interface IPlatformRegisterInfo
-    {
-        InterfaceConnectionType ConnectionType { get; set; }
-        string IPAddress { get; set; }
-        int PortAddress { get; set; }
-        IDictionary<string, object> Configuration { get; set; }
-    }
+    public interface IPlatformRegisterInfo { }
 
     public interface IPlatformRegister
     {
@@ -74,10 +66,7 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement.Assignment
 {
     public interface IAssignmentInfo { }
 
-    public interface IPlatformAssignment
-    {
-        void SetAssignedPlatform(IPlatformObject platform);
-    }
+    public interface IPlatformAssignment { }
 }
 
 namespace torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces
@@ -92,17 +81,9 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement.PlatformInterfaces
         string Name { get; }
     }
 
-    public interface IRealTimeApplications : IEnumerable<IRealTimeApplication>
-    {
-        int Count { get; }
-    }
+    public interface IRealTimeApplications : IEnumerable<IRealTimeApplication> { }
 
-    public interface INonControllableRTApplicationSupportingPlatform
-    {
-        IRealTimeApplication LoadRTApplication(string applicationFullPath, LoadOption options);
-        IRealTimeApplications RTApplications { get; }
-        bool StopRtp();
-    }
+    public interface INonControllableRTApplicationSupportingPlatform { }
 }
 
 namespace torneTec.Common.InterfaceDefinitions.InternalDeviceEnumsAccess

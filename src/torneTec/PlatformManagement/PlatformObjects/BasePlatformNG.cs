@@ -34,14 +34,6 @@ namespace torneTec.PlatformManagement.PlatformObjects
         }
 
         /// <summary>
-        /// Raises <see cref="PlatformUnplugged"/>.
-        /// </summary>
-        protected void OnPlatformUnplugged()
-        {
-            PlatformUnplugged?.Invoke(this, EventArgs.Empty);
-        }
-
-        /// <summary>
         /// Gives the message the module name (the platform's name) it is shown with.
         /// </summary>
         public static BaseMessage NewMessageWithModuleName(BaseMessage message, string moduleName)
