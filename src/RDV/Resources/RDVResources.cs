@@ -1071,6 +1071,12 @@ namespace torneTec.PlatformObjects.RDV.Resources {
             }
         }
         
+        public static string IDS_DESCRIPTION_VCM_STATUS {
+            get {
+                return ResourceManager.GetString("IDS_DESCRIPTION_VCM_STATUS", resourceCulture);
+            }
+        }
+        
         public static string IDS_DESCRIPTION_VCM_VERSION_STATUS {
             get {
                 return ResourceManager.GetString("IDS_DESCRIPTION_VCM_VERSION_STATUS", resourceCulture);
