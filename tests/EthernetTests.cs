@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
@@ -11,9 +12,49 @@ using Xunit;
 
 namespace torneTec.PlatformObjects.Tests
 {
-    /// <summary>What the tests of the bus selections share: the controls and tree nodes of a dialog.</summary>
+    /// <summary>What the tests of the bus selections share: the grid's editor context, the dialogs and their controls.</summary>
     internal static class Bus
     {
+        /// <summary>The property grid's context of an editor: the selected objects.</summary>
+        internal class GridContext : ITypeDescriptorContext
+        {
+            public GridContext(params object[] instances) { Instance = instances; }
+            public object Instance { get; }
+            public IContainer Container => null;
+            public PropertyDescriptor PropertyDescriptor => null;
+            public bool OnComponentChanging() => true;
+            public void OnComponentChanged() { }
+            public object GetService(Type serviceType) => null;
+        }
+
+        /// <summary>Once the editor shows its dialog of the type, runs the action on it and clicks OK (a failing
+        /// action closes it); the returned check throws what the action threw.</summary>
+        internal static Action WhenShown<T>(Action<T> action) where T : Form
+        {
+            Exception failure = null;
+            EventHandler idle = null;
+            idle = (s, e) =>
+            {
+                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
+                if (dialog != null)
+                {
+                    Application.Idle -= idle;
+                    try
+                    {
+                        action(dialog);
+                        Find<Button>(dialog).Single(b => b.Name == "m_OKButton").PerformClick();
+                    }
+                    catch (Exception exception)
+                    {
+                        failure = exception;
+                        dialog.Close();
+                    }
+                }
+            };
+            Application.Idle += idle;
+            return () => { if (failure != null) throw failure; };
+        }
+
         internal static System.Collections.Generic.IEnumerable<T> Find<T>(Control control) where T : Control
         {
             foreach (Control child in control.Controls)
@@ -63,23 +104,27 @@ namespace torneTec.PlatformObjects.Tests
         }
 
         [Fact]
-        public void Dialog_ListsTheAdaptersOfThisMachine_AndTheChosenOneIsStoredOnTheDevice()
+        public void Editor_ListsTheAdaptersOfThisMachine_AndTheChosenOneIsStoredOnTheDevice()
         {
-            NetworkAdapters adapters = selection.AvailableNetworkAdaptersForPropertyGrid;
-            using (NetworkAdapterSelectionDialog dialog = new NetworkAdapterSelectionDialog(adapters))
+            string[] shown = null;
+            NetworkAdapter afterUncheck = new NetworkAdapter(selection);
+            Action check = Bus.WhenShown<NetworkAdapterSelectionDialog>(dialog =>
             {
                 DataGridTreeView tree = Bus.Find<DataGridTreeView>(dialog).Single();
-                string[] shown = Bus.All(tree.Nodes).Where(n => n.Tag != null).Select(n => (string)n.Cells[1].Value).ToArray();
-                Assert.Equal(OwnAddresses().OrderBy(a => a), shown.OrderBy(a => a));
-
+                shown = Bus.All(tree.Nodes).Where(n => n.Tag != null).Select(n => (string)n.Cells[1].Value).ToArray();
                 Device.Properties["XCPTLNetwAdapter"] = "192.0.2.1";
                 DataGridTreeViewNode loopback = Bus.All(tree.Nodes).First(n => "127.0.0.1".Equals(n.Cells[1].Value));
                 loopback.Checked = false;
-                Assert.Null(dialog.GetSelectedAdapter());
+                afterUncheck = dialog.GetSelectedAdapter();
                 loopback.Checked = true;
-                dialog.GetSelectedAdapter().Select();
-            }
+            });
 
+            NetworkAdapters adapters = selection.AvailableNetworkAdaptersForPropertyGrid;
+            Assert.Same(adapters, new NetworkAdapterSelectionUITypeEditor().EditValue(new Bus.GridContext(platform), null, adapters));
+            check();
+
+            Assert.Equal(OwnAddresses().OrderBy(a => a), shown.OrderBy(a => a));
+            Assert.Null(afterUncheck);
             Assert.Equal("127.0.0.1", Device.Properties["XCPTLNetwAdapter"]);
             Assert.Equal("127.0.0.1", adapters.ToString());
         }

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using torneTec.Common.Types.DataGridTreeView;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects.FlexRay;
+using torneTec.PlatformObjects.UITypeEditors;
 using torneTec.StandIn;
 using Xunit;
 
@@ -62,30 +62,26 @@ namespace torneTec.PlatformObjects.Tests
 
         private object[] Stored(params string[] names) => names.Select(name => Device.Properties[Prefix + name]).ToArray();
 
-        private static void Click(Control control, string name)
-        {
-            Button button = Bus.Find<Button>(control).Single(b => b.Name == name);
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, new object[] { EventArgs.Empty });
-        }
-
         [Fact]
-        public void Dialog_ShowsVendorsInterfacesAndControllersOfTheDevice_AndWritesTheCheckedController()
+        public void Editor_ShowsVendorsInterfacesAndControllersOfTheDevice_AndWritesTheCheckedController()
         {
-            using (FlexRayInterfaceSelectionDialog dialog = new FlexRayInterfaceSelectionDialog(selection))
+            object[] shown = null;
+            object checkedBefore = null;
+            Action check = Bus.WhenShown<FlexRayInterfaceSelectionDialog>(dialog =>
             {
                 DataGridTreeView tree = Bus.Find<DataGridTreeView>(dialog).Single();
-                Assert.Equal(new[] { "Vendor A", "Vendor B" }, tree.Nodes.Select(n => n.Tag.ToString()));
-                Assert.Equal(new[] { "FR-Card", "FR-Box" }, Bus.All(tree.Nodes).Select(n => n.Tag).OfType<PmFlexRayInterface>().Select(i => i.Name));
-                PmFlexRayController[] controllers = Bus.All(tree.Nodes).Select(n => n.Tag).OfType<PmFlexRayController>().ToArray();
-                Assert.Equal(new[] { 1, 2, 1, 2 }, controllers.Select(c => c.ControllerIndex));
-                // The stored selection is checked.
-                Assert.Same(controllers[3], tree.CheckedNode.Tag);
+                shown = Bus.All(tree.Nodes).Select(n => n.Tag).ToArray();
+                checkedBefore = tree.CheckedNode.Tag;
+                Bus.All(tree.Nodes).First(n => n.Tag is PmFlexRayController).Checked = true;
+            });
 
-                Bus.All(tree.Nodes).Single(n => n.Tag == controllers[0]).Checked = true;
-                Click(dialog, "m_OKButton");
-                Assert.Equal(DialogResult.OK, dialog.DialogResult);
-            }
+            Assert.Same(selection, new FlexRayInterfaceSelectionTypeEditor().EditValue(new Bus.GridContext(platform), null, selection));
+            check();
 
+            Assert.Equal(new[] { "Vendor A", "FR-Card", "Vendor A, FR-Card, Controller 1", "Vendor A, FR-Card, Controller 2", "Vendor B", "FR-Box", "Vendor B, FR-Box, Controller 1", "Vendor B, FR-Box, Controller 2" },
+                shown.Where(tag => !(tag is PmFlexRayOfflineConfiguration)).Select(tag => tag.ToString()));
+            // The stored selection was checked.
+            Assert.Equal("Vendor B, FR-Box, Controller 2", checkedBefore.ToString());
             Assert.Equal(new object[] { "Vendor A", "FR-Card", "100", 1, 0, 0 },
                 Stored("VendorName", "InterfaceName", "InterfaceSerialNumber", "ChannelIndex", "AutomaticAssignment", "OfflineConfiguration"));
             Assert.Equal("Vendor A, FR-Card, Controller 1", selection.ToString());

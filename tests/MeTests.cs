@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformObjects.Controls;
 using torneTec.PlatformObjects.ME;
+using torneTec.PlatformObjects.UITypeEditors;
 using torneTec.StandIn;
 using Xunit;
 
@@ -40,20 +41,24 @@ namespace torneTec.PlatformObjects.Tests
         }
 
         [Fact]
-        public void Dialog_ShowsTheDeviceHardware_AndTheChosenOneIsWrittenToTheDevice()
+        public void Editor_ShowsTheDeviceHardware_AndTheChosenOneIsWrittenToTheDevice()
         {
-            using (DSMEInterfaceSelectionDialog dialog = new DSMEInterfaceSelectionDialog(selection))
+            string[] shown = null;
+            object[] first = null;
+            Action check = Bus.WhenShown<DSMEInterfaceSelectionDialog>(dialog =>
             {
                 CheckSelectionDataGridView grid = Bus.Find<CheckSelectionDataGridView>(dialog).Single();
-                Assert.Equal(new[] { "MABX-1", "MABX-2" }, Names(grid));
-                // Nothing was selected: the first interface is, and the device got it.
-                Assert.Equal(0, grid.SelectedRow);
-                Assert.Equal("MABX-1", Device.Properties["InterfaceName"]);
-
+                shown = Names(grid);
+                first = new object[] { grid.SelectedRow, Device.Properties["InterfaceName"] };
                 grid.SelectedRow = 1;
-                Assert.True(selection.WriteSelectedInterface(dialog.GetSelectedInterface()));
-            }
+            });
 
+            Assert.Same(selection, new DSMEInterfaceSelectionTypeEditor().EditValue(new Bus.GridContext(platform), null, selection));
+            check();
+
+            Assert.Equal(new[] { "MABX-1", "MABX-2" }, shown);
+            // Nothing was selected: the first interface was, and the device got it.
+            Assert.Equal(new object[] { 0, "MABX-1" }, first);
             Assert.Equal(new object[] { "MABX-2", "4712", "desk" },
                 new[] { "InterfaceName", "InterfaceSerialNumber", "InterfaceComment" }.Select(name => Device.Properties[name]));
             Assert.Equal("MABX-2", selection.ToString());
