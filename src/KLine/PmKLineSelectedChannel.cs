@@ -44,9 +44,9 @@ namespace torneTec.PlatformObjects.KLine
 		public void Update(KLineSelectedChannelIdentity selection)
 		{
 			this.channel = null;
+			KLineChannelIdentity identity = selection.Channel;
 			foreach (PmKLineChannel available in this.interfaceSelection.AvailableChannels)
 			{
-				KLineChannelIdentity identity = selection.Channel;
 				if (available.ControllerIndex == identity.ChannelIndex && available.Interface.Name == identity.InterfaceName
 					&& available.Interface.SerialNumber == identity.InterfaceSerialNumber && available.Interface.Vendor.Name == identity.VendorName)
 				{
