@@ -19,7 +19,6 @@ using torneTec.Common.DataTypes;
 namespace torneTec.PlatformObjects
 {
     using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
-    using torneTec.Common.Instrumentation;
     using torneTec.Common.Automation;
     using torneTec.PlatformManagement.Foundation;
 

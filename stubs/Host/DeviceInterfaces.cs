@@ -33,6 +33,7 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
     {
         int GetProperty(string name, out object value);
         int SetProperty(string name, object value);
+        int GetPropertyVisualisation(string name, int usage, out object value);
     }
 
     public interface IDeviceProperties2 : IDeviceProperties

@@ -223,6 +223,13 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement.Internal
         string GetParentDisplayNameFromID(string id);
     }
 
+    /// <summary>A platform that can be enabled and disabled.</summary>
+    public interface IEnablePlatformProperty
+    {
+        bool EnablePlatform { get; set; }
+        bool EnablePlatformEditable { get; }
+    }
+
     public interface IAddPlatformProviderInternal
     {
         bool IsAssignablePlatform(IPlatformObject platform);

@@ -1155,6 +1155,15 @@ namespace torneTec.PlatformObjects.Common.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to It is not allowed to change 'PreferSettingsFromVariableDescription' while reading the settings from the variable description is deactivated..
+        /// </summary>
+        public static string IDS_ERROR_NOT_ALLOWED_WHILE_READ_SETTINGS_FROM_VAR_DESC_IS_DEACTIVED {
+            get {
+                return ResourceManager.GetString("IDS_ERROR_NOT_ALLOWED_WHILE_READ_SETTINGS_FROM_VAR_DESC_IS_DEACTIVED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to An internal error has occurred while writing the value of property %1 of object %2 to the AUTOSAR device..
         /// </summary>
         public static string IDS_EXCEPT_PROP_WRITE_ERROR {

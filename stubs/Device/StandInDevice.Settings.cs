@@ -1,0 +1,26 @@
+// Stand-in device, settings part: the lists of values its properties allow, as its caller hands them.
+using System.Collections.Generic;
+using torneTec.Common.DataTypes;
+
+namespace torneTec.StandIn
+{
+    public partial class StandInDevice
+    {
+        /// <summary>The codes each property allows, by property name.</summary>
+        public Dictionary<string, int[]> SelectableLists { get; } = new Dictionary<string, int[]>();
+
+        public int GetPropertyVisualisation(string name, int usage, out object value)
+        {
+            value = SelectableLists.TryGetValue(name, out int[] codes) ? new Longs(codes) : null;
+            return value == null ? NotFound(name) : 0;
+        }
+
+        private class Longs : ILongs
+        {
+            private readonly int[] m_Codes;
+            public Longs(int[] codes) { m_Codes = codes; }
+            public int Count { get { return m_Codes.Length; } }
+            public int Item(int index) { return m_Codes[index]; }
+        }
+    }
+}
