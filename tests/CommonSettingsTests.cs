@@ -3,10 +3,13 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using torneTec.Common.InterfaceDefinitions.InternalDeviceEnumsLib;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects.Common;
+using torneTec.PlatformObjects.UITypeEditors;
 using torneTec.StandIn;
 using torneTec.Visualization.PropertyGrid;
 using Xunit;
@@ -76,6 +79,41 @@ namespace torneTec.PlatformObjects.Tests
             Assert.True(settings.PreferSettingsFromVariableDescription);
             Assert.Equal(1, Device.Properties["ReadSettingsFromVariableDescription"]);
             Assert.True(((BusPlatformGeneralSettings)settings).DisplayStatusInformation);
+        }
+    
+
+        [Fact]
+        public void ProtocolLogging_SetsLevels_FolderThroughItsEditor_AndSizeCheckedByTheDevice()
+        {
+            const int MB = 1024 * 1024;
+            Device.Properties["ProtocolLayerLoggingLevelCommunications"] = LogLevel.LogLevelOff;
+            Device.Properties["ProtocolLayerLoggingLevelConfig"] = LogLevel.LogLevelOff;
+            Device.Properties["LogFileDir"] = "";
+            Device.Properties["MaxFileSize"] = MB;
+            Device.Checks[0x0100000a] = size => (int)size > 10 * MB ? (object)(10 * MB) : null;
+            var logging = new CalibrationPlatformProtocolLogging(platform);
+            IPmCalibrationPlatformProtocolLogging automation = logging;
+
+            automation.Communication = ProtocolCommunicationLogging.pi_Communicationlog_ErrorsOnly;
+            automation.Configuration = ProtocolConfigurationLogging.pi_Configurationlog_On;
+            Assert.Equal(LogLevel.LogLevelError, Device.Properties["ProtocolLayerLoggingLevelCommunications"]);
+            Assert.Equal(ProtocolConfigurationLogging.pi_Configurationlog_On, automation.Configuration);
+
+            string folder = Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar);
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault();
+                if (dialog != null) { timer.Stop(); dialog.AcceptButton.PerformClick(); }
+            };
+            timer.Start();
+            logging.LogFilesDirectoryName = (string)new LogFilesDirectoryDialogUIEditor().EditValue(null, null, folder);
+            Assert.Equal(folder, automation.LogFilesDirectoryName);
+
+            automation.MaximumFileSize = 4 * MB;
+            Assert.Throws<ArgumentException>(() => automation.MaximumFileSize = 20 * MB);
+            logging.MaxFileSizeForGrid = 20;
+            Assert.Equal(10, logging.MaxFileSizeForGrid);
         }
     }
 }

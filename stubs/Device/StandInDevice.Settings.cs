@@ -1,11 +1,22 @@
-// Stand-in device, settings part: the lists of values its properties allow, as its caller hands them.
+// Stand-in device, settings part: the lists of values its properties allow and the checks of values,
+// as its caller hands them.
+using System;
 using System.Collections.Generic;
 using torneTec.Common.DataTypes;
+using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP;
 
 namespace torneTec.StandIn
 {
-    public partial class StandInDevice
+    public partial class StandInDevice : IXcpPlatformBase
     {
+        /// <summary>Per property id, the check of a value: null when accepted, else the corrected value.</summary>
+        public Dictionary<int, Func<object, object>> Checks { get; } = new Dictionary<int, Func<object, object>>();
+
+        public void VerifyPropertyValue(int propertyId, object value, ref object verifiedValue)
+        {
+            verifiedValue = Checks.TryGetValue(propertyId, out var check) ? check(value) : null;
+        }
+
         /// <summary>The codes each property allows, by property name.</summary>
         public Dictionary<string, int[]> SelectableLists { get; } = new Dictionary<string, int[]>();
 

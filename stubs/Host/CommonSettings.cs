@@ -1,5 +1,6 @@
-// Stand-in for the device driver values of the general settings (torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums)
-// and the host's list of longs (torneTec.Common.DataTypes).
+// Stand-in for the device driver values of the general settings and the protocol logging
+// (torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums, InternalDeviceEnumsLib), the XCP device's
+// value check (DeviceInterfacesLib.XCP) and the host's list of longs (torneTec.Common.DataTypes).
 namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums
 {
     /// <summary>Online calibration commands of the device; codes equal to the automation enum's.</summary>
@@ -27,5 +28,19 @@ namespace torneTec.Common.DataTypes
     {
         int Count { get; }
         int Item(int index);
+    }
+}
+
+namespace torneTec.Common.InterfaceDefinitions.InternalDeviceEnumsLib
+{
+    public enum LogLevel { LogLevelOff, LogLevelError, LogLevelErrorAndConfig, LogLevelAll }
+}
+
+namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP
+{
+    public interface IXcpPlatformBase
+    {
+        /// <summary>Leaves <paramref name="verifiedValue"/> null when the value is accepted, else sets the corrected value.</summary>
+        void VerifyPropertyValue(int propertyId, object value, ref object verifiedValue);
     }
 }
