@@ -115,5 +115,25 @@ namespace torneTec.PlatformObjects.Tests
             logging.MaxFileSizeForGrid = 20;
             Assert.Equal(10, logging.MaxFileSizeForGrid);
         }
+
+        [Fact]
+        public void MemorySegments_AreListedAddedEditedAndRemovedThroughAutomation()
+        {
+            Device.MemorySegments.Add(new StandInMemorySegment("Cal") { StartAddress = 0x2000, ByteCount = 0x100 });
+            var segments = new PmMemorySegments(platform);
+            segments.UpdateMemorySegmentsCollection();
+            IPmMemorySegments automation = segments;
+            Assert.Equal(0x20FF, automation.Item("Cal").EndAddress);
+
+            IPmMemorySegment added = automation.Add(0x4000, 0x80);
+            added.Size = 0x40;
+            Assert.Equal(new[] { 0x40, (int)MemorySegmentTypes.UserDefined }, new[] { Device.MemorySegments[1].ByteCount, Device.MemorySegments[1].SegmentType });
+            Assert.Contains("ExecuteCommand DRQ_REMOTE_COMMAND RefreshListsStartingPoint RefreshListsOfMemorySegments", Device.Commands);
+
+            automation.Remove("Cal");
+            Assert.Equal(new[] { added.Name }, Device.MemorySegments.Select(s => s.DisplayName));
+            Assert.Equal(1, automation.Count);
+            Assert.Throws<ArgumentException>(() => automation.Add(unchecked((int)0xFFFFFF00), 0x200));
+        }
     }
 }

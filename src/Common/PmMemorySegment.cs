@@ -7,7 +7,6 @@ using torneTec.Visualization.PropertyGrid;
 using torneTec.Visualization;
 using torneTec.PlatformObjects.Common.Resources;
 using System.ComponentModel;
-using torneTec.PlatformManagement.Foundation.Platforms;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
 
 namespace torneTec.PlatformObjects.Common
@@ -126,8 +125,9 @@ namespace torneTec.PlatformObjects.Common
             // refresh. A reset failure does not stop the refresh.
             if (AutomationFlag.IsAutomated)
             {
-                // reset the conflict flag
-                error = m_ExtensionBase.Device.ExecuteCommand((int)DMRemoteCommands.ResetMemoryAndMappingConflictFlags, ref remoteCommandInfo, ref parameter, ref internalParameter, ref reserved);
+                // reset the conflict flag; like every memory-segment command, a remote command
+                remoteCommandInfo = DMRemoteCommands.ResetMemoryAndMappingConflictFlags;
+                error = m_ExtensionBase.Device.ExecuteCommand((int)DeviceRequests.DRQ_REMOTE_COMMAND, ref remoteCommandInfo, ref parameter, ref internalParameter, ref reserved);
                 if (error != 0)
                 {
                     m_ExtensionBase.HandleStack(error);
@@ -140,7 +140,7 @@ namespace torneTec.PlatformObjects.Common
             internalParameter = m_IDeviceMemorySegment;
             reserved = null;
 
-            int ret = m_ExtensionBase.Device.ExecuteCommand((int) DMRemoteCommands.ExecuteExtensionSpecificCommand, ref remoteCommandInfo, ref parameter, ref internalParameter, ref reserved);
+            int ret = m_ExtensionBase.Device.ExecuteCommand((int)DeviceRequests.DRQ_REMOTE_COMMAND, ref remoteCommandInfo, ref parameter, ref internalParameter, ref reserved);
             if (ret != 0)
             {
                 m_ExtensionBase.HandleStack(ret);

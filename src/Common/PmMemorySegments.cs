@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.ComponentModel;
 using System.Collections;
 using torneTec.PlatformManagement.Automation;
-using torneTec.InterfaceDefinitions.PlatformManagement.Automation;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.PlatformObjects.Common.Resources;
@@ -617,8 +616,10 @@ namespace torneTec.PlatformObjects.Common
                 int iIndex = 0;
                 try
                 {
-                    // Any other value must convert to int; a failed cast becomes
-                    // ArgumentException.
+                    // A name is looked up as Item does; any other value must convert to int, and
+                    // a failed cast becomes ArgumentException.
+                    if (Index is string)
+                        Index = IndexOf(Item(Index));
                     iIndex = (int)Convert.ChangeType(Index, typeof(Int32));
                 }
                 catch (System.InvalidCastException)

@@ -48,7 +48,7 @@ namespace torneTec.StandIn
 
         public int ExecuteCommand(int commandId, ref object param1, ref object param2, ref object param3, ref object param4)
         {
-            return Call("ExecuteCommand " + (DeviceCommandId)commandId);
+            return Call("ExecuteCommand " + CommandName(commandId, param1, param2));
         }
 
         /// <summary>The device is found when it is plugged.</summary>
