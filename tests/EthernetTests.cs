@@ -149,7 +149,7 @@ namespace torneTec.PlatformObjects.Tests
         [Fact]
         public void LocalPort_TheDeviceChecksIt_ClampedInteractively_RefusedUnderAutomation()
         {
-            Device.ValueRanges[0x02000005] = new[] { 1024, 65535 };
+            Device.Checks[0x02000005] = port => (int)port < 1024 ? 1024 : (int)port > 65535 ? (object)65535 : null;
 
             selection.LocalPort = 70000;
             Assert.Equal(65535, Device.Properties["LocalPort"]);

@@ -1,7 +1,6 @@
 // Stand-in for the host's RDV side: the platform register, assignment and real-time application interfaces
 // (torneTec.InterfaceDefinitions.PlatformManagement.*), the transaction state of the application
-// (torneTec.Common.Application), the recent-clients setting, the file dialog wrapper and the restricted
-// enumeration editor of the property grid.
+// (torneTec.Common.Application), the recent-clients setting and the file dialog wrapper.
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -169,14 +168,3 @@ namespace torneTec.Common
     }
 }
 
-namespace torneTec.Visualization.PropertyGrid
-{
-    /// <summary>Lets an object restrict the values an enumeration property offers in the grid.</summary>
-    public interface IRestrictEnumeration
-    {
-        bool IsValidEnumValue(string propertyName, Type enumType, object enumValue);
-    }
-
-    /// <summary>The grid's drop-down of the values an <see cref="IRestrictEnumeration"/> allows.</summary>
-    public class RestrictedEnumUITypeEditor : System.Drawing.Design.UITypeEditor { }
-}

@@ -1,0 +1,139 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using torneTec.Common.InterfaceDefinitions.InternalDeviceEnumsLib;
+using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
+using torneTec.InterfaceDefinitions.PlatformManagement;
+using torneTec.PlatformManagement.Automation;
+using torneTec.PlatformObjects.Common;
+using torneTec.PlatformObjects.UITypeEditors;
+using torneTec.StandIn;
+using torneTec.Visualization.PropertyGrid;
+using Xunit;
+
+namespace torneTec.PlatformObjects.Tests
+{
+    public class CommonSettingsTests : IDisposable
+    {
+        private readonly StandInPlatform platform = new StandInPlatform();
+        private readonly TextWriter standardError = Console.Error;
+
+        public CommonSettingsTests()
+        {
+            Console.SetError(new StringWriter());
+            platform.Create(new PlatformFeatureManager(), null);
+        }
+
+        private StandInDevice Device => (StandInDevice)platform.PoInternalInterfaces;
+
+        public void Dispose()
+        {
+            Console.SetError(standardError);
+            platform.Dispose();
+        }
+
+        [Fact]
+        public void CalibrationGeneralSettings_AreSetThroughAutomation_WithTheChoicesTheDeviceAllows()
+        {
+            Device.Properties["PredefinedBehavior"] = 0;
+            Device.Properties["AutomaticReconnectConcept"] = (int)DeviceAutomaticReconnectConcept.None;
+            Device.Properties["SetActivePageBehaviour"] = 0;
+            Device.Properties["ActivePageConcept"] = "RP/WP";
+            Device.Properties["EnableVerificationMsg"] = 0;
+            Device.Properties["DeviceApplicationConcept"] = DeviceCalibrationConcepts.Standard;
+            Device.SelectableLists["PredefinedBehavior"] = new[] { 0, 1 };
+            Device.SelectableLists["AutomaticReconnectConcept"] = new[] { (int)DeviceAutomaticReconnectConcept.Complete };
+            var settings = new CalibrationPlatformGeneralSettings(platform);
+            IPmCalibrationPlatformGeneralSettings automation = settings;
+
+            automation.StartOnlineCalibrationBehavior = OnlineCalibrationBehavior.LoadFromNVRam;
+            automation.AutomaticReconnectBehavior = AutomaticReconnectBehavior.CompleteReconnect;
+            automation.InitialPage = InitialPageType.GroupSpecific;
+            automation.DisplayStatusInformation = true;
+
+            Assert.Equal(1, Device.Properties["PredefinedBehavior"]);
+            Assert.Equal(AutomaticReconnectBehavior.CompleteReconnect, automation.AutomaticReconnectBehavior);
+            Assert.Equal(InitialPageType.GroupSpecific, automation.InitialPage);
+            Assert.True(automation.DisplayStatusInformation);
+            Assert.Equal(new object[] { OnlineCalibrationBehavior.NoCommandActive, OnlineCalibrationBehavior.LoadFromNVRam },
+                RestrictedEnumUITypeEditor.ValidValues(settings, "StartOnlineCalibrationBehavior", typeof(OnlineCalibrationBehavior)));
+            Assert.Throws<ArgumentException>(() => automation.StartOnlineCalibrationBehavior = OnlineCalibrationBehavior.StoreToNVRam);
+            Assert.Contains(TypeDescriptor.GetProperties(settings, new Attribute[] { BrowsableAttribute.Yes }).Cast<PropertyDescriptor>(), p => p.Name == "InitialPage");
+        }
+
+        [Fact]
+        public void BusGeneralSettings_AreSetThroughAutomation()
+        {
+            Device.Properties["ReadSettingsFromVariableDescription"] = 0;
+            Device.Properties["PreferSettingsFromVariableDescription"] = 0;
+            Device.Properties["EnableVerificationMsg"] = 1;
+            IPmBusPlatformGeneralSettings settings = new BusPlatformGeneralSettings(platform);
+
+            Assert.Throws<COMException>(() => settings.PreferSettingsFromVariableDescription = true);
+            settings.ReadSettingsFromVariableDescription = true;
+            settings.PreferSettingsFromVariableDescription = true;
+
+            Assert.True(settings.PreferSettingsFromVariableDescription);
+            Assert.Equal(1, Device.Properties["ReadSettingsFromVariableDescription"]);
+            Assert.True(((BusPlatformGeneralSettings)settings).DisplayStatusInformation);
+        }
+    
+
+        [Fact]
+        public void ProtocolLogging_SetsLevels_FolderThroughItsEditor_AndSizeCheckedByTheDevice()
+        {
+            const int MB = 1024 * 1024;
+            Device.Properties["ProtocolLayerLoggingLevelCommunications"] = LogLevel.LogLevelOff;
+            Device.Properties["ProtocolLayerLoggingLevelConfig"] = LogLevel.LogLevelOff;
+            Device.Properties["LogFileDir"] = "";
+            Device.Properties["MaxFileSize"] = MB;
+            Device.Checks[0x0100000a] = size => (int)size > 10 * MB ? (object)(10 * MB) : null;
+            var logging = new CalibrationPlatformProtocolLogging(platform);
+            IPmCalibrationPlatformProtocolLogging automation = logging;
+
+            automation.Communication = ProtocolCommunicationLogging.pi_Communicationlog_ErrorsOnly;
+            automation.Configuration = ProtocolConfigurationLogging.pi_Configurationlog_On;
+            Assert.Equal(LogLevel.LogLevelError, Device.Properties["ProtocolLayerLoggingLevelCommunications"]);
+            Assert.Equal(ProtocolConfigurationLogging.pi_Configurationlog_On, automation.Configuration);
+
+            string folder = Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar);
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault();
+                if (dialog != null) { timer.Stop(); dialog.AcceptButton.PerformClick(); }
+            };
+            timer.Start();
+            logging.LogFilesDirectoryName = (string)new LogFilesDirectoryDialogUIEditor().EditValue(null, null, folder);
+            Assert.Equal(folder, automation.LogFilesDirectoryName);
+
+            automation.MaximumFileSize = 4 * MB;
+            Assert.Throws<ArgumentException>(() => automation.MaximumFileSize = 20 * MB);
+            logging.MaxFileSizeForGrid = 20;
+            Assert.Equal(10, logging.MaxFileSizeForGrid);
+        }
+
+        [Fact]
+        public void MemorySegments_AreListedAddedEditedAndRemovedThroughAutomation()
+        {
+            Device.MemorySegments.Add(new StandInMemorySegment("Cal") { StartAddress = 0x2000, ByteCount = 0x100 });
+            var segments = new PmMemorySegments(platform);
+            segments.UpdateMemorySegmentsCollection();
+            IPmMemorySegments automation = segments;
+            Assert.Equal(0x20FF, automation.Item("Cal").EndAddress);
+
+            IPmMemorySegment added = automation.Add(0x4000, 0x80);
+            added.Size = 0x40;
+            Assert.Equal(new[] { 0x40, (int)MemorySegmentTypes.UserDefined }, new[] { Device.MemorySegments[1].ByteCount, Device.MemorySegments[1].SegmentType });
+            Assert.Contains("ExecuteCommand DRQ_REMOTE_COMMAND RefreshListsStartingPoint RefreshListsOfMemorySegments", Device.Commands);
+
+            automation.Remove("Cal");
+            Assert.Equal(new[] { added.Name }, Device.MemorySegments.Select(s => s.DisplayName));
+            Assert.Equal(1, automation.Count);
+            Assert.Throws<ArgumentException>(() => automation.Add(unchecked((int)0xFFFFFF00), 0x200));
+        }
+    }
+}
