@@ -9,6 +9,7 @@ using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects.Common;
+using torneTec.PlatformObjects.Controls;
 using torneTec.PlatformObjects.UITypeEditors;
 using torneTec.StandIn;
 using torneTec.Visualization.PropertyGrid;
@@ -134,6 +135,86 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal(new[] { added.Name }, Device.MemorySegments.Select(s => s.DisplayName));
             Assert.Equal(1, automation.Count);
             Assert.Throws<ArgumentException>(() => automation.Add(unchecked((int)0xFFFFFF00), 0x200));
+        }
+
+        private PmMemorySegments CalibrationSegment()
+        {
+            Device.MemorySegments.Add(new StandInMemorySegment("Cal") { StartAddress = 0x2000, ByteCount = 0x100 });
+            var segments = new PmMemorySegments(platform);
+            segments.UpdateMemorySegmentsCollection();
+            return segments;
+        }
+
+        private static T Find<T>(Control root, string text = null) where T : Control
+        {
+            return root.Controls.OfType<T>().FirstOrDefault(c => text == null || c.Text == text)
+                ?? root.Controls.Cast<Control>().Select(c => Find<T>(c, text)).FirstOrDefault(c => c != null);
+        }
+
+        private static void Select(DataGridView grid, int row)
+        {
+            grid.CurrentCell = grid.Rows[row].Cells[0];
+        }
+
+        [Fact]
+        public void MemorySegmentsDialog_FromTheGridEditor_WritesTheChangesBackOnOk()
+        {
+            PmMemorySegments segments = CalibrationSegment();
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                MemorySegmentsDialog dialog = Application.OpenForms.OfType<MemorySegmentsDialog>().FirstOrDefault();
+                if (dialog == null) return;
+                timer.Stop();
+                Find<Button>(dialog, "&Add").PerformClick();
+                Find<DataGridView>(dialog).Rows[0].Cells["Size"].Value = 0x80;
+                Find<Button>(dialog, "&OK").PerformClick();
+            };
+            timer.Start();
+
+            Application.DoEvents(); // a message left by an earlier window would end the modal loop at once
+            new UITypeEditors.MemorySegmentsTypeEditor().EditValue(new Context(platform), null, segments);
+
+            Assert.Equal(0x80, Device.MemorySegments[0].ByteCount);
+            Assert.Equal(new[] { 0x2100, 0x100 }, new[] { Device.MemorySegments[1].StartAddress, Device.MemorySegments[1].ByteCount });
+            Assert.Equal("ExecuteCommand DRQ_NEW_MEMORY_SEGMENTS", Device.Commands.Last());
+        }
+
+        [Fact]
+        public void MemorySegmentsDialog_NumbersNewRowsApart_AndDeletesAnAppliedRowThatIsRemoved()
+        {
+            using (var dialog = new MemorySegmentsDialog(CalibrationSegment()))
+            {
+                dialog.Show();
+                DataGridView grid = Find<DataGridView>(dialog);
+                Button add = Find<Button>(dialog, "&Add"), remove = Find<Button>(dialog, "&Remove");
+                add.PerformClick();
+                add.PerformClick();
+                Select(grid, 1);
+                remove.PerformClick();
+                add.PerformClick();
+                add.PerformClick();
+                Assert.Equal(3, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Tag).OfType<int>().Distinct().Count());
+
+                Find<Button>(dialog, "&Apply").PerformClick();
+                Assert.Equal(4, Device.MemorySegments.Count);
+                Select(grid, 3);
+                remove.PerformClick();
+                Find<Button>(dialog, "&Apply").PerformClick();
+                Assert.Equal(3, Device.MemorySegments.Count);
+                dialog.Close();
+            }
+        }
+
+        private class Context : ITypeDescriptorContext
+        {
+            public Context(object platform) { Instance = new[] { platform }; }
+            public object Instance { get; }
+            public IContainer Container => null;
+            public PropertyDescriptor PropertyDescriptor => null;
+            public object GetService(Type serviceType) => null;
+            public void OnComponentChanged() { }
+            public bool OnComponentChanging() => true;
         }
     }
 }

@@ -78,7 +78,7 @@ namespace torneTec.PlatformObjects.Controls
             foreach(PmMemorySegment memorySegment in m_MemorySegments)
             {
                 int index =
-                    m_SegmentDataGridView.Rows.Add(new object[] { memorySegment.Name, 
+                    AddRow(new object[] { memorySegment.Name, 
                                                                   memorySegment.StartAddress,
                                                                   memorySegment.Size,
                                                                   memorySegment.EndAddress,
@@ -103,6 +103,18 @@ namespace torneTec.PlatformObjects.Controls
                     }
                 }
              }
+        }
+
+        /// <summary>
+        /// Adds a row; filling it is no edit, although Mono's grid raises CellValueChanged for
+        /// every value of an added row.
+        /// </summary>
+        private int AddRow(object[] values)
+        {
+            m_SegmentDataGridView.CellValueChanged -= DataGridView_CellValueChanged;
+            int index = m_SegmentDataGridView.Rows.Add(values);
+            m_SegmentDataGridView.CellValueChanged += DataGridView_CellValueChanged;
+            return index;
         }
 
         /// <summary>
@@ -197,21 +209,23 @@ namespace torneTec.PlatformObjects.Controls
                 m_StartAddress = (int)m_SegmentDataGridView.Rows[m_SegmentDataGridView.Rows.Count - 1].Cells["EndAddress"].Value + 1;
             }
             m_CountUserAddedRows++;
-            m_NextIndex++;
-            // A number freed by a removed user row is reused before a new one is taken.
+            int number = ++m_NextIndex;
+            // A number freed by a removed user row is reused before a new one is taken; the new
+            // number is then not used up, so the next row doesn't get a number in use.
             // RemoveButton_Click sorts m_FreeIndexes, so entry 0 is the smallest.
             if (m_FreeIndexes.Count > 0)
             {
-                m_NextIndex = m_FreeIndexes[0];
+                number = m_FreeIndexes[0];
+                m_NextIndex--;
                 m_FreeIndexes.RemoveAt(0); // not sorted because smallest index gets always taken first
             }
             
             string name = "User Segment";
             // The first user segment keeps the plain name, and later ones get a suffix, for
             // example 3 gives "User Segment(#3)".
-            if (m_NextIndex > 1)
+            if (number > 1)
             {
-                name += "(#" + m_NextIndex + ")";
+                name += "(#" + number + ")";
             }
             IMemorySegmentsInternal internalMemorySegments = m_MemorySegments;
             if (internalMemorySegments != null)
@@ -220,7 +234,7 @@ namespace torneTec.PlatformObjects.Controls
                 // released on remove, cancel or apply.
                 MemorySegmentInfo memInfo = internalMemorySegments.GetNextMemorySegmentInfo();
                 m_MemorySegmentInfos.Add(memInfo);
-                int rowIndex = m_SegmentDataGridView.Rows.Add(new object[] { memInfo.Name, 
+                int rowIndex = AddRow(new object[] { memInfo.Name, 
                                                                         memInfo.StartAddress, 
                                                                        memInfo.Size, 
                                                                         memInfo.EndAddress, 
@@ -228,7 +242,7 @@ namespace torneTec.PlatformObjects.Controls
                                                                         memInfo.Description});
                 // An int Tag marks a row as added in this session. Loaded rows have no Tag, and
                 // RemoveButton_Click uses this to tell the two kinds apart.
-                m_SegmentDataGridView.Rows[rowIndex].Tag = m_NextIndex;
+                m_SegmentDataGridView.Rows[rowIndex].Tag = number;
             }
         }
 
@@ -487,6 +501,8 @@ namespace torneTec.PlatformObjects.Controls
                 memorySegment.Name = (string)m_SegmentDataGridView.Rows[i].Cells["Name"].Value;
                 memorySegment.Type = (torneTec.PlatformManagement.Automation.MemorySegmentType)m_SegmentDataGridView.Rows[i].Cells["Type"].Value;
                 memorySegment.Description = (string)m_SegmentDataGridView.Rows[i].Cells["Description"].Value;
+                // The row is a loaded row now, so removing it later deletes its segment.
+                m_SegmentDataGridView.Rows[i].Tag = null;
             }
             // Called only after all removals, edits and additions have been made.
             m_MemorySegments.ActivateMemorySegmentChanges();

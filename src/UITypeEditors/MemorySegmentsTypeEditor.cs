@@ -5,6 +5,7 @@ using System.Drawing.Design;
 using torneTec.PlatformObjects.Common;
 using torneTec.PlatformObjects.Controls;
 using torneTec.PlatformObjects.FlexRay;
+using HelpIdEventArgs = torneTec.PlatformObjects.Controls.HelpIdEventArgs;
 
 namespace torneTec.PlatformObjects.UITypeEditors
 {

@@ -29,7 +29,7 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
 
 namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums
 {
-    public enum MemorySegmentTypes { Predefined, FromVariableDescription, UserDefined }
+    public enum MemorySegmentTypes { MEMORYSEGMENTTYPE_A2L = 1, UserDefined = 2 }
 
     /// <summary>Requests of the device besides its commands; numbered apart from DeviceCommandId.</summary>
     public enum DeviceRequests { DRQ_REMOTE_COMMAND = 0x100, DRQ_NEW_MEMORY_SEGMENTS }
