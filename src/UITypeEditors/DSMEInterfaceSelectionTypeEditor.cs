@@ -9,6 +9,7 @@ using torneTec.Visualization;
 using torneTec.PlatformObjects.ME;
 using torneTec.PlatformObjects.Controls;
 using torneTec.PlatformObjects.Common.Resources;
+using HelpIdEventArgs = torneTec.PlatformObjects.ME.HelpIdEventArgs;
 
 namespace torneTec.PlatformObjects.UITypeEditors
 {

@@ -4,17 +4,13 @@ using System.Runtime.InteropServices;
 using System.ComponentModel;
 
 using torneTec.Common.Automation;
-using torneTec.PlatformManagement.Configurations;
 
-using PlatformManagementExceptions = torneTec.PlatformManagement.Foundation.PlatformManagementExceptions;
 using torneTec.PlatformObjects.XCP;
 
 using torneTec.PlatformManagement.Automation;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
-using torneTec.ConfigurationDesk.Visualization.Resources;
 using torneTec.PlatformObjects.UITypeEditors;
-using torneTec.Common.InterfaceDefinitions.IPCMLib.XCP;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP;
 
 

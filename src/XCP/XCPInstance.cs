@@ -134,7 +134,7 @@ namespace torneTec.PlatformObjects.XCP
             // that read throws if the current selection cannot be resolved.
             ICSCContextChangeTransportLayer ctch_cntxt = sequence.CreateInitialContext() as ICSCContextChangeTransportLayer;
 
-            ctch_cntxt.VariableDescription = platform.ActiveVariableDescriptionObject;
+            ctch_cntxt.VariableDescription = platform.ActiveVariableDescription;
             ctch_cntxt.PlatformId = platform.PoExperimentName;
             ctch_cntxt.RasterService = cumPF.RasterService;
             ctch_cntxt.OldTransportLayerName = this.instanceSelection.SelectedInstance.TransportLayerInstance;

@@ -1,25 +1,17 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
-using torneTec.InterfaceDefinitions.PlatformManagement.Automation5;
 using torneTec.PlatformManagement.PlatformObjects;
 using torneTec.Common.MessageHandler;
-using torneTec.Common.VariableServicesInterfacesLib;
 using torneTec.Common.ServiceProvider;
-using CmnDSGlobalTypesWrapper;
 using DEVICELib;
-using CmnDSTypesWrapper;
 using torneTec.Common.InterfaceDefinitions.InternalDeviceEnumsLib;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP;
 using torneTec.PlatformManagement.Automation;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
-using CmnDSGlobalTypes;
-using CmnDSKernelInterfacesAutomation;
 using torneTec.Common.Automation;
 using torneTec.PlatformObjects.XCP.Resources;
-using torneTec.PlatformObjects.Semantics.Resources;
-using xCmnDSBaseInterfaces;
 using torneTec.PlatformObjects.Common.Resources;
 
 namespace torneTec.PlatformObjects.XCP

@@ -5,21 +5,15 @@ using System.Runtime.InteropServices;
 
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects;
-using torneTec.PlatformObjects.Resources;
-using torneTec.PlatformObjects.Internal;
 
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP;
 using torneTec.Common.Foundation;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
-using torneTec.PlatformManagement.TraceConfigurations.Export;
-using torneTec.Automation.Common.TypeConverter;
 using torneTec.PlatformManagement.Foundation;
-using torneTec.PlatformManagement.SDF;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using torneTec.Common.InterfaceDefinitions.InternalDevice;
 using torneTec.Common.Automation;
 
 namespace torneTec.PlatformObjects.XCP

@@ -5,10 +5,8 @@ using System.Runtime.InteropServices;
 
 using torneTec.Common;
 using torneTec.Common.Automation;
-using torneTec.Common.Interfaces.DeviceAccess;
 using torneTec.Common.Types;
 using torneTec.Common.Types.Automation;
-using torneTec.Common.VariableServices.Automation;
 using torneTec.PlatformManagement.Automation;
 using torneTec.Visualization.PropertyGrid;
 

@@ -1,6 +1,6 @@
 // Stand-in for the device driver values of the general settings and the protocol logging
 // (torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums, InternalDeviceEnumsLib), the XCP device's
-// value check (DeviceInterfacesLib.XCP) and the host's list of longs (torneTec.Common.DataTypes).
+// value check, optional commands and ECU states (DeviceInterfacesLib.XCP) and the host's list of longs (torneTec.Common.DataTypes).
 namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums
 {
     /// <summary>Online calibration commands of the device; codes equal to the automation enum's.</summary>
@@ -42,5 +42,23 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP
     {
         /// <summary>Leaves <paramref name="verifiedValue"/> null when the value is accepted, else sets the corrected value.</summary>
         void VerifyPropertyValue(int propertyId, object value, ref object verifiedValue);
+
+        bool IsOptionalXcpCommandEnabled(int commandId);
+        void EnableOptionalXcpCommand(int commandId, bool enable);
+
+        int RsrcCALPAGAvailable();
+        int RsrcDAQAvailable();
+        int RsrcSTIMAvailable();
+        int RsrcPGMAvailable();
+        int RsrcCALPAGProtected();
+        int RsrcDAQProtected();
+        int RsrcSTIMProtected();
+        int RsrcPGMProtected();
+
+        int EcuStateStoreCalRequ();
+        int EcuStateStoreDaqRequ();
+        int EcuStateClrDaqRequ();
+        int EcuStateDaqRunning();
+        int EcuStateResume();
     }
 }

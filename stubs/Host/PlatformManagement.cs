@@ -185,7 +185,7 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
     public enum PlatformCalibrationState
     {
         Inactive, Active,
-        CALIB_STATE_STOPPED = Inactive, PlatformUncalibrated = Inactive,
+        CALIB_STATE_STOPPED = Inactive, PlatformUncalibrated = Inactive, Released = Inactive,
         CALIB_STATE_STARTED = Active, OnlineCalibrationRunning = Active,
     }
 

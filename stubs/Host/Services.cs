@@ -129,6 +129,7 @@ namespace torneTec.ControlDeskSequenceController.Interfaces
     public interface ISequenceController
     {
         ICSCContext CurrentContext { get; }
+        ICSCSequence GetSequence(torneTec.ControlDeskSequenceController.Enums.SequenceTypes type);
     }
 }
 
