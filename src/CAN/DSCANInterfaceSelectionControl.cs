@@ -580,9 +580,12 @@ namespace torneTec.PlatformObjects.CAN
 					OfflineConfigurationNode.Selected = true;
 					// indirect call of CANinterfaceTree_AfterCheck()
 					OfflineConfigurationNode.Checked = true;
-					// Relies on the AfterCheck handler having already set checkedNode when Checked
-					// was set.
-					interfaceSelectionTree.CurrentCell = checkedNode.Cells[0];
+					// The AfterCheck handler has set checkedNode, unless the check was cancelled
+					// in BeforeCheck.
+					if (checkedNode != null)
+					{
+						interfaceSelectionTree.CurrentCell = checkedNode.Cells[0];
+					}
 				}
 				else
 				{

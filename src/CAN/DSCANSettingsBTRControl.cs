@@ -485,9 +485,8 @@ namespace torneTec.PlatformObjects.CAN
                     {
                         baudRate = btrSettings.BaudRate;
                         m_BaudrateComboBox.Text = PmCANSettings.BaudRateToString(btrSettings.BaudRate, true);
-                        // The item is set by enum name here, while InitData adds ints to the
-                        // samples list.
-                        m_SamplesComboBox.SelectedItem = Enum.GetName(typeof(CANSampleCount), btrSettings.SampleCount);
+                        // InitData adds ints to the samples list, so the item is set as an int.
+                        m_SamplesComboBox.SelectedItem = (int)btrSettings.SampleCount;
                         FillTable(btrSettings.BaudRate, btrSettings.SampleCount, btrSettings.BTR0, btrSettings.BTR1);
                         m_ErrorProvider.Clear();
                         txtBoxSender.Focus();

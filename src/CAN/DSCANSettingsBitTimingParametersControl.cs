@@ -107,10 +107,10 @@ namespace torneTec.PlatformObjects.CAN
             baudrateGroupBox.SuspendLayout();
             // Paired with EndInit and ResumeLayout at the end of the constructor. The two lists
             // must stay matched.
-            baudrateDataGridView.BeginInit();
+            ((ISupportInitialize)this.baudrateDataGridView).BeginInit();
             baudrateAdvancedGroupBox.SuspendLayout();
             fdBaudrateGroupBox.SuspendLayout();
-            fdBaudrateDataGridView.BeginInit();
+            ((ISupportInitialize)this.fdBaudrateDataGridView).BeginInit();
             fdBaudrateAdvancedGroupBox.SuspendLayout();
             this.SuspendLayout();
 
@@ -155,12 +155,12 @@ namespace torneTec.PlatformObjects.CAN
 
             // autosize
             this.baudrateGroupBox.ResumeLayout(false);
-            this.baudrateDataGridView.EndInit();
+            ((ISupportInitialize)this.baudrateDataGridView).EndInit();
             this.baudrateAdvancedGroupBox.ResumeLayout(false);
             this.baudrateAdvancedGroupBox.PerformLayout();
             this.fdBaudrateGroupBox.ResumeLayout(false);
             this.fdBaudrateGroupBox.PerformLayout();
-            this.fdBaudrateDataGridView.EndInit();
+            ((ISupportInitialize)this.fdBaudrateDataGridView).EndInit();
             this.fdBaudrateAdvancedGroupBox.ResumeLayout(false);
             this.fdBaudrateAdvancedGroupBox.PerformLayout();
             this.ResumeLayout(false);
@@ -782,10 +782,10 @@ namespace torneTec.PlatformObjects.CAN
 
             // fill controls
             this.baudrateGroupBox.SuspendLayout();
-            this.baudrateDataGridView.BeginInit();
+            ((ISupportInitialize)this.baudrateDataGridView).BeginInit();
             this.baudrateAdvancedGroupBox.SuspendLayout();
             this.fdBaudrateGroupBox.SuspendLayout();
-            this.fdBaudrateDataGridView.BeginInit();
+            ((ISupportInitialize)this.fdBaudrateDataGridView).BeginInit();
             this.fdBaudrateAdvancedGroupBox.SuspendLayout();
             this.SuspendLayout();
 
@@ -893,12 +893,12 @@ namespace torneTec.PlatformObjects.CAN
 
             // finish autosize
             this.baudrateGroupBox.ResumeLayout(false);
-            this.baudrateDataGridView.EndInit();
+            ((ISupportInitialize)this.baudrateDataGridView).EndInit();
             this.baudrateAdvancedGroupBox.ResumeLayout(false);
             this.baudrateAdvancedGroupBox.PerformLayout();
             this.fdBaudrateGroupBox.ResumeLayout(false);
             this.fdBaudrateGroupBox.PerformLayout();
-            this.fdBaudrateDataGridView.EndInit();
+            ((ISupportInitialize)this.fdBaudrateDataGridView).EndInit();
             this.fdBaudrateAdvancedGroupBox.ResumeLayout(false);
             this.fdBaudrateAdvancedGroupBox.PerformLayout();
             this.ResumeLayout(false);
@@ -1284,19 +1284,19 @@ namespace torneTec.PlatformObjects.CAN
             if(takeDataFromControls)
             {
                 int parsedIntegerValue = 0;
-                if (!int.TryParse(lBaudrateAdvancedPrescalerTextBox.Text, out parsedIntegerValue))
+                if (int.TryParse(lBaudrateAdvancedPrescalerTextBox.Text, out parsedIntegerValue))
                 {
                     lBRP = parsedIntegerValue;
                 }
-                if (!int.TryParse(lBaudrateAdvancedTseg1TextBox.Text, out parsedIntegerValue))
+                if (int.TryParse(lBaudrateAdvancedTseg1TextBox.Text, out parsedIntegerValue))
                 {
                     lTseg1 = parsedIntegerValue;
                 }
-                if (!int.TryParse(lBaudrateAdvancedTseg2TextBox.Text, out parsedIntegerValue))
+                if (int.TryParse(lBaudrateAdvancedTseg2TextBox.Text, out parsedIntegerValue))
                 {
                     lTseg2 = parsedIntegerValue;
                 }
-                if (!int.TryParse(lBaudrateAdvancedSjwTextBox.Text, out parsedIntegerValue))
+                if (int.TryParse(lBaudrateAdvancedSjwTextBox.Text, out parsedIntegerValue))
                 {
                     lSJW = parsedIntegerValue;
                 }

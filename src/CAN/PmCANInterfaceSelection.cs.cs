@@ -33,6 +33,7 @@ namespace torneTec.PlatformObjects.CAN
             DEV_PROP_INTERFACE_SERIAL_NUMBER = "CANInterface_InterfaceSerialNumber",
             DEV_PROP_INTERFACE_USER_ID = "CANInterface_InterfaceUserID",
             DEV_PROP_INTERFACE_SUPPORTS_USER_ID = "CANInterface_InterfaceSupportsUserID",
+            DEV_PROP_SEARCH_ATTRIBUTES_IP_ADDRESSES = "CANInterface_SearchAttributes_IpAddresses",
             DEV_PROP_EXTENSION_FOR_CONNECT = "__ForConnect";
 
         /// <summary>
@@ -71,6 +72,11 @@ namespace torneTec.PlatformObjects.CAN
         /// the current selection representation 
         /// </summary>
         protected PmCANSelectedChannel m_CurrentSelection;
+
+        /// <summary>
+        /// the search attributes for the discovery of interfaces
+        /// </summary>
+        protected PmCANInterfaceSearchAttributes m_InterfaceSearchAttributes;
 
         #endregion
 
@@ -249,6 +255,7 @@ namespace torneTec.PlatformObjects.CAN
             m_Vendors = new PmCANInterfaceVendors();
             // The selection wrapper keeps a reference back to this object.
             m_CurrentSelection = new PmCANSelectedChannel(this);
+            m_InterfaceSearchAttributes = new PmCANInterfaceSearchAttributes(this);
         }
 
         #endregion
@@ -732,14 +739,8 @@ namespace torneTec.PlatformObjects.CAN
 
             /**************************read all required device proeprties*******************************/
             //automatic assignment
+            // Read by the name that WriteAutomaticAssignment writes.
             propertyName = DEV_PROP_AUTOMATIC_ASSIGNMENT;
-            // While disconnected, the "__ForConnect" variant is read instead. For example,
-            // "CANInterface_AutomaticAssignment" becomes
-            // "CANInterface_AutomaticAssignment__ForConnect".
-            if (m_Platform.ConnectionState == ConnectionState.Disconnected)
-            {
-                propertyName += DEV_PROP_EXTENSION_FOR_CONNECT;
-            }
             returnValue = getDevicePropertyValue(propertyName, out propertyValue);
             if (true == returnValue)
             {
@@ -796,13 +797,9 @@ namespace torneTec.PlatformObjects.CAN
             /**************************read all required device proeprties*******************************/
 
             //special switching case
+            // The properties are read by the names that WriteSelectedChannel writes, so no
+            // suffix is appended.
             isForConnectExtension = false;
-            // The suffix choice is made once here for all later reads. ReadAutomaticAssignment
-            // checks the connection state again on its own.
-            if (m_Platform.ConnectionState == ConnectionState.Disconnected)
-            {
-                isForConnectExtension = true;
-            }
 
             //Read Automatic assignment setting
             bool AutomaticAssignment = false;
@@ -990,6 +987,33 @@ namespace torneTec.PlatformObjects.CAN
 
         
         /// <summary>
+        /// Reads the IP addresses searched for interfaces
+        /// </summary>
+        /// <param name="IpAddresses">the addresses read</param>
+        /// <returns>true if the addresses could be read</returns>
+        public bool ReadSearchAttributes_IpAddresses(out List<string> IpAddresses)
+        {
+            object propertyValue = null;
+            IpAddresses = new List<string>();
+            bool returnValue = getDevicePropertyValue(DEV_PROP_SEARCH_ATTRIBUTES_IP_ADDRESSES, out propertyValue);
+            if (returnValue && (null != propertyValue))
+            {
+                IpAddresses.AddRange((string[])propertyValue);
+            }
+            return returnValue;
+        }
+
+        /// <summary>
+        /// Writes the IP addresses searched for interfaces
+        /// </summary>
+        /// <param name="IpAddresses">the addresses to write</param>
+        /// <returns>true if the addresses could be written</returns>
+        public bool WriteSearchAttributes_IpAddresses(List<string> IpAddresses)
+        {
+            return setDevicePropertyValue(DEV_PROP_SEARCH_ATTRIBUTES_IP_ADDRESSES, IpAddresses.ToArray());
+        }
+
+        /// <summary>
         /// Update interface selection properties in auomation mode
         /// </summary>
         /// <param name="InterfacePropertyName"></param>
@@ -1114,6 +1138,23 @@ namespace torneTec.PlatformObjects.CAN
                 return m_Vendors;
             }
         }
+
+        /// <summary>
+        /// Gets the search attributes for the discovery of interfaces
+        /// </summary>
+        public PmCANInterfaceSearchAttributes InterfaceSearchAttributes
+        {
+            get
+            {
+                return m_InterfaceSearchAttributes;
+            }
+        }
+
+        /// <summary>
+        /// Gets/Sets whether the IP addresses are inherited from another platform; the search
+        /// attributes are then not written
+        /// </summary>
+        public bool IpAddressInheritanceEnabled { get; set; }
 
         /// <summary>
         /// Gets the current selection representation 

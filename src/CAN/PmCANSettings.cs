@@ -27,6 +27,13 @@ namespace torneTec.PlatformObjects.CAN
     private const string DEV_PROP_BTR0 = "CANSettings_BTR0";
     private const string DEV_PROP_BTR1 = "CANSettings_BTR1";
     private const string DEV_PROP_EXTENSION_FOR_CONNECT = "__ForConnect";
+    private const string DEV_PROP_CLOCK_FREQUENCY = "CANSettings_ClockFrequency";
+    private const string DEV_PROP_FD_ENABLED = "CANSettings_FdEnabled";
+    private const string DEV_PROP_FD_SAMPLES = "CANSettings_FdSamples";
+    private const string DEV_PROP_FD_PRESCALER = "CANSettings_FdPrescaler";
+    private const string DEV_PROP_FD_TSEG1 = "CANSettings_FdBitTimeSegment1";
+    private const string DEV_PROP_FD_TSEG2 = "CANSettings_FdBitTimeSegment2";
+    private const string DEV_PROP_FD_SJW = "CANSettings_FdSynchronizationJumpWidth";
 
     ///<summary>
     /// Clock frequency of the SJA1000 CAN controller.
@@ -39,6 +46,7 @@ namespace torneTec.PlatformObjects.CAN
     private const int PREFERRED_SAMPLE_POINT = 75; // 75 %
 
     private const string BAUDRATE_UNIT = "kBit/s";
+    private const string CLOCK_FREQUENCY_UNIT = "MHz";
     private const string BTR_TIME_UNIT = "tq";
     private const string SAMPLE_POINT_UNIT = "%";
 
@@ -51,6 +59,12 @@ namespace torneTec.PlatformObjects.CAN
     private DeviceExtensionBase m_Platform;
 
     private STAInvoker m_STAInvoker = new STAInvoker();
+
+    /// <summary>
+    /// Set while several bit timing values are written in a row; the grid is then updated once
+    /// by PerformBaudratePropertiesGuiUpdate.
+    /// </summary>
+    private bool m_SkipBaudratePropertiesGuiUpdate;
 
     /// <summary>
     /// <para xml:lang="en">Initializes a new instance of this class with the specified device instance.</para>
@@ -510,13 +524,8 @@ namespace torneTec.PlatformObjects.CAN
 
       BTR0 = 0;
 
+      // Read from the same property that WriteBTR0 writes.
       Command = DEV_PROP_BTR0;
-      // While disconnected, the value is read from a separate property with the "__ForConnect"
-      // suffix, which holds the setting for the next connect. Writes always use the plain name.
-      if (this.m_Platform.ConnectionState == ConnectionState.Disconnected)
-      {
-        Command += DEV_PROP_EXTENSION_FOR_CONNECT;
-      }
 
       Result = this.m_Platform.GetDevicePropertyValue(Command, out Value);
 
@@ -569,10 +578,6 @@ namespace torneTec.PlatformObjects.CAN
       BTR1 = 0;
 
       Command = DEV_PROP_BTR1;
-      if (this.m_Platform.ConnectionState == ConnectionState.Disconnected)
-      {
-        Command += DEV_PROP_EXTENSION_FOR_CONNECT;
-      }
 
       Result = this.m_Platform.GetDevicePropertyValue(Command, out Value);
 
@@ -1342,6 +1347,11 @@ namespace torneTec.PlatformObjects.CAN
       {
         return GetBTRData(this.BTR0, this.BTR1).BRP;
       }
+
+      set
+      {
+        WriteBitTimingParameters(this.SynchronizationJumpWidth, value, this.BitTimeSegment1, this.BitTimeSegment2);
+      }
     }
     #endregion
     #region properties BitTimeSegment1
@@ -1352,6 +1362,11 @@ namespace torneTec.PlatformObjects.CAN
       get
       {
         return GetBTRData(this.BTR0, this.BTR1).TSEG1;
+      }
+
+      set
+      {
+        WriteBitTimingParameters(this.SynchronizationJumpWidth, this.Prescaler, value, this.BitTimeSegment2);
       }
     }
 
@@ -1375,6 +1390,11 @@ namespace torneTec.PlatformObjects.CAN
       get
       {
         return GetBTRData(this.BTR0, this.BTR1).TSEG2;
+      }
+
+      set
+      {
+        WriteBitTimingParameters(this.SynchronizationJumpWidth, this.Prescaler, this.BitTimeSegment1, value);
       }
     }
     #endregion
@@ -1400,6 +1420,11 @@ namespace torneTec.PlatformObjects.CAN
       get
       {
         return GetBTRData(this.BTR0, this.BTR1).SJW;
+      }
+
+      set
+      {
+        WriteBitTimingParameters(value, this.Prescaler, this.BitTimeSegment1, this.BitTimeSegment2);
       }
     }
     #endregion
@@ -1467,6 +1492,323 @@ namespace torneTec.PlatformObjects.CAN
         return SamplePointToString(this.SamplePoint);
       }
     }
+    #endregion
+
+    #region bit timing parameters
+
+    /// <summary>
+    /// Clock frequency of the CAN controller in Hz, for the bit timing parameters.
+    /// </summary>
+    [Browsable(false)]
+    public int ClockFrequency
+    {
+      get { return ReadIntProperty(DEV_PROP_CLOCK_FREQUENCY); }
+      set { WriteIntProperty(DEV_PROP_CLOCK_FREQUENCY, value); }
+    }
+
+    /// <summary>
+    /// Whether the CAN FD data phase bit timing is used.
+    /// </summary>
+    [Browsable(false)]
+    public bool FdEnabled
+    {
+      // Boolean settings are stored as integer with values 1 and 0.
+      get { return 0 != ReadIntProperty(DEV_PROP_FD_ENABLED); }
+      set { WriteIntProperty(DEV_PROP_FD_ENABLED, value ? 1 : 0); }
+    }
+
+    /// <summary>
+    /// Samples per bit of the CAN FD data phase.
+    /// </summary>
+    [Browsable(false)]
+    public CANSampleCount FdSamples
+    {
+      get { return (CANSampleCount)ReadIntProperty(DEV_PROP_FD_SAMPLES); }
+      set { WriteIntProperty(DEV_PROP_FD_SAMPLES, (int)value); }
+    }
+
+    /// <summary>
+    /// Prescaler of the CAN FD data phase.
+    /// </summary>
+    [Browsable(false)]
+    public int FdPrescaler
+    {
+      get { return ReadIntProperty(DEV_PROP_FD_PRESCALER); }
+      set { WriteIntProperty(DEV_PROP_FD_PRESCALER, value); }
+    }
+
+    /// <summary>
+    /// Bit timing segment 1 of the CAN FD data phase in tq.
+    /// </summary>
+    [Browsable(false)]
+    public int FdBitTimeSegment1
+    {
+      get { return ReadIntProperty(DEV_PROP_FD_TSEG1); }
+      set { WriteIntProperty(DEV_PROP_FD_TSEG1, value); }
+    }
+
+    /// <summary>
+    /// Bit timing segment 2 of the CAN FD data phase in tq.
+    /// </summary>
+    [Browsable(false)]
+    public int FdBitTimeSegment2
+    {
+      get { return ReadIntProperty(DEV_PROP_FD_TSEG2); }
+      set { WriteIntProperty(DEV_PROP_FD_TSEG2, value); }
+    }
+
+    /// <summary>
+    /// Synchronization jump width of the CAN FD data phase in tq.
+    /// </summary>
+    [Browsable(false)]
+    public int FdSynchronizationJumpWidth
+    {
+      get { return ReadIntProperty(DEV_PROP_FD_SJW); }
+      set { WriteIntProperty(DEV_PROP_FD_SJW, value); }
+    }
+
+    /// <summary>
+    /// Switches the grid update of the bit timing properties off (true) or on again (false).
+    /// </summary>
+    public void SkipBaudratePropertiesGuiUpdate(bool Skip)
+    {
+      m_SkipBaudratePropertiesGuiUpdate = Skip;
+    }
+
+    /// <summary>
+    /// Tells the grid that all bit timing properties have changed.
+    /// </summary>
+    public void PerformBaudratePropertiesGuiUpdate()
+    {
+      UpdateXGridProperty("BaudRateForPropertyGrid");
+      UpdateXGridProperty("Samples");
+      UpdateXGridProperty("BTRsForPropertyGrid");
+      UpdateXGridProperty("Prescaler");
+      UpdateXGridProperty("BitTimeSegment1ForPropertyGrid");
+      UpdateXGridProperty("BitTimeSegment2ForPropertyGrid");
+      UpdateXGridProperty("SynchronizationJumpWidthForPropertyGrid");
+      UpdateXGridProperty("NominalBitTimeForPropertyGrid");
+      UpdateXGridProperty("SamplePointForPropertyGrid");
+    }
+
+    /// <summary>
+    /// Finds the most suitable bit timing parameters for the clock frequency, baud rate and
+    /// sample count, by the rules of FindBestBTR. The baud rate must be met exactly.
+    /// </summary>
+    public bool GetBestBitTimingParameters(int ClockFrequency, int BaudRate, CANSampleCount SampleCount, ref BitTimingParameters BestBitTimingParameters)
+    {
+      BTRData BestBTR = new BTRData();
+      if (FindBestBTR(GetPossibleBTRs(ClockFrequency, BaudRate, SampleCount), ref BestBTR))
+      {
+        BestBitTimingParameters = ToBitTimingParameters(BestBTR, ClockFrequency);
+        return true;
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// Gets all bit timing parameters that give the baud rate exactly at the clock frequency.
+    /// </summary>
+    /// <returns>False if there is none.</returns>
+    public static bool CalculatePossibleBitTimingParameters(int ClockFrequency, int BaudRate, CANSampleCount SampleCount, ref List<BitTimingParameters> PossibleBitTimingParameters)
+    {
+      PossibleBitTimingParameters.Clear();
+      foreach (BTRData Data in GetPossibleBTRs(ClockFrequency, BaudRate, SampleCount))
+      {
+        PossibleBitTimingParameters.Add(ToBitTimingParameters(Data, ClockFrequency));
+      }
+      return (0 < PossibleBitTimingParameters.Count);
+    }
+
+    /// <summary>
+    /// Gets the bit timing parameters held by the registers BTR0 and BTR1.
+    /// </summary>
+    public static BitTimingParameters GetBitTimingParametersFromBTRs(int BTR0, int BTR1)
+    {
+      return ToBitTimingParameters(GetBTRData(BTR0, BTR1), FREQUENCY_SJA1000);
+    }
+
+    /// <summary>
+    /// The nominal bit time in tq: the sync segment and both time segments.
+    /// </summary>
+    public static int CalculateNominalBitTime(int TSEG1, int TSEG2)
+    {
+      return 1 + TSEG1 + TSEG2;
+    }
+
+    /// <summary>
+    /// The baud rate in bit/s, by the formula of GetBTRData; 0 for a prescaler of 0.
+    /// </summary>
+    public static int CalculateBaudrate(int ClockFrequency, int BRP, int NominalBitTime)
+    {
+      int Divisor = 2 * BRP * NominalBitTime;
+      return (0 < Divisor) ? ClockFrequency / Divisor : 0;
+    }
+
+    /// <summary>
+    /// The sample point in whole percent, rounded down.
+    /// </summary>
+    public static int CalculateSamplePoint(int TSEG1, int TSEG2)
+    {
+      return ((1 + TSEG1) * 100) / CalculateNominalBitTime(TSEG1, TSEG2);
+    }
+
+    /// <summary>
+    /// The sample count of the SAM bit.
+    /// </summary>
+    public static CANSampleCount CalculateSampleCount(int SAM)
+    {
+      return (0 == SAM ? CANSampleCount.One : CANSampleCount.Three);
+    }
+
+    /// <summary>
+    /// Register BTR0 of SJW (1..4) and BRP (1..64), the layout of GetBTRData.
+    /// </summary>
+    public static int CalculateBTR0(int SJW, int BRP)
+    {
+      return (((SJW - 1) << 6) & 0xC0) | ((BRP - 1) & 0x3F);
+    }
+
+    /// <summary>
+    /// Register BTR1 of SAM (0, 1), TSEG1 (1..16) and TSEG2 (1..8), the layout of GetBTRData.
+    /// </summary>
+    public static int CalculateBTR1(int SAM, int TSEG1, int TSEG2)
+    {
+      return ((SAM << 7) & 0x80) | (((TSEG2 - 1) << 4) & 0x70) | ((TSEG1 - 1) & 0x0F);
+    }
+
+    /// <summary>
+    /// Gets the predefined clock frequencies in Hz.
+    /// </summary>
+    public static List<int> GetPredefinedClockFrequincies()
+    {
+      return new List<int>(new int[] { FREQUENCY_SJA1000, 20000000, 40000000, 80000000 });
+    }
+
+    /// <summary>
+    /// Gets the predefined baud rates in falling order: the CAN FD data rates before the CAN rates.
+    /// </summary>
+    public static List<int> GetPredefinedBaudRates(bool IncludeCANRates, bool IncludeCANFDRates)
+    {
+      List<int> Result = new List<int>();
+      if (IncludeCANFDRates)
+      {
+        Result.AddRange(new int[] { 8000000, 5000000, 4000000, 2000000 });
+      }
+      if (IncludeCANRates)
+      {
+        Result.AddRange(GetPredefinedBaudRates());
+      }
+      return Result;
+    }
+
+    /// <summary>
+    /// Converts a clock frequency in Hz into MHz text, for example 16000000 into "16 MHz".
+    /// </summary>
+    public static string ClockFrequincyToString(int ClockFrequency, bool AppendUnit)
+    {
+      string Text = (ClockFrequency / 1000000.0).ToString(System.Globalization.CultureInfo.InvariantCulture);
+      return AppendUnit ? string.Format("{0} {1}", Text, CLOCK_FREQUENCY_UNIT) : Text;
+    }
+
+    /// <summary>
+    /// Converts MHz text, with or without unit, into a clock frequency in Hz; 0 if there is no number.
+    /// </summary>
+    public static int ClockFrequincyFromString(string ClockFrequencyString)
+    {
+      System.Text.RegularExpressions.Match Number = System.Text.RegularExpressions.Regex.Match(ClockFrequencyString, @"\d+([.,]\d+)?");
+      double MHz;
+      if (Number.Success && double.TryParse(Number.Value.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out MHz) && (int.MaxValue / 1000000.0 > MHz))
+      {
+        return (int)Math.Round(MHz * 1000000);
+      }
+      return 0;
+    }
+
+    /// <summary>
+    /// All valid register combinations (rules of GetBTRData) whose baud rate at the clock
+    /// frequency is the baud rate.
+    /// </summary>
+    private static List<BTRData> GetPossibleBTRs(int ClockFrequency, int BaudRate, CANSampleCount SampleCount)
+    {
+      int SAM = (SampleCount == CANSampleCount.One) ? 0 : 0x80;
+      List<BTRData> PossibleBTRs = new List<BTRData>();
+      for (int Run1 = 0; Run1 <= 0xFF; Run1++)
+      {
+        for (int Run2 = SAM; Run2 <= (0x7F | SAM); Run2++)
+        {
+          BTRData CurrData = GetBTRData(Run1, Run2);
+          if (CurrData.IsValid && (BaudRate == CalculateBaudrate(ClockFrequency, CurrData.BRP, CurrData.NominalBitTime)))
+          {
+            PossibleBTRs.Add(CurrData);
+          }
+        }
+      }
+      return PossibleBTRs;
+    }
+
+    private static BitTimingParameters ToBitTimingParameters(BTRData Data, int ClockFrequency)
+    {
+      BitTimingParameters Result = new BitTimingParameters();
+      Result.SJW = Data.SJW;
+      Result.BRP = Data.BRP;
+      Result.SAM = Data.SAM;
+      Result.TSEG1 = Data.TSEG1;
+      Result.TSEG2 = Data.TSEG2;
+      Result.NominalBitTime = Data.NominalBitTime;
+      Result.BaudRate = CalculateBaudrate(ClockFrequency, Data.BRP, Data.NominalBitTime);
+      Result.SampleCount = Data.SampleCount;
+      Result.SamplePoint = Data.SamplePoint;
+      return Result;
+    }
+
+    /// <summary>
+    /// Writes SJW, BRP, TSEG1 and TSEG2 into the registers; SAM is kept. Each value must fit its
+    /// register field.
+    /// </summary>
+    private void WriteBitTimingParameters(int SJW, int BRP, int TSEG1, int TSEG2)
+    {
+      this.m_Platform.CheckDeviceStateDisconnected();
+      if ((1 > SJW) || (4 < SJW) || (1 > BRP) || (64 < BRP) || (1 > TSEG1) || (16 < TSEG1) || (1 > TSEG2) || (8 < TSEG2))
+      {
+        throw new ArgumentException();
+      }
+
+      if (!this.WriteBTR0(CalculateBTR0(SJW, BRP)) || !this.WriteBTR1(CalculateBTR1(GetBTRData(this.BTR0, this.BTR1).SAM, TSEG1, TSEG2)))
+      {
+        throw new COMException(CommonResources.IDS_EXCEPT_PROP_WRITE_ERROR);
+      }
+
+      if (!m_SkipBaudratePropertiesGuiUpdate)
+      {
+        PerformBaudratePropertiesGuiUpdate();
+      }
+    }
+
+    private int ReadIntProperty(string PropertyName)
+    {
+      object Value = null;
+      if (!this.m_Platform.GetDevicePropertyValue(PropertyName, out Value))
+      {
+        throw new COMException(CommonResources.IDS_EXCEPT_PROP_READ_ERROR);
+      }
+      return (int)Value;
+    }
+
+    private void WriteIntProperty(string PropertyName, int Value)
+    {
+      this.m_Platform.CheckDeviceStateDisconnected();
+      if (!this.m_Platform.SetDevicePropertyValue(PropertyName, Value))
+      {
+        throw new COMException(CommonResources.IDS_EXCEPT_PROP_WRITE_ERROR);
+      }
+
+      if (!m_SkipBaudratePropertiesGuiUpdate)
+      {
+        PerformBaudratePropertiesGuiUpdate();
+      }
+    }
+
     #endregion
 
     #region function

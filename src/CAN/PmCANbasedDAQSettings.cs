@@ -4,7 +4,6 @@ using torneTec.PlatformObjects.Common.Resources;
 using torneTec.PlatformManagement.Automation;
 using System.ComponentModel;
 using torneTec.PlatformObjects;
-using torneTec.Runtime.InteropServices;
 using torneTec.Common.Automation;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;

@@ -118,10 +118,9 @@ namespace torneTec.PlatformObjects.UITypeEditors
                 m_TypeEditorService = Provider.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
                 if (null != m_TypeEditorService)
                 {
-                    // Works only when Value.ToString() matches the display text produced by
-                    // BaudRateToString. Otherwise the previous selection stays. A null Value
-                    // throws here.
-                    int index = m_PredefinedBaudRateList.FindStringExact(Value.ToString());
+                    // The value comes without unit, the list items with it, so the value is
+                    // turned into the display text of the list. A null Value throws here.
+                    int index = m_PredefinedBaudRateList.FindStringExact(torneTec.PlatformObjects.CAN.PmCANSettings.BaudRateToString(torneTec.PlatformObjects.CAN.PmCANSettings.BaudRateFromString(Value.ToString()), true));
                     if (-1 != index)
                     {
                         m_PredefinedBaudRateList.SelectedIndex = index;

@@ -108,13 +108,17 @@ namespace torneTec.PlatformManagement.Automation
         CANSampleCount_3 = Three,
     }
 
-    /// <summary>Byte order for Intel variables of CAN based DAQ; the code names no member.</summary>
+    /// <summary>Byte order in which CAN based DAQ transfers Intel variables.</summary>
     public enum DAQIntelByteOrder
     {
+        Intel,
+        Motorola,
     }
 
-    /// <summary>Byte order for Motorola variables of CAN based DAQ; the code names no member.</summary>
+    /// <summary>Byte order in which CAN based DAQ transfers Motorola variables.</summary>
     public enum DAQMotorolaByteOrder
     {
+        Intel,
+        Motorola,
     }
 }

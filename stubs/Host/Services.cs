@@ -23,6 +23,8 @@ namespace torneTec.Common.ServiceProvider
     /// </summary>
     public class ServiceProvider : ISpServiceProvider
     {
+        public static ServiceProvider Instance { get; } = new ServiceProvider();
+
         private static readonly Dictionary<Guid, object> s_Services = new Dictionary<Guid, object>
         {
             { typeof(IDSFeatureManager).GUID, new RefusingFeatureManager() },

@@ -564,5 +564,167 @@ namespace torneTec.PlatformObjects.CAN.Resources {
                 return ResourceManager.GetString("Property_CANSettings_TSEG2_DisplayString", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Advanced.
+        /// </summary>
+        public static string CANSettingsBitTimingParametersControl_Advanced {
+            get {
+                return ResourceManager.GetString("CANSettingsBitTimingParametersControl_Advanced", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Baud rate.
+        /// </summary>
+        public static string CANSettingsBitTimingParametersControl_Baudrate {
+            get {
+                return ResourceManager.GetString("CANSettingsBitTimingParametersControl_Baudrate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Clock frequency:.
+        /// </summary>
+        public static string CANSettingsBitTimingParametersControl_ClockFrequency {
+            get {
+                return ResourceManager.GetString("CANSettingsBitTimingParametersControl_ClockFrequency", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to CAN FD baud rate.
+        /// </summary>
+        public static string CANSettingsBitTimingParametersControl_FdBaudrate {
+            get {
+                return ResourceManager.GetString("CANSettingsBitTimingParametersControl_FdBaudrate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prescaler.
+        /// </summary>
+        public static string CANSettingsBitTimingParametersControl_Prescaler {
+            get {
+                return ResourceManager.GetString("CANSettingsBitTimingParametersControl_Prescaler", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SJW.
+        /// </summary>
+        public static string CANSettingsBitTimingParametersControl_SJW {
+            get {
+                return ResourceManager.GetString("CANSettingsBitTimingParametersControl_SJW", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sample point.
+        /// </summary>
+        public static string CANSettingsBitTimingParametersControl_SamplePoint {
+            get {
+                return ResourceManager.GetString("CANSettingsBitTimingParametersControl_SamplePoint", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Samples:.
+        /// </summary>
+        public static string CANSettingsBitTimingParametersControl_Samples {
+            get {
+                return ResourceManager.GetString("CANSettingsBitTimingParametersControl_Samples", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to TSEG1.
+        /// </summary>
+        public static string CANSettingsBitTimingParametersControl_TSEG1 {
+            get {
+                return ResourceManager.GetString("CANSettingsBitTimingParametersControl_TSEG1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to TSEG2.
+        /// </summary>
+        public static string CANSettingsBitTimingParametersControl_TSEG2 {
+            get {
+                return ResourceManager.GetString("CANSettingsBitTimingParametersControl_TSEG2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cancel.
+        /// </summary>
+        public static string CANSettingsBitTimingParametersDialog_Cancel {
+            get {
+                return ResourceManager.GetString("CANSettingsBitTimingParametersDialog_Cancel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Bit Timing Parameters.
+        /// </summary>
+        public static string CANSettingsBitTimingParametersDialog_Caption {
+            get {
+                return ResourceManager.GetString("CANSettingsBitTimingParametersDialog_Caption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OK.
+        /// </summary>
+        public static string CANSettingsBitTimingParametersDialog_OK {
+            get {
+                return ResourceManager.GetString("CANSettingsBitTimingParametersDialog_OK", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Search Attributes.
+        /// </summary>
+        public static string Category_CANInterfaceSelection_SearchAttributes_DisplayString {
+            get {
+                return ResourceManager.GetString("Category_CANInterfaceSelection_SearchAttributes_DisplayString", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An IPv4 address searched for CAN interfaces..
+        /// </summary>
+        public static string Property_CANInterfaceSelection_SearchAttributes_IpAddress_Description {
+            get {
+                return ResourceManager.GetString("Property_CANInterfaceSelection_SearchAttributes_IpAddress_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to IP address.
+        /// </summary>
+        public static string Property_CANInterfaceSelection_SearchAttributes_IpAddress_DisplayString {
+            get {
+                return ResourceManager.GetString("Property_CANInterfaceSelection_SearchAttributes_IpAddress_DisplayString", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The IPv4 addresses searched for CAN interfaces..
+        /// </summary>
+        public static string Property_CANInterfaceSelection_SearchAttributes_IpAddresses_Description {
+            get {
+                return ResourceManager.GetString("Property_CANInterfaceSelection_SearchAttributes_IpAddresses_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to IP addresses.
+        /// </summary>
+        public static string Property_CANInterfaceSelection_SearchAttributes_IpAddresses_DisplayString {
+            get {
+                return ResourceManager.GetString("Property_CANInterfaceSelection_SearchAttributes_IpAddresses_DisplayString", resourceCulture);
+            }
+        }
     }
 }
