@@ -328,7 +328,6 @@ namespace torneTec.PlatformObjects.Controls
                 ff = m_TextFont.FontFamily;
                 m_TextFont.Dispose();
                 m_TextFont = new Font(ff.Name, theSmallerOne * 0.1f, FontStyle.Bold);
-                ff.Dispose();
             }
             else
             {
