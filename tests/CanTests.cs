@@ -207,5 +207,34 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Throws<COMException>(() => selection.AutomaticAssignment = false);
             Assert.True(selection.AutomaticAssignment);
         }
+        [Fact]
+        public void UserIdentifier_AssignedThroughItsDialog_ReachesTheDevice()
+        {
+            var selection = new PmCANInterfaceSelection(platform);
+            using (var control = new DSCANInterfaceSelectionControl())
+            {
+                control.BuildTree(selection);
+                var tree = Find<DataGridTreeView>(control, "interfaceSelectionTree");
+                Find<CheckBox>(control, "autoAssignCheckBox").Checked = false;
+                DataGridTreeViewNode vector = Node(tree, "Vector Informatik", "VN1630");
+                vector.Parent.Expand();
+                tree.CurrentCell = vector.Cells[0];
+                WhenShown<DSCANFlashUserIdentifierDialog>(dialog =>
+                {
+                    Find<TextBox>(dialog, "m_UserIDEditBox").Text = "Bench 7";
+                    Find<Button>(dialog, "m_FlashButton").PerformClick();
+                });
+
+                Find<Button>(control, "flashButton").PerformClick();
+
+                Assert.Equal("Bench 7", vector.Cells[0].Value);
+            }
+
+            Assert.Contains("CANPlatformBase_FlashUserID Bench 7", Device.Commands);
+            Assert.Equal("Bench 7", Device.CanChannels[2][5]);
+            Assert.Equal("Bench 7", selection.GetVendor("Vector Informatik").GetInterface("2002").UserIdentifier);
+            // An interface without user identifiers refuses one.
+            Assert.Throws<COMException>(() => selection.GetVendor("torneTec").GetInterface("1001").UserIdentifier = "X");
+        }
     }
 }
