@@ -105,6 +105,24 @@ namespace torneTec.PlatformObjects.Tests
             public object GetService(Type serviceType) => null;
         }
 
+        /// <summary>The grid's drop-down service: the action plays the user on the dropped-down control.</summary>
+        private sealed class EditorService : IServiceProvider, IWindowsFormsEditorService
+        {
+            private readonly Action<Control> user;
+
+            public EditorService(Action<Control> user) { this.user = user; }
+
+            public object GetService(Type serviceType) => serviceType == typeof(IWindowsFormsEditorService) ? this : null;
+            public void CloseDropDown() { }
+            public void DropDownControl(Control control) { user(control); }
+            public DialogResult ShowDialog(Form dialog) => dialog.ShowDialog();
+        }
+
+        private static void Raise(Control control, string method, EventArgs e)
+        {
+            control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
+        }
+
         [Fact]
         public void InterfaceSelection_WizardPageShowsTheDevicesChannels_AndWritesTheCheckedChannel()
         {
@@ -235,6 +253,78 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal("Bench 7", selection.GetVendor("Vector Informatik").GetInterface("2002").UserIdentifier);
             // An interface without user identifiers refuses one.
             Assert.Throws<COMException>(() => selection.GetVendor("torneTec").GetInterface("1001").UserIdentifier = "X");
+        }
+        [Fact]
+        public void CanSettings_BaudRateFromTheDropDown_SamplesAndBTRsThroughTheBTRDialog()
+        {
+            var settings = new PmCANSettings(platform);
+            Assert.Equal("125", settings.BaudRateForPropertyGrid);
+            object preselected = null;
+            var service = new EditorService(control =>
+            {
+                var list = (ListBox)control;
+                preselected = list.SelectedItem;
+                list.SelectedIndex = list.Items.IndexOf("500 kBit/s");
+                Raise(list, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+            });
+            settings.BaudRateForPropertyGrid = (string)new DSCANBaudRateSelectionTypeEditor().EditValue(null, service, settings.BaudRateForPropertyGrid);
+
+            Assert.Equal("125 kBit/s", preselected);
+            Assert.Equal(500000, settings.BaudRate);
+            Assert.Equal(new object[] { 0x41, 0x14 }, new[] { Device.Properties["CANSettings_BTR0"], Device.Properties["CANSettings_BTR1"] });
+            settings.Samples = CANSampleCount.Three;
+            Assert.Equal(0x94, Device.Properties["CANSettings_BTR1"]);
+            Assert.Equal(500000, settings.BaudRate);
+
+            object samplesShown = null;
+            WhenShown<DSCANSettingsBTRDialog>(dialog =>
+            {
+                Find<CheckBox>(dialog, "m_AdvancedSettingsCheckBox").Checked = true;
+                Find<TextBox>(dialog, "m_BTR0TextBox").Text = "43";
+                Find<TextBox>(dialog, "m_BTR1TextBox").Text = "14";
+                samplesShown = Find<ComboBox>(dialog, "m_SamplesComboBox").SelectedItem;
+                Find<Button>(dialog, "m_OKButton").PerformClick();
+            });
+            var btrs = (BTRPropertiesData)new DSCANSettingsBTRTypeEditor().EditValue(null, null, settings.BTRsForPropertyGrid);
+
+            Assert.Equal(1, samplesShown);
+            Assert.Equal("0x43, 0x14", btrs.ToString());
+            Assert.Equal(250000, settings.BaudRate);
+            Assert.Equal(CANSampleCount.One, settings.Samples);
+            Assert.Equal(new[] { 4, 5, 2, 2, 8, 75 }, new[] { settings.Prescaler, settings.BitTimeSegment1, settings.BitTimeSegment2,
+                settings.SynchronizationJumpWidth, settings.NominalBitTime, settings.SamplePoint });
+        }
+
+        [Fact]
+        public void BTRRules_RegistersGiveTheTiming_AndInvalidPairsOrAConnectedDeviceAreRefused()
+        {
+            BTRData data = PmCANSettings.GetBTRData(0x40, 0x14);
+            Assert.Equal(new[] { 2, 1, 0, 5, 2, 8, 1000000, 75 }, new[] { data.SJW, data.BRP, data.SAM, data.TSEG1, data.TSEG2, data.NominalBitTime, data.BaudRate, data.SamplePoint });
+            Assert.True(data.IsValid);
+            // TSEG2 of 1, a bit time under 8 tq and an SJW longer than TSEG2 are invalid.
+            Assert.False(PmCANSettings.GetBTRData(0x40, 0x04).IsValid);
+            Assert.False(PmCANSettings.GetBTRData(0x00, 0x11).IsValid);
+            Assert.False(PmCANSettings.GetBTRData(0xC0, 0x1F).IsValid);
+
+            Assert.Equal(62500, PmCANSettings.BaudRateFromString("62,5 kBit/s"));
+            Assert.Equal("33.333 kBit/s", PmCANSettings.BaudRateToString(33333, true));
+            int rate = 2000000;
+            Assert.True(PmCANSettings.CorrectBaudRate(ref rate));
+            Assert.Equal(1000000, rate);
+            var best = new BTRData();
+            Assert.True(PmCANSettings.GetBestBTR(83333, CANSampleCount.One, ref best));
+            Assert.Equal(83333, best.BaudRate);
+
+            var settings = new PmCANSettings(platform);
+            Assert.Throws<ArgumentException>(() => settings.SetBitTimingRegister(0x40, 0x04));
+            Assert.Throws<ArgumentException>(() => settings.Prescaler = 65);
+            Assert.Equal(0x47, Device.Properties["CANSettings_BTR0"]);
+            Device.Properties.Remove("CANSettings_BTR1");
+            Assert.Throws<COMException>(() => settings.BaudRate);
+
+            platform.SetPlatformState(PlatformStates.Plugged, PlugState.Plugged);
+            platform.Connect();
+            Assert.Throws<COMException>(() => settings.SetBitTimingRegister(0x40, 0x14));
         }
     }
 }
