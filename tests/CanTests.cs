@@ -118,6 +118,11 @@ namespace torneTec.PlatformObjects.Tests
             public DialogResult ShowDialog(Form dialog) => dialog.ShowDialog();
         }
 
+        private sealed class OwnerWindow : IOwnerWindowProvider
+        {
+            public IntPtr GetDefaultOwnerWindowHandle() => IntPtr.Zero;
+        }
+
         private static void Raise(Control control, string method, EventArgs e)
         {
             control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
@@ -325,6 +330,92 @@ namespace torneTec.PlatformObjects.Tests
             platform.SetPlatformState(PlatformStates.Plugged, PlugState.Plugged);
             platform.Connect();
             Assert.Throws<COMException>(() => settings.SetBitTimingRegister(0x40, 0x14));
+        }
+        [Fact]
+        public void BitTiming_DialogTurnsClockBaudRateAndSamplesIntoATable_AndWritesTheChosenRow()
+        {
+            ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(new OwnerWindow());
+            var settings = new PmCANSettings(platform);
+            var rows = new List<BitTimingParameters>();
+            WhenShown<DSCANSettingsBitTimingParametersDialog>(dialog =>
+            {
+                var clock = Find<ComboBox>(dialog, "clockFrequencyComboBox");
+                clock.SelectedIndex = clock.Items.IndexOf("20 MHz");
+                var baudrate = Find<ComboBox>(dialog, "baudrateComboBox");
+                baudrate.SelectedIndex = baudrate.Items.IndexOf("500 kBit/s");
+                var table = Find<DataGridView>(dialog, "baudrateDataGridView");
+                rows.AddRange(table.Rows.Cast<DataGridViewRow>().Select(row => (BitTimingParameters)row.Tag));
+                table.Rows[table.Rows.Count - 1].Selected = true;
+                Find<CheckBox>(dialog, "fdBaudrateCheckBox").Checked = true;
+                var fdBaudrate = Find<ComboBox>(dialog, "fdBaudrateComboBox");
+                fdBaudrate.SelectedIndex = fdBaudrate.Items.IndexOf("1000 kBit/s");
+                Find<Button>(dialog, "m_OKButton").PerformClick();
+            });
+
+            Assert.Same(settings, new DSCANSettingsBitTimingParametersTypeEditor().EditValue(null, null, settings));
+
+            Assert.NotEmpty(rows);
+            Assert.All(rows, row => Assert.Equal(500000, row.BaudRate));
+            Assert.Equal(20000000, settings.ClockFrequency);
+            BitTimingParameters chosen = rows.Last();
+            Assert.Equal(new[] { chosen.BRP, chosen.TSEG1, chosen.TSEG2, chosen.SJW },
+                new[] { settings.Prescaler, settings.BitTimeSegment1, settings.BitTimeSegment2, settings.SynchronizationJumpWidth });
+            Assert.True(settings.FdEnabled);
+            Assert.Equal(1000000, PmCANSettings.CalculateBaudrate(20000000, settings.FdPrescaler,
+                PmCANSettings.CalculateNominalBitTime(settings.FdBitTimeSegment1, settings.FdBitTimeSegment2)));
+        }
+        [Fact]
+        public void BitTiming_LeavingAdvancedModeWithAnEmptyField_KeepsTheChosenRow()
+        {
+            var settings = new PmCANSettings(platform);
+            using (var form = new Form())
+            using (var control = new DSCANSettingsBitTimingParametersControl())
+            {
+                form.Controls.Add(control);
+                form.Show();
+                control.InitData(settings);
+                var table = Find<DataGridView>(control, "baudrateDataGridView");
+                table.ClearSelection();
+                table.Rows[0].Selected = true;
+                var chosen = (BitTimingParameters)table.Rows[0].Tag;
+                var advanced = Find<CheckBox>(control, "baudrateAdvancedCheckBox");
+
+                advanced.Checked = true;
+                Find<TextBox>(control, "baudrateAdvancedPrescalerTextBox").Text = "";
+                advanced.Checked = false;
+
+                Assert.Equal(chosen, (BitTimingParameters)table.SelectedRows[0].Tag);
+                control.GetUserSelection(ref settings);
+                Assert.Equal(chosen.BRP, settings.Prescaler);
+            }
+        }
+        [Fact]
+        public void BitTimingRules_PossibleAndBestParameters_RegisterRoundTripAndClockTexts()
+        {
+            var possible = new List<BitTimingParameters>();
+            Assert.True(PmCANSettings.CalculatePossibleBitTimingParameters(16000000, 500000, CANSampleCount.Three, ref possible));
+            Assert.All(possible, p => Assert.Equal(500000, 16000000 / (2 * p.BRP * (1 + p.TSEG1 + p.TSEG2))));
+            Assert.All(possible, p => Assert.Equal(1, p.SAM));
+            // The best set has the sample point of 75 % and the shortest bit time.
+            var best = new BitTimingParameters();
+            Assert.True(new PmCANSettings(platform).GetBestBitTimingParameters(16000000, 500000, CANSampleCount.One, ref best));
+            Assert.Equal(new[] { 2, 5, 2, 8, 75 }, new[] { best.BRP, best.TSEG1, best.TSEG2, best.NominalBitTime, best.SamplePoint });
+            // A rate that no register pair gives at this clock has no parameters.
+            Assert.False(PmCANSettings.CalculatePossibleBitTimingParameters(16000000, 2000000, CANSampleCount.One, ref possible));
+            Assert.False(new PmCANSettings(platform).GetBestBitTimingParameters(16000000, 2000000, CANSampleCount.One, ref best));
+
+            BitTimingParameters fromRegisters = PmCANSettings.GetBitTimingParametersFromBTRs(
+                PmCANSettings.CalculateBTR0(2, 8), PmCANSettings.CalculateBTR1(1, 5, 2));
+            Assert.Equal(new[] { 2, 8, 1, 5, 2, 125000 }, new[] { fromRegisters.SJW, fromRegisters.BRP, fromRegisters.SAM,
+                fromRegisters.TSEG1, fromRegisters.TSEG2, fromRegisters.BaudRate });
+            Assert.Equal(CANSampleCount.Three, fromRegisters.SampleCount);
+
+            Assert.Equal("16 MHz", PmCANSettings.ClockFrequincyToString(16000000, true));
+            Assert.Equal(24500000, PmCANSettings.ClockFrequincyFromString("24,5 MHz"));
+            Assert.Equal(0, PmCANSettings.ClockFrequincyFromString("MHz"));
+            List<int> rates = PmCANSettings.GetPredefinedBaudRates(true, true);
+            Assert.Equal(rates.OrderByDescending(r => r), rates);
+            Assert.Equal(new[] { 8000000, 10000 }, new[] { rates.First(), rates.Last() });
         }
     }
 }

@@ -17,9 +17,11 @@ namespace torneTec.PlatformObjects.CAN.UIAutomation
 
         /// <summary>
         /// One provider per grid, created on first use and then reused. Every root request for this
-        /// window therefore gets the same object.
+        /// window therefore gets the same object. The field is typed object, and the UI Automation
+        /// calls sit in their own method, so the grid itself loads and runs where UI Automation
+        /// is missing (Mono).
         /// </summary>
-        private AutomationGridProvider provider;
+        private object provider;
         private AutomationGridProvider Provider
         {
             get
@@ -28,7 +30,7 @@ namespace torneTec.PlatformObjects.CAN.UIAutomation
                 {
                     provider = new AutomationGridProvider(this);
                 }
-                return provider;
+                return (AutomationGridProvider)provider;
             }
         }
 
@@ -38,23 +40,29 @@ namespace torneTec.PlatformObjects.CAN.UIAutomation
         /// </summary>
         protected override void WndProc(ref Message m)
         {
-            if (m.Msg == WM_GETOBJECT)
+            if (m.Msg == WM_GETOBJECT && ReturnRootProvider(ref m))
             {
-                // Only the UI Automation root object id is answered here. Other object ids fall
-                // through to the default DataGridView handling.
-                if (m.LParam.ToInt64() == AutomationInteropProvider.RootObjectId)
-                {
-                    m.Result = AutomationInteropProvider.ReturnRawElementProvider(
-                      this.Handle,
-                      m.WParam,
-                      m.LParam,
-                      this.Provider);
-                    // Returning skips the base handler, so it cannot answer the same message with
-                    // its own accessibility object.
-                    return;
-                }
+                // Returning skips the base handler, so it cannot answer the same message with
+                // its own accessibility object.
+                return;
             }
             base.WndProc(ref m);
+        }
+
+        private bool ReturnRootProvider(ref Message m)
+        {
+            // Only the UI Automation root object id is answered here. Other object ids fall
+            // through to the default DataGridView handling.
+            if (m.LParam.ToInt64() == AutomationInteropProvider.RootObjectId)
+            {
+                m.Result = AutomationInteropProvider.ReturnRawElementProvider(
+                  this.Handle,
+                  m.WParam,
+                  m.LParam,
+                  this.Provider);
+                return true;
+            }
+            return false;
         }
 
         /// <summary>
