@@ -417,5 +417,53 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal(rates.OrderByDescending(r => r), rates);
             Assert.Equal(new[] { 8000000, 10000 }, new[] { rates.First(), rates.Last() });
         }
+        [Fact]
+        public void SearchAttributes_IpAddressesAreAddedEditedAndRemoved_ABadAddressIsRefused()
+        {
+            var selection = new PmCANInterfaceSelection(platform);
+            DSCANSearchAttributesIpAddressList list = selection.InterfaceSearchAttributes.IpAddressesForPropertyGrid;
+            var descriptor = new DSCANSearchAttributesIpAddressListDescriptor(list);
+            Func<string[]> stored = () => (string[])Device.Properties["CANInterface_SearchAttributes_IpAddresses"];
+
+            descriptor.Add();
+            Assert.Equal(new[] { "0.0.0.0" }, stored());
+            list[0].IpAddress = " 192.168.0.10 ";
+            list[0].IpAddress = "192.168.0.300";
+            list[0].IpAddress = "fe80::1";
+            Assert.Equal(new[] { "192.168.0.10" }, stored());
+            descriptor.Add();
+            descriptor.RemoveAt(0);
+            Assert.Equal(new[] { "0.0.0.0" }, stored());
+
+            // Automation hands in an array; its strings are written and the channels read again.
+            IPmCANInterfaceSearchAttributes automation = selection.InterfaceSearchAttributes;
+            automation.IPAddresses = new object[] { "10.0.0.1", 5 };
+            Assert.Equal(new[] { "10.0.0.1" }, (string[])automation.IPAddresses);
+            Assert.Contains("CANPlatformBase_GetAvailableChannels", Device.Commands);
+            Assert.Throws<ArgumentException>(() => automation.IPAddresses = 42);
+
+            // Inherited addresses are neither read nor written by automation, nor changed in the grid.
+            selection.IpAddressInheritanceEnabled = true;
+            Assert.Throws<COMException>(() => automation.IPAddresses);
+            descriptor.Add();
+            Assert.Equal(new[] { "10.0.0.1" }, stored());
+        }
+
+        [Fact]
+        public void DaqByteOrder_IsWrittenToTheDevice_AndAnUndefinedOrderOrAConnectedDeviceIsRefused()
+        {
+            IPmCANbasedDAQSettings daq = new PmCANbasedDAQSettings(platform);
+            daq.IntelFormat = DAQIntelByteOrder.Motorola;
+            daq.MotorolaFormat = DAQMotorolaByteOrder.Intel;
+
+            Assert.Equal(DAQIntelByteOrder.Motorola, daq.IntelFormat);
+            Assert.Equal(DAQMotorolaByteOrder.Intel, Device.Properties["DAQSettings_MotorolaFormat"]);
+            Assert.Throws<ArgumentException>(() => daq.IntelFormat = (DAQIntelByteOrder)7);
+
+            platform.SetPlatformState(PlatformStates.Plugged, PlugState.Plugged);
+            platform.Connect();
+            Assert.Throws<COMException>(() => daq.MotorolaFormat = DAQMotorolaByteOrder.Motorola);
+            Assert.Equal(DAQMotorolaByteOrder.Intel, daq.MotorolaFormat);
+        }
     }
 }
