@@ -1,8 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing.Design;
 using System.Windows.Forms;
+using torneTec.Common.ServiceProvider;
+using torneTec.Common.WindowServices;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement;
+using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects;
+using torneTec.PlatformObjects.CAN;
+using torneTec.PlatformObjects.UITypeEditors;
 using torneTec.StandIn;
 
 namespace torneTec.PlatformBase.Example
@@ -17,6 +25,30 @@ namespace torneTec.PlatformBase.Example
         public override int OnMultipleDevicePropertiesChanged(ref string[] propertyNames) => 0;
 
         public override int OnSingleDevicePropertyChanged(string propertyName) => 0;
+
+        public ExamplePlatform()
+        {
+            CANInterfaceSelection = new PmCANInterfaceSelection(this);
+            CANSettings = new PmCANSettings(this);
+            DAQSettings = new PmCANbasedDAQSettings(this);
+        }
+
+        [Editor(typeof(DSCANInterfaceSelectionTypeEditor), typeof(UITypeEditor))]
+        public PmCANInterfaceSelection CANInterfaceSelection { get; }
+
+        public PmCANInterfaceSearchAttributes CANSearchAttributes => CANInterfaceSelection.InterfaceSearchAttributes;
+
+        [Editor(typeof(DSCANSettingsBitTimingParametersTypeEditor), typeof(UITypeEditor))]
+        public PmCANSettings CANSettings { get; }
+
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public PmCANbasedDAQSettings DAQSettings { get; }
+    }
+
+    /// <summary>The host's owner window of dialogs: the active form.</summary>
+    public class OwnerWindow : IOwnerWindowProvider
+    {
+        public IntPtr GetDefaultOwnerWindowHandle() => Form.ActiveForm?.Handle ?? IntPtr.Zero;
     }
 
     /// <summary>Does the host's part: creates one platform and shows its properties in a property grid.</summary>
@@ -30,6 +62,25 @@ namespace torneTec.PlatformBase.Example
             {
                 var device = (StandInDevice)platform.PoInternalInterfaces;
                 device.Properties["DeviceType"] = "DS6001";
+                // The CAN hardware and the CAN settings the device holds.
+                device.CanVendors.AddRange(new[] { "torneTec", "Vector Informatik" });
+                device.CanChannels.Add(new object[] { "torneTec", "DCI-CAN1", 1, "1001", 0, "" });
+                device.CanChannels.Add(new object[] { "Vector Informatik", "VN1630", 1, "2002", 1, "" });
+                foreach (var property in new Dictionary<string, object>
+                {
+                    { "CANInterface_AutomaticAssignment", 1 }, { "CANInterface_OfflineConfiguration", 0 }, { "CANInterface_VendorName", "" },
+                    { "CANInterface_InterfaceName", "" }, { "CANInterface_ChannelIndex", 0 }, { "CANInterface_InterfaceSerialNumber", "" },
+                    { "CANInterface_InterfaceUserID", "" }, { "CANInterface_InterfaceSupportsUserID", 0 },
+                    { "CANInterface_SearchAttributes_IpAddresses", new string[0] }, { "CANSettings_BTR0", 0x41 }, { "CANSettings_BTR1", 0x14 },
+                    { "CANSettings_ClockFrequency", 16000000 }, { "CANSettings_FdEnabled", 0 }, { "CANSettings_FdSamples", 1 },
+                    { "CANSettings_FdPrescaler", 1 }, { "CANSettings_FdBitTimeSegment1", 5 }, { "CANSettings_FdBitTimeSegment2", 2 },
+                    { "CANSettings_FdSynchronizationJumpWidth", 1 }, { "DAQSettings_IntelFormat", DAQIntelByteOrder.Intel },
+                    { "DAQSettings_MotorolaFormat", DAQMotorolaByteOrder.Motorola },
+                })
+                {
+                    device.Properties[property.Key] = property.Value;
+                }
+                ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(new OwnerWindow());
                 platform.Create(new PlatformFeatureManager(), null);
                 platform.PoName = "Platform_1";
                 platform.PoExperimentName = "ECU_1";
