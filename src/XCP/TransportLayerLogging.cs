@@ -42,10 +42,10 @@ namespace torneTec.PlatformObjects.XCP
             // this property will be changed the configuration desk can change too.
             if (PropertyChanged != null)
             {
-                // Only the directory and size names are raised here. The level and grid-size
-                // properties get no notification from this callback.
+                // Only the directory and size names are raised here. The level properties get no
+                // notification from this callback.
                 PropertyChanged(this, new PropertyChangedEventArgs("LogFilesDirectoryName"));
-                PropertyChanged(this, new PropertyChangedEventArgs("MaxFileSize"));
+                PropertyChanged(this, new PropertyChangedEventArgs("MaxFileSizeForGrid"));
             }
 
             // return 0 is ok

@@ -123,9 +123,7 @@ namespace torneTec.PlatformObjects.XCP
 
                 if (this.PropertyChanged != null)
                 {
-                    // The event is raised with the name "ACK", not the property name, so listeners
-                    // bound to UseAcknowledgeCheck must match on that name.
-                    this.PropertyChanged(this, new PropertyChangedEventArgs("ACK"));
+                    this.PropertyChanged(this, new PropertyChangedEventArgs("UseAcknowledgeCheck"));
                 }
             }
         }
@@ -180,8 +178,7 @@ namespace torneTec.PlatformObjects.XCP
 
                 if (this.PropertyChanged != null)
                 {
-                    // The event uses the device property name "ACKTimeout" rather than "Timeout".
-                    this.PropertyChanged(this, new PropertyChangedEventArgs("ACKTimeout"));
+                    this.PropertyChanged(this, new PropertyChangedEventArgs("Timeout"));
                 }
             }
         }

@@ -294,8 +294,8 @@ namespace torneTec.PlatformObjects.XCP
                 // the notification never happen.
                 m_XcpBasePlatform.CheckDeviceStateDisconnected();
 				
-				// Stores the bool directly, while the getter casts the stored value to int.
-				m_XcpBasePlatform.SetPropertyValueToDeviceProperties("MBMenable", value);
+				// Stored as an int, as the getter reads it.
+				m_XcpBasePlatform.SetPropertyValueToDeviceProperties("MBMenable", value ? 1 : 0);
                 if (PropertyChanged != null)
                 {
                     PropertyChanged.Invoke(this, new PropertyChangedEventArgs("MASTER_BLOCK_MODE"));
@@ -495,7 +495,7 @@ namespace torneTec.PlatformObjects.XCP
             {
                 m_XcpBasePlatform.CheckDeviceStateDisconnected();
 				
-				m_XcpBasePlatform.SetPropertyValueToDeviceProperties("SlaveBlockMode", value);
+				m_XcpBasePlatform.SetPropertyValueToDeviceProperties("SlaveBlockMode", value ? 1 : 0);
 
                 if (PropertyChanged != null)
                 {

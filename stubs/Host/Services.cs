@@ -80,6 +80,8 @@ namespace torneTec.Common.Foundation.BasicDataStructureInterfaces.TypeFactories
 namespace torneTec.Common.FeatureManager
 {
     /// <summary>The host's licence feature manager.</summary>
+    // The GUID keys the service: under Mono an interface without one has an empty GUID, the same as every other.
+    [System.Runtime.InteropServices.Guid("790FAC4C-EE12-4B25-8A65-A84A5AAF6586")]
     public interface IDSFeatureManager
     {
         bool IsFeatureEnabled(string identifier);
@@ -128,6 +130,7 @@ namespace torneTec.ControlDeskSequenceController.Interfaces
         ICSCMessages Messages { get; }
     }
 
+    [System.Runtime.InteropServices.Guid("9513189E-74E1-4731-9E4F-9236F1F80342")]
     public interface ISequenceController
     {
         ICSCContext CurrentContext { get; }

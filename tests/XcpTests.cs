@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using torneTec.Common.BasicVarDesc;
+using torneTec.Common.MessageHandler;
+using torneTec.Common.ServiceProvider;
+using torneTec.Common.VariableFramework.RasterService.Core;
+using torneTec.Common.VariableFramework.RasterService.Interfaces.Provider;
+using torneTec.Common.VariableFramework.RasterService.Provider.Xcp;
+using torneTec.Common.VariableFramework.RasterService.Provider.Xcp.TransportLayer;
+using torneTec.Common.VariableFramework.VariableDescriptionModel;
+using torneTec.ControlDeskSequenceController.Enums;
+using torneTec.ControlDeskSequenceController.Interfaces;
+using torneTec.ControlDeskSequenceController.Interfaces.Context;
+using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
+using torneTec.InterfaceDefinitions.PlatformManagement;
+using torneTec.LegacyRasterService;
+using torneTec.LegacyRasterService.Interfaces;
+using torneTec.PlatformManagement.Automation;
+using torneTec.PlatformObjects.UITypeEditors;
+using torneTec.PlatformObjects.XCP;
+using torneTec.StandIn;
+using torneTec.Visualization.PropertyGrid;
+using Xunit;
+
+namespace torneTec.PlatformObjects.Tests
+{
+    /// <summary>An XCP on CAN platform as a plug-in writes it: its transport-layer objects and its rasters.</summary>
+    public class XcpPlatform : XcpBasePlatform
+    {
+        public XcpPlatform()
+        {
+            InstanceSelection = new XCPInstanceSelection(this);
+            TransportLayerLogging = new TransportLayerLogging(this);
+            CanAck = new XCPCanAckSettings(this);
+            Counters = new CounterSettings(this);
+        }
+
+        public override PfmPlatformType ProvidedPlatformType => PfmPlatformType.ScalexIO;
+
+        protected override Guid GetDeviceGuid() => new Guid(StandInDevice.ClassId);
+
+        public override int OnMultipleDevicePropertiesChanged(ref string[] propertyNames) => 0;
+
+        public XCPInstanceSelection InstanceSelection { get; }
+        public TransportLayerLogging TransportLayerLogging { get; }
+        public XCPCanAckSettings CanAck { get; }
+        public CounterSettings Counters { get; }
+        public XcpRaster Raster { get; set; }
+
+        protected override IEnumerable<IRasterProvider> GetRasterProvider(IVDVariableDescription variableDescription) => Raster.RasterProvider;
+
+        public class CounterSettings : XCPCounterSettingsInternal
+        {
+            public CounterSettings(DeviceExtensionBase platform) : base(platform) { }
+        }
+    }
+
+    public class XcpTests : IDisposable
+    {
+        private readonly XcpPlatform platform = new XcpPlatform();
+        private readonly TextWriter standardError = Console.Error;
+
+        public XcpTests()
+        {
+            Console.SetError(new StringWriter());
+            foreach (var property in new Dictionary<string, object>
+            {
+                { "QuickStartEnabled", 0 }, { "StoreDAQEnabled", 1 }, { "maxcto", 8 }, { "maxdto", 8 }, { "XCPByteOrder", "Intel" },
+                { "TimeoutT1", 100 }, { "TimeoutT2", 200 }, { "TimeoutT7", 500 }, { "XcpTimestampEnabled", 1 }, { "XcpTSSize", 0 },
+                { "MBMenable", 0 }, { "MBMmaxBS", 1 }, { "MBMminST", 0 }, { "SlaveBlockMode", 0 }, { "SelectedCSAlgorithm", "disabled" },
+                { "ASAP1aExternalDll", "" }, { "SeedKeyDll", "" }, { "EvaluateACK", 0 }, { "ACKTimeout", 0 }, { "EvalPacketCtr", 0 },
+                { "TLLogLevel", "" }, { "TlLogDir", "" }, { "TlLogMaxSize", 1 << 20 },
+            })
+            {
+                Device.Properties[property.Key] = property.Value;
+            }
+            platform.Create(new PlatformFeatureManager(), null);
+        }
+
+        private StandInDevice Device => (StandInDevice)platform.PoInternalInterfaces;
+
+        public void Dispose()
+        {
+            new ServiceProvider().RegisterService<ISequenceController, SequenceController>(null);
+            Console.SetError(standardError);
+            platform.Dispose();
+        }
+
+        [Fact]
+        public void XcpSettings_AreSetThroughAutomation_AndCheckedByTheDevice()
+        {
+            IPmXCPSettings settings = platform.XCPSettings;
+            IPmXCPSettingsAdvanced advanced = settings.Advanced;
+            Device.Checks[16777218] = cto => (int)cto > 255 ? (object)255 : null;
+
+            settings.QuickStart = true;
+            Assert.False(platform.XCPSettings.PrepareQuickStart);
+            platform.PrepareECUForQuickStart();
+            Assert.False(settings.QuickStart);
+
+            advanced.MAX_CTO = 64;
+            Assert.Throws<ArgumentException>(() => advanced.MAX_CTO = 300);
+            platform.XCPSettings.Advanced.MAX_CTO = 300;
+            Assert.Equal(255, advanced.MAX_CTO);
+            advanced.ServiceByteOrder = ByteOrder.bcmMotorola;
+            Assert.Equal("Motorola", Device.Properties["XCPByteOrder"]);
+
+            advanced.TimeoutSettings.T1 = 1000;
+            advanced.TimeoutSettings.T7 = 2000;
+            Assert.Equal(new object[] { 1000, 200, 2000 }, new[] { "TimeoutT1", "TimeoutT2", "TimeoutT7" }.Select(k => Device.Properties[k]));
+
+            IPmXCPTimeStampSettings timeStamps = advanced.TimeStampSettings;
+            Assert.Equal(XCPTimeStampSize.XCPTimeStampSize1, timeStamps.Size);
+            timeStamps.Size = XCPTimeStampSize.XCPTimeStampSize4;
+            Assert.Equal(new object[] { XCPTimeStampSize.XCPTimeStampSize1, XCPTimeStampSize.XCPTimeStampSize2, XCPTimeStampSize.XCPTimeStampSize4 },
+                RestrictedEnumUITypeEditor.ValidValues(platform.XCPSettings.Advanced.TimeStampSettings, "Size", typeof(XCPTimeStampSize)));
+
+            advanced.CommunicationModes.MASTER_BLOCK_MODE = true;
+            advanced.CommunicationModes.SLAVE_BLOCK_MODE = true;
+            Assert.True(advanced.CommunicationModes.MASTER_BLOCK_MODE && advanced.CommunicationModes.SLAVE_BLOCK_MODE);
+
+            IPmXCPOptionalCommand download = advanced.OptionalCommands.Item("download");
+            download.Enabled = true;
+            Assert.Equal(new[] { 240 }, Device.EnabledOptionalCommands);
+            download.Enabled = false;
+            Assert.False(advanced.OptionalCommands.Item(2).Enabled);
+
+            settings.ChecksumCalculation.Algorithm = XCPChecksumCalculationType.XCP_CS_CRC_32;
+            Assert.Equal("CRC_32", Device.Properties["SelectedCSAlgorithm"]);
+            settings.ChecksumCalculation.UseChecksumCalculation = false;
+            settings.ChecksumCalculation.UseChecksumCalculation = true;
+            Assert.Equal(XCPChecksumCalculationType.XCP_CS_CRC_32, settings.ChecksumCalculation.Algorithm);
+            string dll = Path.GetTempFileName();
+            platform.XCPSettings.ChecksumCalculation.ChecksumDLLFullPath = (string)EditPath(dll);
+            settings.SeedAndKeySettings.SeedAndKeyDLLFullPath = dll;
+            Assert.Equal(new object[] { dll, dll }, new[] { "ASAP1aExternalDll", "SeedKeyDll" }.Select(k => Device.Properties[k]));
+            File.Delete(dll);
+        }
+
+        /// <summary>Picks the file in the path editor's dialog and confirms it.</summary>
+        private static object EditPath(string file)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault();
+                if (dialog == null) return;
+                timer.Stop();
+                Control name = All(dialog).First(c => c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown);
+                name.Text = file;
+                dialog.AcceptButton.PerformClick();
+            };
+            timer.Start();
+            return new PathDialogUIEditor().EditValue(null, null, Path.GetDirectoryName(file));
+        }
+
+        private static IEnumerable<Control> All(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        [Fact]
+        public void CanAckAndCounterSettings_AreWrittenToTheDevice_AndNotifiedUnderTheirNames()
+        {
+            var changed = new List<string>();
+            platform.CanAck.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            platform.TransportLayerLogging.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            IPmXCPCanAckSettings ack = platform.CanAck;
+
+            ack.UseAcknowledgeCheck = true;
+            ack.Timeout = 50;
+            platform.Counters.PacketCounterValidation = true;
+            platform.TransportLayerLogging.OnSingleDevicePropertyChanged("TlLogMaxSize");
+
+            Assert.Equal(new object[] { 1, 500000, 1 }, new[] { "EvaluateACK", "ACKTimeout", "EvalPacketCtr" }.Select(k => Device.Properties[k]));
+            Assert.True(ack.UseAcknowledgeCheck && platform.Counters.PacketCounterValidation);
+            Assert.All(changed, name => Assert.NotNull(TypeDescriptor.GetProperties(typeof(XCPCanAckSettings)).Find(name, false)
+                ?? TypeDescriptor.GetProperties(typeof(TransportLayerLogging)).Find(name, false)));
+            Assert.Contains("MaxFileSizeForGrid", changed);
+
+            platform.SetPlatformState(PlatformStates.Plugged, PlugState.Plugged);
+            platform.Connect();
+            Assert.Throws<COMException>(() => ack.Timeout = 10);
+            Assert.Equal(50, ack.Timeout);
+        }
+
+        private class VariableDescription : IVDVariableDescription, IVariableDescriptionContainerPart
+        {
+            public IVariableDescriptionContainer Container => null;
+        }
+
+        private class CreateRasterServiceContext : ICSCContextCreateRasterService
+        {
+            public object RasterService { get; set; }
+        }
+
+        /// <summary>The grid's drop-down service: picks the item at an index and confirms it with Enter.</summary>
+        private class DropDown : IWindowsFormsEditorService, IServiceProvider
+        {
+            private readonly int m_Index;
+            public DropDown(int index) { m_Index = index; }
+            public object GetService(Type serviceType) => this;
+            public void CloseDropDown() { }
+            public DialogResult ShowDialog(Form dialog) => DialogResult.None;
+
+            public void DropDownControl(Control control)
+            {
+                ((ListBox)control).SelectedIndex = m_Index;
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(Keys.Enter) });
+            }
+        }
+
+        private class Context : ITypeDescriptorContext
+        {
+            public Context(object instance) { Instance = instance; }
+            public object Instance { get; }
+            public IContainer Container => null;
+            public PropertyDescriptor PropertyDescriptor => null;
+            public object GetService(Type serviceType) => null;
+            public void OnComponentChanged() { }
+            public bool OnComponentChanging() => true;
+        }
+    }
+}
