@@ -189,6 +189,54 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal(50, ack.Timeout);
         }
 
+        [Fact]
+        public void EcuStates_ShowAsLedCells_AndTheSlaveIdentifies()
+        {
+            Device.EcuStates["RsrcCALPAGAvailable"] = (int)ECUStateFlag.Available;
+            Device.EcuStates["RsrcDAQProtected"] = (int)ECUStateFlag.Available;
+            Device.EcuStates["EcuStateDaqRunning"] = (int)ECUStateFlag.RequestFlag_Set;
+            Device.EcuStates["EcuStateResume"] = (int)ECUStateFlag.RequestFlag_NotSet;
+            Device.Properties["ECUID_1"] = "ECU_1.a2l";
+            var changed = new List<string>();
+            platform.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            IPmXCPResources resources = platform.Resources;
+            Assert.Equal(ECUStateFlag.Available, resources.CAL_PAG);
+            Assert.Equal(ECUStateFlag.Not_Available, resources.PGM);
+            Assert.Equal(ECUStateFlag.Available, ((IPmXCPResourceProtectionStates)platform.ResourceProtectionStates).DAQ);
+            Assert.Equal(ECUStateFlag.RequestFlag_Set, ((IPmXCPSessionStates)platform.SessionStates).DAQ_RUNNING);
+            Assert.Equal(new[] { Color.Red, Color.Green, Color.Gray },
+                Enumerable.Range(0, 3).Select(i => platform.SessionStates.GetColor(i)));
+
+            platform.OnSingleDevicePropertyChanged("GetStatusVal");
+            Assert.Equal(new[] { "SessionStates", "ResourceProtectionStates", "Resources" }, changed);
+
+            var cell = (OwnerDrawLedCell)Activator.CreateInstance(((OwnerDrawCellAttribute)TypeDescriptor.GetProperties(platform)["Resources"]
+                .Attributes[typeof(OwnerDrawCellAttribute)]).CellType);
+            using (var bitmap = new Bitmap(400, 20))
+            using (Graphics graphics = Graphics.FromImage(bitmap))
+            {
+                cell.Paint(graphics, new Rectangle(2, 2, 396, 16), platform.Resources);
+                Assert.Equal(Color.FromArgb(0, 240, 0).ToArgb(), bitmap.GetPixel(4, 5).ToArgb());
+            }
+
+            IPmXCPSlaveIdentifications identifications = platform.SlaveIdentification;
+            Assert.Equal(4, identifications.Count);
+            Assert.Equal("ECU_1.a2l", identifications.Item(1).Identifier);
+        }
+
+        [Fact]
+        public void PageCommands_ReachTheDeviceAsItsCommands()
+        {
+            platform.CopyWorkingPageToReferencePage();
+            platform.CopyReferencePageToWorkingPage();
+            platform.ActivateDataPageFreezing();
+            platform.ClearQuickStartConfiguration();
+
+            Assert.Equal(new[] { "ExecuteCommand 44510 44514", "ExecuteCommand 44510 44515", "ExecuteCommand 44510 44510", "ExecuteCommand 44510 44512" },
+                Device.Commands.Skip(3));
+        }
+
         private class VariableDescription : IVDVariableDescription, IVariableDescriptionContainerPart
         {
             public IVariableDescriptionContainer Container => null;

@@ -40,7 +40,8 @@ namespace torneTec.StandIn
         private static string CommandName(int commandId, object param1, object param2)
         {
             return commandId == (int)DeviceRequests.DRQ_REMOTE_COMMAND ? $"{(DeviceRequests)commandId} {param1} {param2}"
-                : commandId == (int)DeviceRequests.DRQ_NEW_MEMORY_SEGMENTS ? ((DeviceRequests)commandId).ToString() : ((DeviceCommandId)commandId).ToString();
+                : commandId == (int)DeviceRequests.DRQ_NEW_MEMORY_SEGMENTS ? ((DeviceRequests)commandId).ToString()
+                : System.Enum.IsDefined(typeof(DeviceCommandId), commandId) ? ((DeviceCommandId)commandId).ToString() : $"{commandId} {param1}";
         }
 
         private class Unknowns : List<object>, IUnknowns
