@@ -237,6 +237,76 @@ namespace torneTec.PlatformObjects.Tests
                 Device.Commands.Skip(3));
         }
 
+        [Fact]
+        public void TransportLayerInstance_ChosenInTheDropDown_RunsTheContextChangeAndBecomesActive()
+        {
+            Device.Properties["TransportLayerInstanceName_0"] = "CAN 1";
+            Device.Properties["TransportLayerInstanceName_1"] = "CAN 2 ";
+            Device.Properties["ACTIVE_TL_INSTANCE_NAME"] = "CAN 1";
+            var xcpProvider = new XcpRasterProvider(null, null, null, new TransportLayerInfo(TransportLayer.Can, "CAN 1"));
+            var controller = new SequenceController();
+            controller.Steps[SequenceTypes.ContextChangeTransportLayer] = context =>
+                xcpProvider.SetTransportLayer(new TransportLayerInfo(TransportLayer.Can, ((ICSCContextChangeTransportLayer)context).NewTransportLayerName));
+            new ServiceProvider().RegisterService<ISequenceController, SequenceController>(controller);
+            XCPInstanceSelection selection = platform.InstanceSelection;
+            PropertyDescriptor property = TypeDescriptor.GetProperties(selection)["SelectedInstanceNameForPropertyGrid"];
+
+            Assert.Equal(new[] { "CAN 1", "CAN 2" }, property.Converter.GetStandardValues(new Context(selection)).Cast<string>());
+            Assert.Equal(2, selection.AvailableInstances.Count);
+            property.SetValue(selection, new DynamicDropdownUITypeEditor().EditValue(new Context(new[] { selection }), new DropDown(1), "CAN 1"));
+
+            Assert.Equal("CAN 2", Device.Properties["ACTIVE_TL_INSTANCE_NAME"]);
+            Assert.Equal("CAN 2", xcpProvider.TransportLayerInfo.Name);
+            Assert.Equal(2, ((IPmXCPInstanceSelection)selection).AvailableInstances.Count);
+
+            controller.Steps[SequenceTypes.ContextChangeTransportLayer] += context => context.ContinueSequence = false;
+            ((IPmXCPInstanceSelection)selection).AvailableInstances.Item("CAN 1").Select();
+            Assert.Equal("CAN 2", selection.SelectedInstance.TransportLayerInstance);
+
+            new ServiceProvider().RegisterService<ISequenceController, SequenceController>(null);
+            selection.AvailableInstances.Item("CAN 1").Select();
+            Assert.Equal("CAN 1", Device.Properties["ACTIVE_TL_INSTANCE_NAME"]);
+        }
+
+        [Fact]
+        public void TransportLayerLogging_SetsLevels_AndItsFolderAndSizeCheckedByTheDevice()
+        {
+            IPmCalibrationPlatformTransportLayerLogging logging = platform.TransportLayerLogging;
+            Device.Checks[16777226] = size => (int)size > 10 << 20 ? (object)(10 << 20) : null;
+
+            logging.Communication = TransportLayerCommunicationLogging.CommunicationLogFrames;
+            Assert.Equal(TransportLayerConfigurationLogging.ConfigurationLogEnabled, logging.Configuration);
+            logging.LogFilesDirectoryName = Path.GetTempPath();
+            platform.TransportLayerLogging.MaxFileSizeForGrid = 20;
+
+            Assert.Equal(Path.GetTempPath(), Device.Properties["TlLogDir"]);
+            Assert.Equal(10, platform.TransportLayerLogging.MaxFileSizeForGrid);
+            Assert.Throws<ArgumentException>(() => logging.MaximumFileSize = 20 << 20);
+        }
+
+        [Fact]
+        public void RasterService_IsCreatedOverTheXcpRasterProviders_AndRemoved()
+        {
+            var variableDescription = new VariableDescription();
+            platform.Raster = new XcpRaster(null, variableDescription, new TransportLayerInfo(TransportLayer.Can, "CAN 1"));
+            var context = new CreateRasterServiceContext();
+
+            platform.CreateRasterService(variableDescription, context);
+            var legacy = (LegacyRasterService.LegacyRasterService)new ServiceProvider().GetService<ILegacyRasterService>();
+            Assert.Same(context.RasterService, legacy.RasterServices[variableDescription]);
+            IRasterProvider[] providers = ((RasterService)context.RasterService).RasterProviders.ToArray();
+            Assert.Equal(3, providers.Length);
+            var xcpProvider = Assert.IsType<XcpRasterProvider>(providers[0]);
+
+            var change = (ICSCContextChangeTransportLayer)new SequenceController().GetSequence(SequenceTypes.ContextChangeTransportLayer).CreateInitialContext();
+            change.NewTransportLayerName = "CAN 2";
+            platform.Raster.SwitchTransportLayer(change);
+            Assert.Equal(new object[] { TransportLayer.Can, "CAN 2" }, new object[] { xcpProvider.TransportLayerInfo.Layer, xcpProvider.TransportLayerInfo.Name });
+
+            platform.RemoveRasterService(variableDescription);
+            Assert.False(legacy.RasterServices.ContainsKey(variableDescription));
+        }
+
         private class VariableDescription : IVDVariableDescription, IVariableDescriptionContainerPart
         {
             public IVariableDescriptionContainer Container => null;

@@ -108,14 +108,13 @@ namespace torneTec.PlatformObjects.XCP
             // Switching instances is only allowed while the platform is disconnected.
             connectedPlatform.CheckDeviceStateDisconnected();
             ISequenceController sequenceController = new torneTec.Common.ServiceProvider.ServiceProvider().GetService(typeof(ISequenceController).GUID) as ISequenceController;
-            // A missing sequence controller leaves the sequence null, so the next call fails
-            // rather than skipping the switch.
+            // Without a sequence controller there is no context to change, and the new name is
+            // stored directly.
             ICSCSequence cntxtChangeTransportLayer = sequenceController?.GetSequence(SequenceTypes.ContextChangeTransportLayer);
-            ICSCContextChangeTransportLayer ctch_cntxt = this.CreateChangeTransportLayerContext(cntxtChangeTransportLayer, connectedPlatform);
             // The new name is stored only when the context-change sequence succeeds; otherwise
             // nothing is written and the grid is not refreshed.
-            var result = cntxtChangeTransportLayer.Run(ctch_cntxt);
-            if (result.Success)
+            if (cntxtChangeTransportLayer == null
+                || cntxtChangeTransportLayer.Run(this.CreateChangeTransportLayerContext(cntxtChangeTransportLayer, connectedPlatform)).Success)
             {
                 // Set the instance property in the platform
                 if (!this.instanceSelection.WriteSelectedInstance(TransportLayerInstance))

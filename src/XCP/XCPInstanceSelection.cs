@@ -158,9 +158,8 @@ namespace torneTec.PlatformObjects.XCP
                 // exception instead of skipping that entry.
                 if (this.platform.GetDevicePropertyValue(name, out transportLayerInstanceName))
                 {
-                    // The value is cast to string as is; names are trimmed only later in the
-                    // XCPInstance constructor.
-                    string instanceName = (string)transportLayerInstanceName;
+                    // Trimmed as the XCPInstance constructor stores it, so the names compare.
+                    string instanceName = ((string)transportLayerInstanceName).Trim();
                     // Duplicate names across indices are kept once.
                     if (!availableInstances.Contains(instanceName))
                     {
@@ -192,8 +191,6 @@ namespace torneTec.PlatformObjects.XCP
             //  If so, add the new TL instances
             foreach (var name in instancesNames)
             {
-                // Contains compares against the trimmed name stored by XCPInstance, so a raw name
-                // with surrounding spaces never matches and is appended again on every resync.
                 if (!this.instances.Contains(name))
                 {
                     this.instances.AddInstance(new XCPInstance(this, name));                    

@@ -33,12 +33,15 @@ namespace torneTec.Common.VariableFramework.RasterService.Core
     /// <summary>A raster service over the rasters of its providers.</summary>
     public class RasterService : IRasterService
     {
-        public RasterService(IEnumerable<IRasterProvider> rasterProviders) { }
+        public RasterService(IEnumerable<IRasterProvider> rasterProviders) { RasterProviders = rasterProviders; }
+
+        public IEnumerable<IRasterProvider> RasterProviders { get; }
     }
 }
 
 namespace torneTec.ControlDesk.VariablesManagementInterfaces
 {
+    [System.Runtime.InteropServices.Guid("FD25EA9C-9F79-4032-9F97-658C168E273A")]
     public interface IVariablesManagement { }
 }
 
@@ -47,6 +50,7 @@ namespace torneTec.LegacyRasterService.Interfaces
     using torneTec.Common.BasicVarDesc;
     using torneTec.Common.VariableFramework.RasterService.Interfaces.Consumer;
 
+    [System.Runtime.InteropServices.Guid("E024EFCD-D78A-47E4-960D-C17F1C422B22")]
     public interface ILegacyRasterService { }
 
     public interface ILegacyRasterServiceConfigurator
@@ -68,6 +72,8 @@ namespace torneTec.LegacyRasterService
         public LegacyRasterService(torneTec.ControlDesk.VariablesManagementInterfaces.IVariablesManagement variablesManagement) { }
 
         private readonly Dictionary<IVDVariableDescription, IRasterService> m_RasterServices = new Dictionary<IVDVariableDescription, IRasterService>();
+
+        public IReadOnlyDictionary<IVDVariableDescription, IRasterService> RasterServices => m_RasterServices;
 
         public void Add(IVDVariableDescription variableDescription, IRasterService rasterService) { m_RasterServices[variableDescription] = rasterService; }
 

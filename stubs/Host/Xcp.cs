@@ -155,6 +155,7 @@ namespace torneTec.ControlDeskSequenceController.Interfaces
                     }
                 }
                 Success = context.ContinueSequence;
+                m_Controller.CurrentContext = null;
                 return this;
             }
         }
