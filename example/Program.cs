@@ -11,20 +11,19 @@ using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects;
 using torneTec.PlatformObjects.CAN;
 using torneTec.PlatformObjects.UITypeEditors;
+using torneTec.PlatformObjects.XCP;
 using torneTec.StandIn;
 
 namespace torneTec.PlatformBase.Example
 {
     /// <summary>A platform as a plug-in writes it: the device it drives and the type it provides.</summary>
-    public class ExamplePlatform : DeviceExtensionBase
+    public class ExamplePlatform : XcpBasePlatform
     {
         public override PfmPlatformType ProvidedPlatformType => PfmPlatformType.ScalexIO;
 
         protected override Guid GetDeviceGuid() => new Guid(StandInDevice.ClassId);
 
         public override int OnMultipleDevicePropertiesChanged(ref string[] propertyNames) => 0;
-
-        public override int OnSingleDevicePropertyChanged(string propertyName) => 0;
 
         public ExamplePlatform()
         {
@@ -76,10 +75,22 @@ namespace torneTec.PlatformBase.Example
                     { "CANSettings_FdPrescaler", 1 }, { "CANSettings_FdBitTimeSegment1", 5 }, { "CANSettings_FdBitTimeSegment2", 2 },
                     { "CANSettings_FdSynchronizationJumpWidth", 1 }, { "DAQSettings_IntelFormat", DAQIntelByteOrder.Intel },
                     { "DAQSettings_MotorolaFormat", DAQMotorolaByteOrder.Motorola },
+                    // The XCP settings, the ECU's versions and identification.
+                    { "QuickStartEnabled", 0 }, { "StoreDAQEnabled", 0 }, { "SelectedCSAlgorithm", "ADD_11" }, { "ASAP1aExternalDll", "" },
+                    { "MaxBlockSizeCS", 256 }, { "SeedKeyDll", "" }, { "GetStatusEnabled", 1 }, { "maxcto", 8 }, { "maxdto", 8 }, { "PID_OFF", 0 },
+                    { "ReadXCPSettingsFromECU", 1 }, { "SplitMeaArrayIntoBaseTypes", 0 }, { "XCPByteOrder", "Intel" }, { "XCPDriverVersion", "1.0" },
+                    { "XcpTimestampEnabled", 1 }, { "XcpTSSize", 4 }, { "XcpTSTicks", 1 }, { "XcpTSResolution", 1 }, { "TimeoutT1", 100 },
+                    { "TimeoutT2", 200 }, { "TimeoutT7", 500 }, { "MBMenable", 0 }, { "MBMmaxBS", 1 }, { "MBMminST", 0 }, { "SlaveBlockMode", 0 },
+                    { "ProtocolLayerLoggingLevelCommunications", 0 }, { "ProtocolLayerLoggingLevelConfig", 0 }, { "LogFileDir", "" },
+                    { "MaxFileSize", 1 << 20 }, { "XcpPLIFDATAVersion", "1.0" }, { "XcpTlIFDATAVersion", "1.1" },
+                    { "ECUID_0", "ECU_1" }, { "ECUID_1", "" }, { "ECUID_2", "" }, { "ECUID_3", "" },
+                    { "VariableDescription", "" }, { "HexFile", "" }, { "ActivePageConcept", "RP/WP" }, { "EPKA2L", "" }, { "EPKHardware", "" }, { "EPKImage", "" },
                 })
                 {
                     device.Properties[property.Key] = property.Value;
                 }
+                device.EcuStates["RsrcCALPAGAvailable"] = device.EcuStates["RsrcDAQAvailable"] = 1;
+                device.MemorySegments.Add(new StandInMemorySegment("Flash"));
                 ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(new OwnerWindow());
                 platform.Create(new PlatformFeatureManager(), null);
                 platform.PoName = "Platform_1";

@@ -229,5 +229,5 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP
 {
     public enum TimeStampResolution { NS, US, MS, SEC0, SEC1, SEC2, SEC3, SEC4, SEC5, SEC6, SEC7, RESERVED, FS }
 
-    public enum TimeStampSize { XCP_TS_SIZE_OFF, XCP_TS_SIZE_1, XCP_TS_SIZE_2, XCP_TS_SIZE_4 }
+    public enum TimeStampSize { XCP_TS_SIZE_OFF, XCP_TS_SIZE_1, XCP_TS_SIZE_2, XCP_TS_SIZE_4 = 4 }
 }
