@@ -1,8 +1,10 @@
 using System;
+using System.ComponentModel;
 using System.Windows.Forms;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformObjects;
+using torneTec.PlatformObjects.Common;
 using torneTec.StandIn;
 
 namespace torneTec.PlatformBase.Example
@@ -17,6 +19,12 @@ namespace torneTec.PlatformBase.Example
         public override int OnMultipleDevicePropertiesChanged(ref string[] propertyNames) => 0;
 
         public override int OnSingleDevicePropertyChanged(string propertyName) => 0;
+
+        private CalibrationPlatformGeneralSettings m_GeneralSettings;
+
+        /// <summary>The general settings of a calibration platform.</summary>
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public CalibrationPlatformGeneralSettings GeneralSettings => m_GeneralSettings ??= new CalibrationPlatformGeneralSettings(this);
     }
 
     /// <summary>Does the host's part: creates one platform and shows its properties in a property grid.</summary>
@@ -30,6 +38,11 @@ namespace torneTec.PlatformBase.Example
             {
                 var device = (StandInDevice)platform.PoInternalInterfaces;
                 device.Properties["DeviceType"] = "DS6001";
+                foreach (string name in new[] { "AllowAutomaticPageSwitch", "SetActivePageBehaviour", "EnableSecondCRC", "CrossReadEnabled", "EnableVerificationMsg", "AutomaticReconnectBehaviour", "PredefinedBehavior", "AutomaticReconnectConcept", "DeviceApplicationConcept" })
+                {
+                    device.Properties[name] = 0;
+                }
+                device.SelectableLists["PredefinedBehavior"] = device.SelectableLists["AutomaticReconnectBehaviour"] = new[] { 0, 1, 2 };
                 platform.Create(new PlatformFeatureManager(), null);
                 platform.PoName = "Platform_1";
                 platform.PoExperimentName = "ECU_1";

@@ -101,14 +101,20 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal(ProtocolConfigurationLogging.pi_Configurationlog_On, automation.Configuration);
 
             string folder = Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar);
+            bool accepted = false;
             var timer = new Timer { Interval = 200 };
             timer.Tick += delegate
             {
                 Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault();
-                if (dialog != null) { timer.Stop(); dialog.AcceptButton.PerformClick(); }
+                if (dialog != null) { timer.Stop(); accepted = true; dialog.AcceptButton.PerformClick(); }
             };
             timer.Start();
-            logging.LogFilesDirectoryName = (string)new LogFilesDirectoryDialogUIEditor().EditValue(null, null, folder);
+            for (int i = 0; i < 5 && !accepted; i++)
+            {
+                Application.DoEvents(); // see MemorySegmentsDialog_FromTheGridEditor_WritesTheChangesBackOnOk
+                logging.LogFilesDirectoryName = (string)new LogFilesDirectoryDialogUIEditor().EditValue(null, null, folder);
+            }
+            Assert.True(accepted);
             Assert.Equal(folder, automation.LogFilesDirectoryName);
 
             automation.MaximumFileSize = 4 * MB;
@@ -160,20 +166,27 @@ namespace torneTec.PlatformObjects.Tests
         public void MemorySegmentsDialog_FromTheGridEditor_WritesTheChangesBackOnOk()
         {
             PmMemorySegments segments = CalibrationSegment();
+            bool driven = false;
             var timer = new Timer { Interval = 200 };
             timer.Tick += delegate
             {
                 MemorySegmentsDialog dialog = Application.OpenForms.OfType<MemorySegmentsDialog>().FirstOrDefault();
                 if (dialog == null) return;
                 timer.Stop();
+                driven = true;
                 Find<Button>(dialog, "&Add").PerformClick();
                 Find<DataGridView>(dialog).Rows[0].Cells["Size"].Value = 0x80;
                 Find<Button>(dialog, "&OK").PerformClick();
             };
             timer.Start();
 
-            Application.DoEvents(); // a message left by an earlier window would end the modal loop at once
-            new UITypeEditors.MemorySegmentsTypeEditor().EditValue(new Context(platform), null, segments);
+            // Under Mono a quit message left in the queue now and then ends a modal loop at once, and each
+            // such dialog leaves another; the pending messages are handled and the editor is opened again.
+            for (int i = 0; i < 5 && !driven; i++)
+            {
+                Application.DoEvents();
+                new UITypeEditors.MemorySegmentsTypeEditor().EditValue(new Context(platform), null, segments);
+            }
 
             Assert.Equal(0x80, Device.MemorySegments[0].ByteCount);
             Assert.Equal(new[] { 0x2100, 0x100 }, new[] { Device.MemorySegments[1].StartAddress, Device.MemorySegments[1].ByteCount });
