@@ -8,19 +8,26 @@ namespace torneTec.PlatformObjects.Controls
     /// </summary>
     public class HelpIdEventArgs : HelpEventArgs
     {
+        private int m_HelpId;
+
         /// <summary>
         /// Constructor
         /// </summary>
         /// <param name="mousePos">The position of the mouse</param>
         /// <param name="helpId">The id of the help topic</param>
-        public HelpIdEventArgs(Point mousePos, int helpId) : base(mousePos)
+        public HelpIdEventArgs(Point mousePos, int helpId)
+            : base(mousePos)
         {
-            HelpId = helpId;
+            m_HelpId = helpId;
         }
 
         /// <summary>
         /// The id of the help topic.
         /// </summary>
-        public int HelpId { get; }
+        public int HelpId
+        {
+            get { return m_HelpId; }
+            set { m_HelpId = value; }
+        }
     }
 }

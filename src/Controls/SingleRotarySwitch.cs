@@ -328,11 +328,10 @@ namespace torneTec.PlatformObjects.Controls
                 ff = m_TextFont.FontFamily;
                 m_TextFont.Dispose();
                 m_TextFont = new Font(ff.Name, theSmallerOne * 0.1f, FontStyle.Bold);
-                ff.Dispose();
             }
             else
             {
-                m_TextFont = new Font(Font.FontFamily, theSmallerOne * 0.1f, FontStyle.Bold);
+                m_TextFont = new Font(Font.FontFamily.Name, theSmallerOne * 0.1f, FontStyle.Bold);
             }
 
             Graphics g = Graphics.FromHwnd(Handle);
