@@ -32,7 +32,7 @@ namespace torneTec.PlatformObjects
     [ComDefaultInterface(typeof(PoBasePlatform))]
     [WizardPages(SupportedPages.WelcomePage)]
     [Configure(true)]
-    public abstract class DeviceExtensionBase : COMUsingPlatform, PoBasePlatform, IPlatformInformation, IWizardCaptionStringProvider, INotifyObjectChanged
+    public abstract class DeviceExtensionBase : COMUsingPlatform, PoBasePlatform, IPlatformInformation, IWizardCaptionStringProvider, INotifyObjectChanged, IEnablePlatformProperty
     {
         #region Standard resource section for torneTec ds100x/ds81xx device porting
         private const string IDS_RESOURCES_ASSEMBLY = "torneTec.PlatformBase";
@@ -2372,6 +2372,39 @@ namespace torneTec.PlatformObjects
         /// Called when a device property has changed.
         /// </summary>
         public event ObjectChangedEventHandler ObjectChanged;
+
+        /// <summary>
+        /// Occurs when the platform is enabled or disabled.
+        /// </summary>
+        public event EventHandler<EnablePlatformEventArgs> EnablePlatformChanged;
+
+        /// <summary>
+        /// Gets or sets whether the platform is enabled: a disabled platform is inactive in the experiment.
+        /// </summary>
+        [Browsable(false)]
+        public bool EnablePlatform
+        {
+            get { return PoActive; }
+            set
+            {
+                PoActive = value;
+                EnablePlatformChanged?.Invoke(this, new EnablePlatformEventArgs { PlatformObject = this });
+            }
+        }
+
+        /// <summary>
+        /// Gets whether the platform may be enabled or disabled.
+        /// </summary>
+        [Browsable(false)]
+        public virtual bool EnablePlatformEditable => true;
+
+        /// <summary>
+        /// Tells the property grid that whether the platform may be enabled has changed.
+        /// </summary>
+        public void OnEnablePlatformEditableChanged()
+        {
+            Update(this, "EnablePlatform");
+        }
 
         /// <summary>
         /// Serializes the hardware configuration for support infos writing in the data section

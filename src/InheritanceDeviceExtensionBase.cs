@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using torneTec.Common.CmnLogging;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
 using torneTec.InterfaceDefinitions.DeviceInterfaces;
 using torneTec.InterfaceDefinitions.PlatformManagement;
-using torneTec.InterfaceDefinitions.PlatformManagement.Automation;
 using torneTec.InterfaceDefinitions.PlatformManagement.Internal;
-using torneTec.Dcdn.Platform.GenericPlatform;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects.Common.Resources;
 using torneTec.PlatformManagement.Foundation;
@@ -17,8 +14,6 @@ using torneTec.PlatformObjects.Common.Inheritance.Helpers;
 using torneTec.ExceptionLogger;
 using torneTec.PlatformObjects.Common.Inheritance.Settings;
 using torneTec.PlatformObjects.Common.SynchronizationGroups;
-using torneTec.PlatformObjects.VEcu;
-using torneTec.PlatformObjects.Common.Helpers;
 using torneTec.Common.Automation;
 
 namespace torneTec.PlatformObjects
@@ -371,6 +366,8 @@ namespace torneTec.PlatformObjects
             {
                 case ExtensionInformation.ApplicationProcess:                
                 case ExtensionInformation.InheritanceSettings:
+                case ExtensionInformation.DisplayName:
+                case ExtensionInformation.TaskReservation:
                     result = true;
                     break;
                 default:
@@ -391,6 +388,8 @@ namespace torneTec.PlatformObjects
                     value = this.InheritanceSettings.ApplicationProcess;
                     break;
                 case ExtensionInformation.InheritanceSettings:
+                case ExtensionInformation.DisplayName:
+                case ExtensionInformation.TaskReservation:
                     value = this.InheritanceSettings;
                     break;
                 default:
@@ -414,7 +413,7 @@ namespace torneTec.PlatformObjects
                 foreach (var address in ipAddresses)
                 {
                     // Folded one address at a time, starting from an empty string.
-                    combinedIPAddress = IPAddressCombiner.Combine(combinedIPAddress, address);
+                    combinedIPAddress = Common.IPAddressCombiner.Combine(combinedIPAddress, address);
                 }
             }
 

@@ -4,17 +4,13 @@ using System.Runtime.InteropServices;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfaces;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement;
-using torneTec.PlatformObjects.Common.DataManagement;
 using torneTec.PlatformObjects.Common.Inheritance.Helpers;
 using torneTec.PlatformObjects.Common.Resources;
-using torneTec.PlatformObjects.PCSService.Resources;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformManagement.Foundation;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 using torneTec.PlatformObjects.Common.Inheritance.Settings;
-using torneTec.PlatformObjects.Common.Helpers;
-using torneTec.PlatformManagement.Utilities;
 
 namespace torneTec.PlatformObjects
 {
@@ -22,7 +18,7 @@ namespace torneTec.PlatformObjects
     /// General settings class for the torneTec Simulator Device.
     /// </summary>
     /// <remarks>Class extends the CalibrationPlatformGeneralSettings class.</remarks>
-    public class InheritanceGeneralSettingsBaseCalibrationDevice : CalibrationPlatformGeneralSettings, IVirtualValidationProperties
+    public class InheritanceGeneralSettingsBaseCalibrationDevice : Common.CalibrationPlatformGeneralSettings, IVirtualValidationProperties
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="InheritanceGeneralSettingsBaseCalibrationDevice"/> class.
@@ -37,17 +33,20 @@ namespace torneTec.PlatformObjects
             this.Extension = platform as InheritanceDeviceExtensionBase;
         }
 
-        /// <inheritdoc />
+        /// <summary>
+        /// Gets or sets whether the platform is enabled. Declared here, as on the bus platforms' general
+        /// settings, since the calibration platforms' general settings have no such switch.
+        /// </summary>
         [DependencyInvokeBinding("EnablePlatformAllowed", true)]
-        public override bool EnablePlatform
+        public virtual bool EnablePlatform
         {
             get
             {
-                return base.EnablePlatform;
+                return this.DeviceExtension.EnablePlatform;
             }
             set
             {
-                base.EnablePlatform = value;
+                this.DeviceExtension.EnablePlatform = value;
             }
         }
 
@@ -56,13 +55,13 @@ namespace torneTec.PlatformObjects
         /// </summary>
         /// <value><c>true</c> if [enable resynchronize platform]; otherwise, <c>false</c>.</value>
         [DependencyBinding("9F5E8585-0CE4-4E71-B49D-5AE32F6CAE71", true)]
-        public override bool EnableResynchronizePlatform
+        public virtual bool EnableResynchronizePlatform
         {
             get
             {
                 // Reads as false whenever the model does not run in real time, whatever the stored
                 // base value is.
-                return this.ModelIsExecutedInRealTime && base.EnableResynchronizePlatform;
+                return this.ModelIsExecutedInRealTime && this.DeviceExtension.GetDevicePropertyValue("DeviceEnableResynchonisation", out object value) && Convert.ToBoolean(value);
             }
             set
             {
@@ -73,7 +72,7 @@ namespace torneTec.PlatformObjects
                     throw new COMException(CommonResources.IDS_EXCEPTION_ENABLE_RESYNCHRONIZE_PLATFORM);
                 }
                 this.DeviceExtension.CheckDeviceStateDisconnected();
-                base.EnableResynchronizePlatform = value;
+                this.EvalBool(this.DeviceExtension.SetDevicePropertyValue("DeviceEnableResynchonisation", value ? 1 : 0));
             }
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using torneTec.CDNGDialogLibrary.Dialogs.Inheritance;
 using torneTec.CDNGPlatformManagementInterfaces;
 using torneTec.Common.Types.Utilities;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
@@ -22,8 +21,6 @@ using System.Runtime.CompilerServices;
 
 namespace torneTec.PlatformObjects
 {
-    using torneTec.PlatformObjects.Common.Inheritance.Helpers.Extensions;
-
     /// <summary>
     /// Effective quantities helpers
     /// </summary>

@@ -19,6 +19,7 @@ using torneTec.PlatformObjects.Common.Inheritance;
 using torneTec.PlatformObjects.Common.Inheritance.Helpers;
 using torneTec.PlatformObjects.Common.Inheritance.Resources;
 using torneTec.PlatformObjects.Common.Inheritance.Settings;
+using torneTec.ProjectExperimentInternalLib5;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 using NLog;
@@ -2329,9 +2330,8 @@ namespace torneTec.PlatformObjects
             get
             {
                 List<ApplicationProcessName> recentAppList = DevicePropertyAccess.ApplicationProcessList;
-                // Uses InheritFromPlatform, which returns a display name or NoPlatformAssigned
-                // rather than the GUID that ApplicationProcessList uses.
-                List<ApplicationProcessName> foundAppList = InheritanceHelpers.GetAvailableApplicationsList(InheritFromPlatform);
+                // Looked up by the stored parent id, as ApplicationProcessList does.
+                List<ApplicationProcessName> foundAppList = InheritanceHelpers.GetAvailableApplicationsList(DevicePropertyAccess.SerializedInheritFromPlatformGUID);
 
                 List<ApplicationProcessName> applicationProcessNameList = new List<ApplicationProcessName>();
                 applicationProcessNameList.AddRange(recentAppList);

@@ -95,6 +95,9 @@ namespace torneTec.StandIn
 
         public int IsProperty(string name) { return Properties.ContainsKey(name) ? 1 : 0; }
 
+        // Attributes (serialized, data type) of a property matter only to a device that stores its properties.
+        public int SetPropertyAttribute(string name, int attribute, int value) { return IsProperty(name) == 1 ? 0 : NotFound(name); }
+
         public int RemoveProperty(string name) { return Properties.Remove(name) ? 0 : NotFound(name); }
 
         // The assignment to hardware, kept in the property bag.

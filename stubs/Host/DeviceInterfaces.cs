@@ -41,6 +41,7 @@ namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib
         int AddProperty(string name, object value);
         int IsProperty(string name);
         int RemoveProperty(string name);
+        int SetPropertyAttribute(string name, int attribute, int value);
     }
 
     public interface IDeviceAssignment

@@ -23,6 +23,7 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
     public interface IPlatformObjectEvents
     {
         event EventHandler<EventArgs> OnRecreate;
+        event EventHandler<PlatformDirtyEventArgs> OnPlatformDirty;
     }
 
     public interface IPlatformProperties
@@ -234,6 +235,12 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement.Internal
     {
         bool EnablePlatform { get; set; }
         bool EnablePlatformEditable { get; }
+        event EventHandler<EnablePlatformEventArgs> EnablePlatformChanged;
+    }
+
+    public class EnablePlatformEventArgs : EventArgs
+    {
+        public IPlatformObject PlatformObject { get; set; }
     }
 
     public interface IAddPlatformProviderInternal

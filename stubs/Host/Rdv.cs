@@ -18,6 +18,9 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
     public interface IConnectionEvents
     {
         event EventHandler<EventArgs> PlatformUnplugged;
+        event EventHandler<EventArgs> PlatformConnected;
+        event EventHandler<EventArgs> PlatformDisconnected;
+        event EventHandler<EventArgs> PlatformPlugged;
     }
 
     public class UpdatePlatformEventArgs : EventArgs { }

@@ -23,6 +23,8 @@ namespace torneTec.Common.ServiceProvider
     /// </summary>
     public class ServiceProvider : ISpServiceProvider
     {
+        public static ServiceProvider Instance { get; } = new ServiceProvider();
+
         private static readonly Dictionary<Guid, object> s_Services = new Dictionary<Guid, object>
         {
             { typeof(IDSFeatureManager).GUID, new RefusingFeatureManager() },
@@ -104,6 +106,7 @@ namespace torneTec.ProjectExperimentInternalLib5
     {
         event EventHandler<ProjectExperimentEventArgs> OnExperimentClosing;
         event EventHandler<ProjectExperimentEventArgs> OnExperimentClosed;
+        event EventHandler<ProjectExperimentEventArgs> OnExperimentOpened;
     }
 
     public interface IProjectExperimentHelper
@@ -129,6 +132,7 @@ namespace torneTec.ControlDeskSequenceController.Interfaces
     public interface ISequenceController
     {
         ICSCContext CurrentContext { get; }
+        ICSCSequence GetSequence(torneTec.ControlDeskSequenceController.Enums.SequenceTypes type);
     }
 }
 

@@ -1173,6 +1173,24 @@ namespace torneTec.PlatformObjects.Common.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The property is not available while inheritance is enabled..
+        /// </summary>
+        public static string IDS_ERROR_PROPERTY_NOT_AVAILABLE_WHILE_INHERITANCE_IS_ENABLED {
+            get {
+                return ResourceManager.GetString("IDS_ERROR_PROPERTY_NOT_AVAILABLE_WHILE_INHERITANCE_IS_ENABLED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Resynchronization can only be enabled while the model is executed in real time..
+        /// </summary>
+        public static string IDS_EXCEPTION_ENABLE_RESYNCHRONIZE_PLATFORM {
+            get {
+                return ResourceManager.GetString("IDS_EXCEPTION_ENABLE_RESYNCHRONIZE_PLATFORM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The connection to the ECU could not be established..
         /// </summary>
         public static string IDS_EXCEPTION_CONNECT_FAILED {

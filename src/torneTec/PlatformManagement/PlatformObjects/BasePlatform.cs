@@ -149,7 +149,7 @@ namespace torneTec.PlatformManagement.PlatformObjects
         /// Gets the feature manager handed to Create.
         /// </summary>
         [Browsable(false)]
-        protected IFeatureManager FeatureManager { get; private set; }
+        protected internal IFeatureManager FeatureManager { get; private set; }
 
         /// <summary>
         /// Gets the object that serialises the access to the platform.

@@ -16,6 +16,11 @@ namespace torneTec.PlatformManagement.PlatformObjects
         public event EventHandler<EventArgs> PlatformUnplugged;
 
         /// <summary>
+        /// Occurs when the platform is connected, disconnected or plugged.
+        /// </summary>
+        public event EventHandler<EventArgs> PlatformConnected, PlatformDisconnected, PlatformPlugged;
+
+        /// <summary>
         /// Occurs when the navigator node of the platform is to be updated.
         /// </summary>
         public event EventHandler<UpdatePlatformEventArgs> OnUpdateNode;

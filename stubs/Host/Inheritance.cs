@@ -1,0 +1,244 @@
+// Stand-in for the host's side of inheritance: the experiment's platform access and its simulation time
+// groups (torneTec.InterfaceDefinitions.CDNGPlatformManagement, torneTec.ControlDeskInterfaces.SimulationTimeGroups),
+// the service access (torneTec.Common.Types.Utilities), the platform events a child listens to, the
+// sequence controller's stop sequences and the device's synchronization interfaces.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using torneTec.InterfaceDefinitions.PlatformManagement;
+
+namespace torneTec.InterfaceDefinitions.CDNGPlatformManagement
+{
+    public enum ExperimentPlatformAccessScope { Experiment }
+
+    public class ExperimentPlatformAccessBaseEventArgs : EventArgs { }
+
+    public class ExperimentPlatformAccessEventArgs : ExperimentPlatformAccessBaseEventArgs
+    {
+        public string PlatformName { get; set; }
+    }
+
+    /// <summary>The platforms of the open experiment and the changes to them.</summary>
+    public interface IExperimentPlatformAccess
+    {
+        IEnumerable<IPlatformObject> GetPlatforms(ExperimentPlatformAccessScope scope);
+        IPlatformObject GetPlatform(string experimentName);
+        event EventHandler<ExperimentPlatformAccessEventArgs> PlatformAdded;
+        event EventHandler<ExperimentPlatformAccessEventArgs> PlatformRemoving;
+        event EventHandler<ExperimentPlatformAccessEventArgs> PlatformRemoved;
+        event EventHandler<ExperimentPlatformAccessEventArgs> PlatformReplaced;
+        event EventHandler<ExperimentPlatformAccessBaseEventArgs> PlatformsDestroying;
+    }
+
+    /// <summary>A platform whose model runs in real time or offline.</summary>
+    public interface IVirtualValidationProperties
+    {
+        bool ModelIsExecutedInRealTime { get; set; }
+        bool ModelIsExecutedInRealTimeEditable { get; }
+    }
+}
+
+namespace torneTec.ControlDeskInterfaces.SimulationTimeGroups
+{
+    public interface ISimulationTimeGroupProvider
+    {
+        void GetSyncGroupByContainingPlatform(string platform, out string group);
+        void AddPlatformObjectToSyncGroup(string platform, string group);
+        void RemovePlatformObjectFromSyncGroup(string platform, string group);
+    }
+}
+
+namespace torneTec.CDNGPlatformManagementInterfaces
+{
+    using torneTec.ControlDeskInterfaces.SimulationTimeGroups;
+    using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
+
+    /// <summary>
+    /// The experiment of a host (a test, the example): the platforms it is handed, in order, and the
+    /// simulation time group of each. Adding and removing raise the experiment's events.
+    /// </summary>
+    public class ExperimentPlatforms : IExperimentPlatformAccess, ISimulationTimeGroupProvider
+    {
+        private readonly List<IPlatformObject> platforms = new List<IPlatformObject>();
+
+        public Dictionary<string, string> Groups { get; } = new Dictionary<string, string>();
+
+        public event EventHandler<ExperimentPlatformAccessEventArgs> PlatformAdded;
+        public event EventHandler<ExperimentPlatformAccessEventArgs> PlatformRemoving;
+        public event EventHandler<ExperimentPlatformAccessEventArgs> PlatformRemoved;
+        public event EventHandler<ExperimentPlatformAccessEventArgs> PlatformReplaced;
+        public event EventHandler<ExperimentPlatformAccessBaseEventArgs> PlatformsDestroying;
+
+        public void Add(IPlatformObject platform)
+        {
+            platforms.Add(platform);
+            PlatformAdded?.Invoke(this, new ExperimentPlatformAccessEventArgs { PlatformName = platform.PoExperimentName });
+        }
+
+        public void Remove(IPlatformObject platform)
+        {
+            var e = new ExperimentPlatformAccessEventArgs { PlatformName = platform.PoExperimentName };
+            PlatformRemoving?.Invoke(this, e);
+            platforms.Remove(platform);
+            PlatformRemoved?.Invoke(this, e);
+        }
+
+        public IEnumerable<IPlatformObject> GetPlatforms(ExperimentPlatformAccessScope scope) { return platforms.ToList(); }
+
+        public IPlatformObject GetPlatform(string experimentName) { return platforms.FirstOrDefault(p => p.PoExperimentName == experimentName); }
+
+        public void GetSyncGroupByContainingPlatform(string platform, out string group) { Groups.TryGetValue(platform ?? string.Empty, out group); }
+
+        public void AddPlatformObjectToSyncGroup(string platform, string group) { Groups[platform] = group; }
+
+        public void RemovePlatformObjectFromSyncGroup(string platform, string group)
+        {
+            if (Groups.TryGetValue(platform, out string current) && current == group)
+            {
+                Groups.Remove(platform);
+            }
+        }
+    }
+}
+
+namespace torneTec.Common.Types.Utilities
+{
+    /// <summary>The host's services by interface, as registered with the service provider.</summary>
+    public static class ServiceAccess
+    {
+        public static T GetService<T>() where T : class { return new torneTec.Common.ServiceProvider.ServiceProvider().GetService<T>(); }
+    }
+}
+
+namespace torneTec.InterfaceDefinitions.PlatformManagement
+{
+    /// <summary>One part of a real-time application loaded on a platform.</summary>
+    public interface IRealTimeApplicationPart
+    {
+        string Name { get; }
+        string IPAddress { get; }
+    }
+
+    /// <summary>The real-time application events of a platform.</summary>
+    public interface IRTPEvents
+    {
+        event EventHandler<RTPEventArgs> RealTimeApplicationLoaded;
+        event EventHandler<RTPEventArgs> RealTimeApplicationStarted;
+        event EventHandler<RTPEventArgs> RealTimeApplicationStopped;
+        event EventHandler<RTPEventArgs> RealTimeApplicationUnloaded;
+        event EventHandler<RTPEventArgs> RealTimeApplicationUnloadAttemptUpcoming;
+    }
+}
+
+namespace torneTec.ControlDeskSequenceController.Enums
+{
+    public enum SequenceTypes { StopLocalMeasurement, StopLocalOnlineCalibration }
+}
+
+namespace torneTec.ControlDeskSequenceController.Interfaces
+{
+    using torneTec.ControlDeskSequenceController.Enums;
+
+    public interface ICSCSequence
+    {
+        ICSCContext CreateInitialContext();
+        void Run(ICSCContext context);
+    }
+
+    public interface ICSCContextStopLocalMeasurement
+    {
+        string[] AffectedPlatforms { get; set; }
+    }
+
+    public interface ICSCContextStopLocalOnlineCalibration
+    {
+        string[] AffectedPlatforms { get; set; }
+    }
+}
+
+namespace torneTec.ControlDeskSequenceController.Helpers
+{
+    using torneTec.ControlDeskSequenceController.Enums;
+    using torneTec.ControlDeskSequenceController.Interfaces;
+
+    /// <summary>
+    /// A sequence of the controller: its run hands the affected platforms of its context to what the
+    /// host (a test, the example) gives it.
+    /// </summary>
+    public class PlatformsSequence : ICSCSequence
+    {
+        private readonly Action<string[]> run;
+
+        public PlatformsSequence(Action<string[]> run) { this.run = run; }
+
+        public ICSCContext CreateInitialContext() { return new Context(); }
+
+        public void Run(ICSCContext context) { run(((Context)context).AffectedPlatforms); }
+
+        private sealed class Context : ICSCContext, ICSCContextStopLocalMeasurement, ICSCContextStopLocalOnlineCalibration
+        {
+            public bool ContinueSequence { get; set; } = true;
+            public ICSCMessages Messages => null;
+            public string[] AffectedPlatforms { get; set; }
+        }
+    }
+
+    /// <summary>The sequence controller with the sequences the host hands it.</summary>
+    public class SequenceController : ISequenceController
+    {
+        public Dictionary<SequenceTypes, ICSCSequence> Sequences { get; } = new Dictionary<SequenceTypes, ICSCSequence>();
+
+        public ICSCContext CurrentContext => null;
+
+        public ICSCSequence GetSequence(SequenceTypes type) { return Sequences.TryGetValue(type, out ICSCSequence sequence) ? sequence : null; }
+    }
+}
+
+namespace torneTec.InterfaceDefinitions.PlatformManagement.PlatformUtilitiesInterfaces
+{
+    public interface IProjectExperimentHelper2 : torneTec.ProjectExperimentInternalLib5.IProjectExperimentHelper
+    {
+        object GetCorrespondingMpMemberItem(object platform, bool create);
+        void SetNavigatorItemDisplayName(object item, string displayName);
+    }
+
+    public interface IXGridProvider
+    {
+        void RefreshXGrid();
+    }
+}
+
+namespace torneTec.InterfaceDefinitions.PlatformManagement.Internal
+{
+    public enum InheritanceSettingsType { ApplicationProcess, InheritanceEnabled, ParentId, SynchronizeIpAddress, SynchronizeSynchronizationMethod, SynchronizeTimeBase }
+
+    /// <summary>Inheritance settings as the platform management sets them up: further parents and which platforms show.</summary>
+    public interface IPropertiesInheritance
+    {
+        Func<List<IPlatformObject>> AdditionalParentsFunctor { get; set; }
+        bool ShowExperimentPlatforms { get; set; }
+    }
+
+    public interface IPropertiesInheritancePropertyGrid { }
+}
+
+namespace torneTec.InterfaceDefinitions.DeviceInterfaces
+{
+    /// <summary>A device that can be a member of a simulation time group.</summary>
+    public interface ISyncGroupMember
+    {
+        bool SyncGroupMember { get; set; }
+        bool SyncGroupMaster { get; set; }
+        bool HasMasterReferenceClock { get; }
+        bool UseSimTimestamps { set; }
+        bool UseTimeStampRounding { get; set; }
+        void disableMasterReferenceClock();
+        void enableMasterReferenceClock(object masterReferenceClock);
+        int getReferenceClock(out object referenceClock);
+    }
+}
+
+namespace torneTec.Common.InterfaceDefinitions.DeviceInterfaces
+{
+    public enum DeviceSynchronizationModes { OfflineSynchronization = 1, RealtimeUnsynchronizedMode = 2 }
+}
