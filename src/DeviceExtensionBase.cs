@@ -2387,8 +2387,11 @@ namespace torneTec.PlatformObjects
             get { return PoActive; }
             set
             {
-                PoActive = value;
-                EnablePlatformChanged?.Invoke(this, new EnablePlatformEventArgs { PlatformObject = this });
+                if (PoActive != value)
+                {
+                    PoActive = value;
+                    EnablePlatformChanged?.Invoke(this, new EnablePlatformEventArgs { PlatformObject = this });
+                }
             }
         }
 

@@ -19,6 +19,8 @@ namespace torneTec.InterfaceDefinitions.CDNGPlatformManagement
     }
 
     /// <summary>The platforms of the open experiment and the changes to them.</summary>
+    /// <remarks>Services are found by the GUID of their interface; Mono gives types without one an empty GUID.</remarks>
+    [System.Runtime.InteropServices.Guid("53ad1211-b924-495d-a8dc-d3583742a9df")]
     public interface IExperimentPlatformAccess
     {
         IEnumerable<IPlatformObject> GetPlatforms(ExperimentPlatformAccessScope scope);
@@ -52,16 +54,37 @@ namespace torneTec.CDNGPlatformManagementInterfaces
 {
     using torneTec.ControlDeskInterfaces.SimulationTimeGroups;
     using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
+    using torneTec.InterfaceDefinitions.PlatformManagement.PlatformUtilitiesInterfaces;
+    using torneTec.ProjectExperimentInternalLib5;
 
     /// <summary>
-    /// The experiment of a host (a test, the example): the platforms it is handed, in order, and the
-    /// simulation time group of each. Adding and removing raise the experiment's events.
+    /// The experiment of a host (a test, the example): the platforms it is handed, in order, the
+    /// simulation time group of each and the names its navigator shows them with. Adding and removing
+    /// raise the experiment's events; Open raises the experiment-opened event.
     /// </summary>
-    public class ExperimentPlatforms : IExperimentPlatformAccess, ISimulationTimeGroupProvider
+    public class ExperimentPlatforms : IExperimentPlatformAccess, ISimulationTimeGroupProvider, IProjectExperimentSupportEvents, IProjectExperimentHelper2
     {
         private readonly List<IPlatformObject> platforms = new List<IPlatformObject>();
 
         public Dictionary<string, string> Groups { get; } = new Dictionary<string, string>();
+
+        /// <summary>The navigator's names of the platforms, by experiment name.</summary>
+        public Dictionary<string, string> NavigatorNames { get; } = new Dictionary<string, string>();
+
+        public event EventHandler<ProjectExperimentEventArgs> OnExperimentClosing;
+        public event EventHandler<ProjectExperimentEventArgs> OnExperimentClosed;
+        public event EventHandler<ProjectExperimentEventArgs> OnExperimentOpened;
+
+        public void Open() { OnExperimentOpened?.Invoke(this, new ProjectExperimentEventArgs()); }
+
+        public bool IsPlatformInExperiment(object platform) { return platforms.Contains(platform); }
+
+        // The navigator item of a platform is the platform itself.
+        public object GetCorrespondingPlatformItem(object platform, bool create) { return IsPlatformInExperiment(platform) ? platform : null; }
+
+        public object GetCorrespondingMpMemberItem(object platform, bool create) { return null; }
+
+        public void SetNavigatorItemDisplayName(object item, string displayName) { NavigatorNames[((IPlatformObject)item).PoExperimentName] = displayName; }
 
         public event EventHandler<ExperimentPlatformAccessEventArgs> PlatformAdded;
         public event EventHandler<ExperimentPlatformAccessEventArgs> PlatformRemoving;
@@ -87,7 +110,8 @@ namespace torneTec.CDNGPlatformManagementInterfaces
 
         public IPlatformObject GetPlatform(string experimentName) { return platforms.FirstOrDefault(p => p.PoExperimentName == experimentName); }
 
-        public void GetSyncGroupByContainingPlatform(string platform, out string group) { Groups.TryGetValue(platform ?? string.Empty, out group); }
+        // A platform in no group is in the group of empty name.
+        public void GetSyncGroupByContainingPlatform(string platform, out string group) { group = Groups.TryGetValue(platform ?? string.Empty, out string name) ? name : string.Empty; }
 
         public void AddPlatformObjectToSyncGroup(string platform, string group) { Groups[platform] = group; }
 

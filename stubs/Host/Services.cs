@@ -129,6 +129,7 @@ namespace torneTec.ControlDeskSequenceController.Interfaces
         ICSCMessages Messages { get; }
     }
 
+    [System.Runtime.InteropServices.Guid("e91da733-a9ce-4f4c-a418-e97d0c60888f")]
     public interface ISequenceController
     {
         ICSCContext CurrentContext { get; }
