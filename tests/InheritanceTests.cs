@@ -254,6 +254,32 @@ namespace torneTec.PlatformObjects.Tests
         }
 
         [Fact]
+        public void GeneralSettings_OfInheritingCalibrationAndMonitoringPlatforms_EnableAndResynchronizeInRealTimeOnly()
+        {
+            InheritingPlatform child = Add(new InheritingPlatform(), "ECU", "10.0.0.5");
+            ((StandInDevice)child.PoInternalInterfaces).Properties["DeviceEnableResynchonisation"] = 0;
+            ((StandInDevice)child.PoInternalInterfaces).Properties["CrossReadEnabled"] = 1;
+            var calibration = new InheritanceGeneralSettingsBaseCalibrationDevice(child);
+            var monitoring = new Common.Inheritance.InheritanceGeneralSettingsBaseMonitoringDevice(child);
+
+            calibration.EnablePlatform = false;
+            Assert.False(child.EnablePlatform);
+            Assert.False(monitoring.EnablePlatform);
+            calibration.EnableResynchronizePlatform = true;
+            Assert.True(calibration.EnableResynchronizePlatform);
+            Assert.True(calibration.CrossRead);
+
+            monitoring.ModelIsExecutedInRealTime = false;
+            Assert.False(calibration.ModelIsExecutedInRealTime);
+            Assert.False(calibration.EnableResynchronizePlatform);
+            using (new AutomationFlag(true))
+            {
+                Assert.Throws<COMException>(() => calibration.EnableResynchronizePlatform = true);
+                Assert.Throws<COMException>(() => monitoring.EnableResynchronizePlatform = true);
+            }
+        }
+
+        [Fact]
         public void BamInterfaceNames_AndIPAddresses_AreParsedAndCombined()
         {
             Assert.Equal("192.168.140.5", BamInterfaceNameParser.GetIpFromBamInterface("SCALEXIO (IP: 192.168.140.5)"));
