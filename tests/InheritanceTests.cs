@@ -162,6 +162,8 @@ namespace torneTec.PlatformObjects.Tests
             Assert.False(child.EnablePlatformEditable);
             Assert.Contains("Rack B", experiment.NavigatorNames[child.PoExperimentName]);
             Assert.Contains("hosted by Rack B", DisplayNameBuilder.GetDefaultDisplayName(child));
+            ((StandInDevice)child.PoInternalInterfaces).GetNodeText("Device", out string node);
+            Assert.Contains("hosted by Rack B", node);
 
             settings.InheritanceEnabled = false;
             Assert.Equal("10.0.0.5", Ip(child));
