@@ -25,20 +25,35 @@ namespace torneTec.Common.ServiceProvider
     {
         public static ServiceProvider Instance { get; } = new ServiceProvider();
 
-        private static readonly Dictionary<Guid, object> s_Services = new Dictionary<Guid, object>
+        private static readonly Dictionary<Type, object> s_Services = new Dictionary<Type, object>
         {
-            { typeof(IDSFeatureManager).GUID, new RefusingFeatureManager() },
+            { typeof(IDSFeatureManager), new RefusingFeatureManager() },
         };
 
+        /// <summary>The service registered under the interface of that id; an interface without an id has no service.</summary>
         public object GetService(Guid serviceId)
         {
             lock (s_Services)
             {
-                return s_Services.TryGetValue(serviceId, out object service) ? service : null;
+                foreach (KeyValuePair<Type, object> service in s_Services)
+                {
+                    if (serviceId != Guid.Empty && service.Key.GUID == serviceId)
+                    {
+                        return service.Value;
+                    }
+                }
+
+                return null;
             }
         }
 
-        public T GetService<T>() where T : class { return GetService(typeof(T).GUID) as T; }
+        public T GetService<T>() where T : class
+        {
+            lock (s_Services)
+            {
+                return s_Services.TryGetValue(typeof(T), out object service) ? service as T : null;
+            }
+        }
 
         public void RegisterService<TInterface, TService>(TService service) where TService : TInterface
         {
@@ -46,7 +61,7 @@ namespace torneTec.Common.ServiceProvider
             {
                 if (typeof(TInterface) != typeof(IDSFeatureManager))
                 {
-                    s_Services[typeof(TInterface).GUID] = service;
+                    s_Services[typeof(TInterface)] = service;
                 }
             }
         }

@@ -12,6 +12,7 @@ namespace torneTec.Common.Configuration
 
     public interface ISubSections : IEnumerable<string> { }
 
+    [System.Runtime.InteropServices.Guid("3f6b1e52-8d0a-4c7e-9a41-5b2d7c9e0a11")]
     public interface IReadSettings
     {
         int ReadInt32(string section, string name, int valueDefault);
@@ -27,6 +28,7 @@ namespace torneTec.Common.Configuration
         SettingsValueType GetValueType(string section, string name);
     }
 
+    [System.Runtime.InteropServices.Guid("3f6b1e52-8d0a-4c7e-9a41-5b2d7c9e0a12")]
     public interface IWriteSettings
     {
         void WriteInt32(string section, string name, int value);
