@@ -25,20 +25,35 @@ namespace torneTec.Common.ServiceProvider
     {
         public static ServiceProvider Instance { get; } = new ServiceProvider();
 
-        private static readonly Dictionary<Guid, object> s_Services = new Dictionary<Guid, object>
+        private static readonly Dictionary<Type, object> s_Services = new Dictionary<Type, object>
         {
-            { typeof(IDSFeatureManager).GUID, new RefusingFeatureManager() },
+            { typeof(IDSFeatureManager), new RefusingFeatureManager() },
         };
 
+        /// <summary>The service registered under the interface of that id; an interface without an id has no service.</summary>
         public object GetService(Guid serviceId)
         {
             lock (s_Services)
             {
-                return s_Services.TryGetValue(serviceId, out object service) ? service : null;
+                foreach (KeyValuePair<Type, object> service in s_Services)
+                {
+                    if (serviceId != Guid.Empty && service.Key.GUID == serviceId)
+                    {
+                        return service.Value;
+                    }
+                }
+
+                return null;
             }
         }
 
-        public T GetService<T>() where T : class { return GetService(typeof(T).GUID) as T; }
+        public T GetService<T>() where T : class
+        {
+            lock (s_Services)
+            {
+                return s_Services.TryGetValue(typeof(T), out object service) ? service as T : null;
+            }
+        }
 
         public void RegisterService<TInterface, TService>(TService service) where TService : TInterface
         {
@@ -46,7 +61,7 @@ namespace torneTec.Common.ServiceProvider
             {
                 if (typeof(TInterface) != typeof(IDSFeatureManager))
                 {
-                    s_Services[typeof(TInterface).GUID] = service;
+                    s_Services[typeof(TInterface)] = service;
                 }
             }
         }
@@ -106,6 +121,7 @@ namespace torneTec.ProjectExperimentInternalLib5
     {
         event EventHandler<ProjectExperimentEventArgs> OnExperimentClosing;
         event EventHandler<ProjectExperimentEventArgs> OnExperimentClosed;
+        event EventHandler<ProjectExperimentEventArgs> OnExperimentOpened;
     }
 
     public interface IProjectExperimentHelper
@@ -128,9 +144,11 @@ namespace torneTec.ControlDeskSequenceController.Interfaces
         ICSCMessages Messages { get; }
     }
 
+    [System.Runtime.InteropServices.Guid("e91da733-a9ce-4f4c-a418-e97d0c60888f")]
     public interface ISequenceController
     {
         ICSCContext CurrentContext { get; }
+        ICSCSequence GetSequence(torneTec.ControlDeskSequenceController.Enums.SequenceTypes type);
     }
 }
 

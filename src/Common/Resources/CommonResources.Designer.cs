@@ -1173,6 +1173,15 @@ namespace torneTec.PlatformObjects.Common.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Resynchronization can only be enabled while the model is executed in real time..
+        /// </summary>
+        public static string IDS_EXCEPTION_ENABLE_RESYNCHRONIZE_PLATFORM {
+            get {
+                return ResourceManager.GetString("IDS_EXCEPTION_ENABLE_RESYNCHRONIZE_PLATFORM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The connection to the ECU could not be established..
         /// </summary>
         public static string IDS_EXCEPTION_CONNECT_FAILED {
