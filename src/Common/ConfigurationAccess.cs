@@ -10,7 +10,7 @@ namespace torneTec.PlatformObjects.Common
     /// return the caller's default, writes are dropped without error, and path queries return an
     /// empty string.
     /// </summary>
-    public class ConfigurationAccess
+    public class ConfigurationAccess : IConfigurationAccess
     {
         // get service provider object
         static private torneTec.Common.ServiceProvider.ServiceProvider GetServiceProvider()
@@ -474,5 +474,32 @@ namespace torneTec.PlatformObjects.Common
                 }
             }
         }
+
+        // the same access through IConfigurationAccess, for callers that are handed an instance
+        void IConfigurationAccess.AdjustInitialPropertyValues(DeviceExtensionBase platform) => AdjustInitialPropertyValues(platform);
+        void IConfigurationAccess.ClearSetting(string section, string name) => ClearSetting(section, name);
+        string IConfigurationAccess.GetApplicationSettingsPath() => GetApplicationSettingsPath();
+        string IConfigurationAccess.GetCommonApplicationSettingsPath() => GetCommonApplicationSettingsPath();
+        string IConfigurationAccess.GetCommonGlobalSettingsPath() => GetCommonGlobalSettingsPath();
+        string IConfigurationAccess.GetExecutableName() => GetExecutableName();
+        string IConfigurationAccess.GetExecutablePath() => GetExecutablePath();
+        string IConfigurationAccess.GetInstallationSetPath() => GetInstallationSetPath();
+        string IConfigurationAccess.GetProductName() => GetProductName();
+        string IConfigurationAccess.GetTempPath() => GetTempPath();
+        bool IConfigurationAccess.IsSet(string section, string name) => IsSet(section, name);
+        float IConfigurationAccess.ReadFloat32(string section, string name, float valueDefault) => ReadFloat32(section, name, valueDefault);
+        double IConfigurationAccess.ReadFloat64(string section, string name, double valueDefault) => ReadFloat64(section, name, valueDefault);
+        int IConfigurationAccess.ReadInt32(string section, string name, int valueDefault) => ReadInt32(section, name, valueDefault);
+        long IConfigurationAccess.ReadInt64(string section, string name, long valueDefault) => ReadInt64(section, name, valueDefault);
+        string IConfigurationAccess.ReadString(string section, string name, string valueDefault) => ReadString(section, name, valueDefault);
+        uint IConfigurationAccess.ReadUInt32(string section, string name, uint valueDefault) => ReadUInt32(section, name, valueDefault);
+        ulong IConfigurationAccess.ReadUInt64(string section, string name, ulong valueDefault) => ReadUInt64(section, name, valueDefault);
+        void IConfigurationAccess.WriteFloat32(string section, string name, float value) => WriteFloat32(section, name, value);
+        void IConfigurationAccess.WriteFloat64(string section, string name, double value) => WriteFloat64(section, name, value);
+        void IConfigurationAccess.WriteInt32(string section, string name, int value) => WriteInt32(section, name, value);
+        void IConfigurationAccess.WriteInt64(string section, string name, long value) => WriteInt64(section, name, value);
+        void IConfigurationAccess.WriteString(string section, string name, string value) => WriteString(section, name, value);
+        void IConfigurationAccess.WriteUInt32(string section, string name, uint value) => WriteUInt32(section, name, value);
+        void IConfigurationAccess.WriteUInt64(string section, string name, ulong value) => WriteUInt64(section, name, value);
     }
 }

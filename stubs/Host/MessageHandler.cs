@@ -178,7 +178,10 @@ namespace torneTec.ControlDeskSequenceController.Interfaces.DoNotUseExceptions
 
 namespace torneTec.MessageHandlerWrapper.Interfaces
 {
-    public interface IMessageHandlerWrapper { }
+    public interface IMessageHandlerWrapper
+    {
+        void DisplayMessage(torneTec.Common.MessageHandler.BaseMessage message);
+    }
 }
 
 namespace torneTec.Common.ManagedResources

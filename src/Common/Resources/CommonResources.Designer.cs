@@ -1252,5 +1252,14 @@ namespace torneTec.PlatformObjects.Common.Resources {
                 return ResourceManager.GetString("IDS_STATE_TRANSITION_PROHIBITED", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The property is not available while inheritance is enabled.
+        /// </summary>
+        public static string IDS_ERROR_PROPERTY_NOT_AVAILABLE_WHILE_INHERITANCE_IS_ENABLED {
+            get {
+                return ResourceManager.GetString("IDS_ERROR_PROPERTY_NOT_AVAILABLE_WHILE_INHERITANCE_IS_ENABLED", resourceCulture);
+            }
+        }
     }
 }

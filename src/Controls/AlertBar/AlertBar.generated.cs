@@ -5,7 +5,7 @@ namespace torneTec.PlatformObjects.Controls.AlertBar {
     /// AlertBar
     /// </summary>
     [global::System.Runtime.InteropServices.ComVisibleAttribute(false)]
-    public class AlertBar : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    public partial class AlertBar : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         
         /// <summary>
         /// MessagesProperty
@@ -17,16 +17,6 @@ namespace torneTec.PlatformObjects.Controls.AlertBar {
         /// </summary>
         public static readonly System.Windows.DependencyProperty CloseCurrentMessageCmdProperty = System.Windows.DependencyProperty.Register("CloseCurrentMessageCmd", typeof(System.Windows.Input.ICommand), typeof(AlertBar), new System.Windows.PropertyMetadata((System.Windows.PropertyChangedCallback)null));
         
-        #pragma warning disable 1591
-        
-        internal System.Windows.Controls.Image imageSeverity;
-        
-        internal System.Windows.Controls.TextBlock tbMessageText;
-        
-        #pragma warning restore 1591
-        
-        private bool _contentLoaded;
-
         public AlertBar() {
             this.InitializeComponent();
         }
@@ -124,39 +114,6 @@ namespace torneTec.PlatformObjects.Controls.AlertBar {
             }
 
             return inline;
-        }
-        
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "8.0.2.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            global::System.Uri resourceLocater = new global::System.Uri("/torneTec.PlatformBase;component/controls/alertbar/alertbar.xaml", System.UriKind.Relative);
-            
-            #line 1 "..\..\..\..\..\..\Source\Themes\Controls\AlertBar\View\AlertBar.xaml"
-            global::System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-        }
-        
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "8.0.2.0")]
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
-        void global::System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.imageSeverity = ((System.Windows.Controls.Image)(target));
-            return;
-            case 2:
-            this.tbMessageText = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            }
-            // Reached only for connection ids not handled above.
-            this._contentLoaded = true;
         }
     }
 }

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows.Controls;
 using System.Windows.Input;
 using torneTec.ExceptionLogger;
-using torneTec.PlatformObjects.Controls.LogFileSelectionDialog.Resources;
 using torneTec.PlatformObjects.Misc;
 
 namespace torneTec.PlatformObjects.Controls.LogFileSelectionDialog

@@ -5,9 +5,8 @@ using System.Windows;
 using System.Windows.Input;
 using torneTec.Common.Help;
 using torneTec.Common.Types.Utilities;
-using torneTec.ControlDesk.Windows.Mvvm;
+using torneTec.PlatformObjects.Controls.InterfaceSelectionControl.ViewModel;
 using torneTec.ExceptionLogger;
-using torneTec.PlatformObjects.Controls.LogFileSelectionDialog.Resources;
 using torneTec.PlatformObjects.Misc;
 using Forms = System.Windows.Forms;
 
@@ -20,7 +19,7 @@ namespace torneTec.PlatformObjects.Controls.LogFileSelectionDialog
   {
     private const string PropertyNameIsOkAllowed = "IsOkAllowed";
 
-    private RelayCommand helpCommand;
+    private InterfaceSelectionCommand helpCommand;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="LogFileBrowser"/> class.
@@ -85,7 +84,7 @@ namespace torneTec.PlatformObjects.Controls.LogFileSelectionDialog
     /// <value>
     /// The help command.
     /// </value>
-    public RelayCommand HelpCommand => this.helpCommand ?? (this.helpCommand = new RelayCommand(this.HelpExecuted));
+    public InterfaceSelectionCommand HelpCommand => this.helpCommand ?? (this.helpCommand = new InterfaceSelectionCommand(this.HelpExecuted));
 
     /// <summary>
     /// Opens the help for this dialog.

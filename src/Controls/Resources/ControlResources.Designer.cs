@@ -61,6 +61,35 @@ namespace torneTec.PlatformObjects.Controls.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Interfaces.
+        /// </summary>
+        public static string COLUMN_INTERFACES_TEXT {
+            get {
+                return ResourceManager.GetString("COLUMN_INTERFACES_TEXT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        public static System.Drawing.Bitmap Ethernet {
+            get {
+                object obj = ResourceManager.GetObject("Ethernet", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Byte[].
+        /// </summary>
+        public static byte[] EthernetDisclaimer {
+            get {
+                object obj = ResourceManager.GetObject("EthernetDisclaimer", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Segment.
         /// </summary>
         public static string IDS_DISPLAY_NAME_MEMORY_SEGMENT {
@@ -129,6 +158,70 @@ namespace torneTec.PlatformObjects.Controls.Resources {
         public static string IDS_DISPLAY_NAME_MEMORY_SEGMENTS {
             get {
                 return ResourceManager.GetString("IDS_DISPLAY_NAME_MEMORY_SEGMENTS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to CAN.
+        /// </summary>
+        public static string IDS_DISPLAYNAME_CAN {
+            get {
+                return ResourceManager.GetString("IDS_DISPLAYNAME_CAN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ethernet.
+        /// </summary>
+        public static string IDS_DISPLAYNAME_ETHERNET {
+            get {
+                return ResourceManager.GetString("IDS_DISPLAYNAME_ETHERNET", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ethernet Monitoring.
+        /// </summary>
+        public static string IDS_DISPLAYNAME_ETHERNET_MONITORING {
+            get {
+                return ResourceManager.GetString("IDS_DISPLAYNAME_ETHERNET_MONITORING", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LIN.
+        /// </summary>
+        public static string IDS_DISPLAYNAME_LIN {
+            get {
+                return ResourceManager.GetString("IDS_DISPLAYNAME_LIN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Interface Selection.
+        /// </summary>
+        public static string IDS_INTERFACE_SELECTION_CAPTION {
+            get {
+                return ResourceManager.GetString("IDS_INTERFACE_SELECTION_CAPTION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Offline Configuration.
+        /// </summary>
+        public static string IDS_OFFLINE_CONFIGURATION {
+            get {
+                return ResourceManager.GetString("IDS_OFFLINE_CONFIGURATION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        public static System.Drawing.Bitmap Info {
+            get {
+                object obj = ResourceManager.GetObject("Info", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         
@@ -211,6 +304,36 @@ namespace torneTec.PlatformObjects.Controls.Resources {
         public static System.Drawing.Icon NodeIcon_Controller {
             get {
                 object obj = ResourceManager.GetObject("NodeIcon_Controller", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Icon.
+        /// </summary>
+        public static System.Drawing.Icon NodeIcon_Interface_CAN {
+            get {
+                object obj = ResourceManager.GetObject("NodeIcon_Interface_CAN", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Icon.
+        /// </summary>
+        public static System.Drawing.Icon NodeIcon_Interface_KLine {
+            get {
+                object obj = ResourceManager.GetObject("NodeIcon_Interface_KLine", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Icon.
+        /// </summary>
+        public static System.Drawing.Icon NodeIcon_Interface_LIN {
+            get {
+                object obj = ResourceManager.GetObject("NodeIcon_Interface_LIN", resourceCulture);
                 return ((System.Drawing.Icon)(obj));
             }
         }
@@ -362,6 +485,36 @@ namespace torneTec.PlatformObjects.Controls.Resources {
             get {
                 object obj = ResourceManager.GetObject("NodeIcon_Interface_Virtual", resourceCulture);
                 return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        public static System.Drawing.Bitmap NodeIcon_KPIT {
+            get {
+                object obj = ResourceManager.GetObject("NodeIcon_KPIT", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Icon.
+        /// </summary>
+        public static System.Drawing.Icon NodeIcon_Vendor_dSAPCE {
+            get {
+                object obj = ResourceManager.GetObject("NodeIcon_Vendor_dSAPCE", resourceCulture);
+                return ((System.Drawing.Icon)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        public static System.Drawing.Bitmap NodeIcon_Vendor_PEAK {
+            get {
+                object obj = ResourceManager.GetObject("NodeIcon_Vendor_PEAK", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
             }
         }
         

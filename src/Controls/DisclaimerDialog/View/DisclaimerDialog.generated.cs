@@ -5,7 +5,7 @@ namespace torneTec.PlatformObjects.Controls.DisclaimerDialog.View {
     /// DisclaimerDialog
     /// </summary>
     [global::System.Runtime.InteropServices.ComVisibleAttribute(false)]
-    internal class DisclaimerDialog : torneTec.PlatformObjects.Controls.Base.DialogBase, global::System.ComponentModel.INotifyPropertyChanged, global::System.Windows.Markup.IComponentConnector {
+    internal partial class DisclaimerDialog : torneTec.PlatformObjects.Controls.Base.DialogBase, global::System.ComponentModel.INotifyPropertyChanged, global::System.Windows.Markup.IComponentConnector {
         
         /// <summary>
         /// Becomes true once the document has been scrolled to the end and never returns to false
@@ -17,17 +17,6 @@ namespace torneTec.PlatformObjects.Controls.DisclaimerDialog.View {
         
         private global::System.Windows.Controls.ScrollViewer scrollviewer;
         
-        #pragma warning disable 1591
-
-        
-        internal global::System.Windows.Controls.FlowDocumentScrollViewer fdsvDisclaimer;
-
-        internal global::System.Windows.Documents.FlowDocument fdDisclaimer;
-
-        #pragma warning restore 1591
-
-        
-        private bool _contentLoaded;
 
         /// <summary>
         /// The bytes must hold an RTF document; the title passed in is put before the title set in
@@ -129,60 +118,6 @@ namespace torneTec.PlatformObjects.Controls.DisclaimerDialog.View {
         private void OnPropertyChanged([global::System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
         {
             this.PropertyChanged?.Invoke(this, new global::System.ComponentModel.PropertyChangedEventArgs(propertyName));
-        }
-        
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "8.0.2.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            global::System.Uri resourceLocater = new global::System.Uri("/torneTec.PlatformBase;component/controls/disclaimerdialog/view/disclaimerdialog" +
-                    ".xaml", global::System.UriKind.Relative);
-            
-            #line 1 "..\..\..\..\..\..\Source\Themes\Controls\DisclaimerDialog\View\DisclaimerDialog.xaml"
-            global::System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-        }
-        
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "8.0.2.0")]
-        internal global::System.Delegate _CreateDelegate(global::System.Type delegateType, string handler) {
-            return global::System.Delegate.CreateDelegate(delegateType, this, handler);
-        }
-        
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "8.0.2.0")]
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
-        void global::System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            
-            #line 20 "..\..\..\..\..\..\Source\Themes\Controls\DisclaimerDialog\View\DisclaimerDialog.xaml"
-            ((System.Windows.Input.CommandBinding)(target)).CanExecute += this.CanExecuteClose;
-            
-            #line default
-            #line hidden
-            
-            #line 20 "..\..\..\..\..\..\Source\Themes\Controls\DisclaimerDialog\View\DisclaimerDialog.xaml"
-            ((System.Windows.Input.CommandBinding)(target)).Executed += this.ExecuteClose;
-            
-            #line default
-            #line hidden
-            return;
-            case 2:
-            this.fdsvDisclaimer = ((System.Windows.Controls.FlowDocumentScrollViewer)(target));
-            return;
-            case 3:
-            this.fdDisclaimer = ((System.Windows.Documents.FlowDocument)(target));
-            return;
-            }
-            // Reached only for connection ids not handled above.
-            this._contentLoaded = true;
         }
     }
 }

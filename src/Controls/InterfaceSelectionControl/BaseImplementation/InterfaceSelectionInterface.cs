@@ -81,7 +81,7 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.BaseImplem
             {
                 // The comparison is ordinal and case-sensitive, and two null serial numbers count
                 // as equal.
-                if ((ParentVendor?.Equals(otherInterface.ParentVendor) ?? false)
+                if (((ParentVendor as IEquatable<IInterfaceSelectionItem>)?.Equals(otherInterface.ParentVendor) ?? false)
                     && string.Equals(Name, otherInterface.Name)
                     && string.Equals(SerialNumber, otherInterface.SerialNumber))
                 {

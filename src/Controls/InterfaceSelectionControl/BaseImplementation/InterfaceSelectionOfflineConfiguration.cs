@@ -18,14 +18,14 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.BaseImplem
         string userIdentifier;
 
         /// <summary>
-        /// The setter stores the value in a private field that Select passes on, while the getter
-        /// returns the abstract property, so a value just set is not read back here.
+        /// The setter stores the value in a private field that Select passes on; the getter reads
+        /// that value back once set, else the abstract property.
         /// </summary>
         string IInterfaceSelectionOfflineConfigurationItem.ControllerIdentifier
         {
             get
             {
-                return ControllerIdentifier;
+                return controllerIdentifier ?? ControllerIdentifier;
             }
             set
             {
@@ -64,7 +64,7 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.BaseImplem
         {
             get
             {
-                return UserIdentifier;
+                return userIdentifier ?? UserIdentifier;
             }
             set
             {
@@ -87,7 +87,7 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.BaseImplem
 
             if (other is InterfaceSelectionOfflineConfiguration otherCombination)
             {
-                if ((ParentVendor?.Equals(otherCombination.ParentVendor) ?? false)
+                if (((ParentVendor as IEquatable<IInterfaceSelectionItem>)?.Equals(otherCombination.ParentVendor) ?? false)
                     && string.Equals(UserIdentifier, otherCombination.UserIdentifier)
                     && string.Equals(ControllerIdentifier, otherCombination.ControllerIdentifier))
                 {

@@ -13,7 +13,7 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.HyperlinkP
         /// The greedy text group stretches to the last closing tag, so several links in one message
         /// are read as a single fragment.
         /// </summary>
-        private static readonly Regex RegexLinkTag = new Regex(@"(?<tag><a href=""(?<link>[^""]+)"">(?<text>.+)</a>)", RegexOptions.Compiled);
+        private static readonly Regex RegexLinkTag = new Regex(@"(?<tag><a href=""(?<link>[^""]+)"">(?<text>.+?)</a>)", RegexOptions.Compiled);
 
         public static string CreateHelpLink(string helpId, string displayText)
         {

@@ -183,10 +183,12 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.View
             {
                 var minColumns = new HashSet<int>();
 
-                // If no column ever grows past its MinWidth this loop does not end; it relies on
-                // there being enough width for the columns.
-                while (minColumns.Count < this.Columns.Count)
+                // The loop also ends when a pass finds no more columns past their MinWidth than
+                // the pass before, so too little width cannot keep it going.
+                var measuredCount = -1;
+                while (minColumns.Count < this.Columns.Count && minColumns.Count > measuredCount)
                 {
+                    measuredCount = minColumns.Count;
                     minColumns.Clear();
 
                     var sum = 0.0;

@@ -242,7 +242,7 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.View
             {
                 // The first cell's template is chosen once, from the Item value at this time. A
                 // later change to Item does not rebuild the cells.
-                var selector = this.FindResource("InterfaceCellTemplateSelector") as DataTemplateSelector;
+                var selector = this.TryFindResource("InterfaceCellTemplateSelector") as DataTemplateSelector;
                 var c = new ContentPresenter
                 {
                     ContentTemplate = selector?.SelectTemplate(this.Item, this),
@@ -264,7 +264,7 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.View
                         UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                     };
 
-                    var style = presenter.FindResource("CellTemplateTextBlockStyle") as Style;
+                    var style = presenter.TryFindResource("CellTemplateTextBlockStyle") as Style;
                     var t = new TextBlock()
                     {
                         Style = style,

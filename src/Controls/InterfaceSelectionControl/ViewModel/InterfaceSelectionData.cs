@@ -403,9 +403,9 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.ViewModel
                 {
                     IInterfaceSelectionOfflineConfigurationItem offlineConfig = LogError(() => offlineConfigurableItem.OfflineConfiguration, x => new IDS_ERROR_READING_FOLLOWING_PROPERTY("OfflineConfiguration", x));
 
-                    // The node is created with the item's parent, not with isItem, even though it
-                    // is then inserted among isItem's children.
-                    InterfaceSelectionItem offlineConfigurationSelectionItem = new InterfaceSelectionItem(this, parent, offlineConfig);
+                    // The node is created with isItem as parent, since it is inserted among isItem's
+                    // children.
+                    InterfaceSelectionItem offlineConfigurationSelectionItem = new InterfaceSelectionItem(this, isItem, offlineConfig);
 
                     // On an ordinary re-detection, identifiers the user has already entered on an
                     // offline configuration are moved onto the rebuilt node. The old entry is then

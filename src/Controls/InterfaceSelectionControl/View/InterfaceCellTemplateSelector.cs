@@ -1,0 +1,24 @@
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Controls;
+using torneTec.PlatformObjects.Controls.InterfaceSelectionControl.ViewModel;
+
+namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.View
+{
+    /// <summary>
+    /// Chooses the template of a row's interfaces cell: offline configurations get the one with a
+    /// configure button.
+    /// </summary>
+    [ComVisible(false)]
+    public class InterfaceCellTemplateSelector : DataTemplateSelector
+    {
+        public DataTemplate ItemTemplate { get; set; }
+
+        public DataTemplate OfflineConfigurationTemplate { get; set; }
+
+        public override DataTemplate SelectTemplate(object item, DependencyObject container)
+        {
+            return (item as InterfaceSelectionItem)?.IsOfflineConfigurable == true ? this.OfflineConfigurationTemplate : this.ItemTemplate;
+        }
+    }
+}
