@@ -22,8 +22,8 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.HyperlinkP
 
         internal static IEnumerable<ITextFragment> ParseTextFragments(string text)
         {
-            // Only the first match is split off; text before and after it becomes plain fragments,
-            // and empty parts are skipped.
+            // The first match is split off; text before it becomes a plain fragment and text after
+            // it is parsed again, so every link is found. Empty parts are skipped.
             var match = RegexLinkTag.Match(text);
             if (match.Success)
             {
@@ -37,7 +37,10 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.HyperlinkP
                 int postLength = text.Length - postStart;
                 if (postLength > 0)
                 {
-                    yield return new TextFragment(text.Substring(postStart, postLength));
+                    foreach (var fragment in ParseTextFragments(text.Substring(postStart, postLength)))
+                    {
+                        yield return fragment;
+                    }
                 }
             }
             else
