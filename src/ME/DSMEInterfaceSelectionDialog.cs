@@ -91,7 +91,7 @@ namespace torneTec.PlatformObjects.ME
         protected override void OnHelpRequested(HelpEventArgs hevent)
         {
             hevent.Handled = true;
-            base.OnHelpRequested(hevent is HelpIdEventArgs ? hevent : new HelpIdEventArgs(hevent.MousePos, 11174));
+            base.OnHelpRequested(hevent is Controls.HelpIdEventArgs ? hevent : new Controls.HelpIdEventArgs(hevent.MousePos, 11174));
         }
     }
 }
