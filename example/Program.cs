@@ -10,6 +10,7 @@ using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformObjects;
 using torneTec.PlatformObjects.CAN;
+using torneTec.PlatformObjects.Common;
 using torneTec.PlatformObjects.UITypeEditors;
 using torneTec.PlatformObjects.XCP;
 using torneTec.StandIn;
@@ -30,7 +31,11 @@ namespace torneTec.PlatformBase.Example
             CANInterfaceSelection = new PmCANInterfaceSelection(this);
             CANSettings = new PmCANSettings(this);
             DAQSettings = new PmCANbasedDAQSettings(this);
+            GeneralSettings = new CalibrationPlatformGeneralSettings(this);
         }
+
+        [TypeConverter(typeof(ExpandableObjectConverter))]
+        public CalibrationPlatformGeneralSettings GeneralSettings { get; }
 
         [Editor(typeof(DSCANInterfaceSelectionTypeEditor), typeof(UITypeEditor))]
         public PmCANInterfaceSelection CANInterfaceSelection { get; }
@@ -91,6 +96,12 @@ namespace torneTec.PlatformBase.Example
                 }
                 device.EcuStates["RsrcCALPAGAvailable"] = device.EcuStates["RsrcDAQAvailable"] = 1;
                 device.MemorySegments.Add(new StandInMemorySegment("Flash"));
+                // The general settings the device holds, and the online calibration commands it allows.
+                foreach (string name in new[] { "AllowAutomaticPageSwitch", "SetActivePageBehaviour", "EnableSecondCRC", "CrossReadEnabled", "EnableVerificationMsg", "AutomaticReconnectBehaviour", "PredefinedBehavior", "AutomaticReconnectConcept", "DeviceApplicationConcept" })
+                {
+                    device.Properties[name] = 0;
+                }
+                device.SelectableLists["PredefinedBehavior"] = device.SelectableLists["AutomaticReconnectBehaviour"] = new[] { 0, 1, 2 };
                 ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(new OwnerWindow());
                 platform.Create(new PlatformFeatureManager(), null);
                 platform.PoName = "Platform_1";

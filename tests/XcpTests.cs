@@ -17,6 +17,7 @@ using torneTec.Common.VariableFramework.RasterService.Provider.Xcp;
 using torneTec.Common.VariableFramework.RasterService.Provider.Xcp.TransportLayer;
 using torneTec.Common.VariableFramework.VariableDescriptionModel;
 using torneTec.ControlDeskSequenceController.Enums;
+using torneTec.ControlDeskSequenceController.Helpers;
 using torneTec.ControlDeskSequenceController.Interfaces;
 using torneTec.ControlDeskSequenceController.Interfaces.Context;
 using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
@@ -243,10 +244,14 @@ namespace torneTec.PlatformObjects.Tests
             Device.Properties["TransportLayerInstanceName_0"] = "CAN 1";
             Device.Properties["TransportLayerInstanceName_1"] = "CAN 2 ";
             Device.Properties["ACTIVE_TL_INSTANCE_NAME"] = "CAN 1";
-            var xcpProvider = new XcpRasterProvider(null, null, null, new TransportLayerInfo(TransportLayer.Can, "CAN 1"));
+            platform.Raster = new XcpRaster(null, new VariableDescription(), new TransportLayerInfo(TransportLayer.Can, "CAN 1"));
             var controller = new SequenceController();
-            controller.Steps[SequenceTypes.ContextChangeTransportLayer] = context =>
-                xcpProvider.SetTransportLayer(new TransportLayerInfo(TransportLayer.Can, ((ICSCContextChangeTransportLayer)context).NewTransportLayerName));
+            bool stop = false;
+            controller.Sequences[SequenceTypes.ContextChangeTransportLayer] = new ChangeTransportLayerSequence(context =>
+            {
+                platform.Raster.SwitchTransportLayer(context);
+                context.ContinueSequence = !stop;
+            });
             new ServiceProvider().RegisterService<ISequenceController, SequenceController>(controller);
             XCPInstanceSelection selection = platform.InstanceSelection;
             PropertyDescriptor property = TypeDescriptor.GetProperties(selection)["SelectedInstanceNameForPropertyGrid"];
@@ -256,10 +261,11 @@ namespace torneTec.PlatformObjects.Tests
             property.SetValue(selection, new DynamicDropdownUITypeEditor().EditValue(new Context(new[] { selection }), new DropDown(1), "CAN 1"));
 
             Assert.Equal("CAN 2", Device.Properties["ACTIVE_TL_INSTANCE_NAME"]);
-            Assert.Equal("CAN 2", xcpProvider.TransportLayerInfo.Name);
+            ITransportLayerInfo layer = ((XcpRasterProvider)platform.Raster.RasterProvider.First()).TransportLayerInfo;
+            Assert.Equal(new object[] { TransportLayer.Can, "CAN 2" }, new object[] { layer.Layer, layer.Name });
             Assert.Equal(2, ((IPmXCPInstanceSelection)selection).AvailableInstances.Count);
 
-            controller.Steps[SequenceTypes.ContextChangeTransportLayer] += context => context.ContinueSequence = false;
+            stop = true;
             ((IPmXCPInstanceSelection)selection).AvailableInstances.Item("CAN 1").Select();
             Assert.Equal("CAN 2", selection.SelectedInstance.TransportLayerInstance);
 
@@ -296,12 +302,7 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Same(context.RasterService, legacy.RasterServices[variableDescription]);
             IRasterProvider[] providers = ((RasterService)context.RasterService).RasterProviders.ToArray();
             Assert.Equal(3, providers.Length);
-            var xcpProvider = Assert.IsType<XcpRasterProvider>(providers[0]);
-
-            var change = (ICSCContextChangeTransportLayer)new SequenceController().GetSequence(SequenceTypes.ContextChangeTransportLayer).CreateInitialContext();
-            change.NewTransportLayerName = "CAN 2";
-            platform.Raster.SwitchTransportLayer(change);
-            Assert.Equal(new object[] { TransportLayer.Can, "CAN 2" }, new object[] { xcpProvider.TransportLayerInfo.Layer, xcpProvider.TransportLayerInfo.Name });
+            Assert.IsType<XcpRasterProvider>(providers[0]);
 
             platform.RemoveRasterService(variableDescription);
             Assert.False(legacy.RasterServices.ContainsKey(variableDescription));

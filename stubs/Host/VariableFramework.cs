@@ -41,7 +41,6 @@ namespace torneTec.Common.VariableFramework.RasterService.Core
 
 namespace torneTec.ControlDesk.VariablesManagementInterfaces
 {
-    [System.Runtime.InteropServices.Guid("FD25EA9C-9F79-4032-9F97-658C168E273A")]
     public interface IVariablesManagement { }
 }
 
@@ -50,7 +49,6 @@ namespace torneTec.LegacyRasterService.Interfaces
     using torneTec.Common.BasicVarDesc;
     using torneTec.Common.VariableFramework.RasterService.Interfaces.Consumer;
 
-    [System.Runtime.InteropServices.Guid("E024EFCD-D78A-47E4-960D-C17F1C422B22")]
     public interface ILegacyRasterService { }
 
     public interface ILegacyRasterServiceConfigurator

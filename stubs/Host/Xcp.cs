@@ -3,7 +3,6 @@
 // sequence controller (torneTec.ControlDeskSequenceController), the LED cell of the property grid and the
 // XCP device's time stamp values. Small working replacements or declarations.
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -91,25 +90,13 @@ namespace torneTec.Common.VariableFramework.RasterService.Provider.HardwarePolli
     }
 }
 
-namespace torneTec.ControlDeskSequenceController.Enums
-{
-    public enum SequenceTypes { ContextChangeTransportLayer }
-}
-
 namespace torneTec.ControlDeskSequenceController.Interfaces
 {
     using torneTec.Common.VariableFramework.RasterService.Interfaces.Consumer;
-    using torneTec.ControlDeskSequenceController.Enums;
 
     public interface ICSCResult
     {
         bool Success { get; }
-    }
-
-    public interface ICSCSequence
-    {
-        ICSCContext CreateInitialContext();
-        ICSCResult Run(ICSCContext context);
     }
 
     public interface ICSCContextChangeTransportLayer : ICSCContext
@@ -120,50 +107,36 @@ namespace torneTec.ControlDeskSequenceController.Interfaces
         string OldTransportLayerName { get; set; }
         string NewTransportLayerName { get; set; }
     }
+}
+
+namespace torneTec.ControlDeskSequenceController.Helpers
+{
+    using torneTec.Common.VariableFramework.RasterService.Interfaces.Consumer;
+    using torneTec.ControlDeskSequenceController.Interfaces;
 
     /// <summary>
-    /// Runs a sequence as the steps its caller hands it, one per sequence type; a run succeeds when no
-    /// step stopped the sequence.
+    /// The context-change sequence of the transport layer: its run hands the context to what the host (a
+    /// test, the example) gives it; it succeeds when that did not stop the sequence.
     /// </summary>
-    public class SequenceController : ISequenceController
+    public class ChangeTransportLayerSequence : ICSCSequence
     {
-        public Dictionary<SequenceTypes, Action<ICSCContext>> Steps { get; } = new Dictionary<SequenceTypes, Action<ICSCContext>>();
+        private readonly Action<ICSCContextChangeTransportLayer> run;
 
-        public ICSCContext CurrentContext { get; private set; }
+        public ChangeTransportLayerSequence(Action<ICSCContextChangeTransportLayer> run) { this.run = run; }
 
-        public ICSCSequence GetSequence(SequenceTypes type) { return new Sequence(this, type); }
+        public ICSCContext CreateInitialContext() { return new Context(); }
 
-        private sealed class Sequence : ICSCSequence, ICSCResult
+        public ICSCResult Run(ICSCContext context)
         {
-            private readonly SequenceController m_Controller;
-            private readonly SequenceTypes m_Type;
-
-            public Sequence(SequenceController controller, SequenceTypes type) { m_Controller = controller; m_Type = type; }
-
-            public bool Success { get; private set; }
-
-            public ICSCContext CreateInitialContext() { return new ChangeTransportLayerContext(); }
-
-            public ICSCResult Run(ICSCContext context)
-            {
-                m_Controller.CurrentContext = context;
-                foreach (var step in m_Controller.Steps.TryGetValue(m_Type, out var action) ? action.GetInvocationList() : new Delegate[0])
-                {
-                    if (context.ContinueSequence)
-                    {
-                        ((Action<ICSCContext>)step)(context);
-                    }
-                }
-                Success = context.ContinueSequence;
-                m_Controller.CurrentContext = null;
-                return this;
-            }
+            run((Context)context);
+            return (Context)context;
         }
 
-        private sealed class ChangeTransportLayerContext : ICSCContextChangeTransportLayer
+        private sealed class Context : ICSCContextChangeTransportLayer, ICSCResult
         {
             public bool ContinueSequence { get; set; } = true;
-            public ICSCMessages Messages { get { return null; } }
+            public ICSCMessages Messages => null;
+            public bool Success => ContinueSequence;
             public object VariableDescription { get; set; }
             public string PlatformId { get; set; }
             public IRasterService RasterService { get; set; }
