@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Design;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -149,18 +150,23 @@ namespace torneTec.PlatformObjects.Tests
         /// <summary>Picks the file in the path editor's dialog and confirms it.</summary>
         private static object EditPath(string file)
         {
+            ConfirmNextDialog(dialog => All(dialog).First(c => c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown).Text = file);
+            return new PathDialogUIEditor().EditValue(null, null, Path.GetDirectoryName(file));
+        }
+
+        /// <summary>Fills in the next dialog that opens and confirms it.</summary>
+        private static void ConfirmNextDialog(Action<Form> fill)
+        {
             var timer = new Timer { Interval = 200 };
             timer.Tick += delegate
             {
                 Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault();
                 if (dialog == null) return;
                 timer.Stop();
-                Control name = All(dialog).First(c => c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown);
-                name.Text = file;
+                fill(dialog);
                 dialog.AcceptButton.PerformClick();
             };
             timer.Start();
-            return new PathDialogUIEditor().EditValue(null, null, Path.GetDirectoryName(file));
         }
 
         private static IEnumerable<Control> All(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
@@ -282,10 +288,13 @@ namespace torneTec.PlatformObjects.Tests
 
             logging.Communication = TransportLayerCommunicationLogging.CommunicationLogFrames;
             Assert.Equal(TransportLayerConfigurationLogging.ConfigurationLogEnabled, logging.Configuration);
-            logging.LogFilesDirectoryName = Path.GetTempPath();
+            string folder = Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar);
+            var editor = (UITypeEditor)TypeDescriptor.GetProperties(logging)["LogFilesDirectoryName"].GetEditor(typeof(UITypeEditor));
+            ConfirmNextDialog(dialog => { });
+            logging.LogFilesDirectoryName = (string)editor.EditValue(null, null, folder);
             platform.TransportLayerLogging.MaxFileSizeForGrid = 20;
 
-            Assert.Equal(Path.GetTempPath(), Device.Properties["TlLogDir"]);
+            Assert.Equal(folder, Device.Properties["TlLogDir"]);
             Assert.Equal(10, platform.TransportLayerLogging.MaxFileSizeForGrid);
             Assert.Throws<ArgumentException>(() => logging.MaximumFileSize = 20 << 20);
         }
