@@ -499,16 +499,6 @@ namespace torneTec.PlatformObjects.Controls.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Icon.
-        /// </summary>
-        public static System.Drawing.Icon NodeIcon_Vendor_dSAPCE {
-            get {
-                object obj = ResourceManager.GetObject("NodeIcon_Vendor_dSAPCE", resourceCulture);
-                return ((System.Drawing.Icon)(obj));
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         public static System.Drawing.Bitmap NodeIcon_Vendor_PEAK {

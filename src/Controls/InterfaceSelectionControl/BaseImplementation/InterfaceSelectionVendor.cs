@@ -26,7 +26,7 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.BaseImplem
                 switch (Name)
                 {
                     case "torneTec":
-                        return ControlResources.NodeIcon_Vendor_dSAPCE.ToBitmap();
+                        return ControlResources.NodeIcon_Vendor_priveDor.ToBitmap();
 
                     case NAME_VENDOR_VECTOR:
                         return ControlResources.NodeIcon_Vendor_Vector.ToBitmap();
