@@ -21,8 +21,7 @@ namespace torneTec.PlatformObjects.CAN
         #region constants
 
         /// <summary>
-        /// Read properties get DEV_PROP_EXTENSION_FOR_CONNECT appended while the platform is
-        /// disconnected. The boolean properties are stored as ints 1 and 0.
+        /// The boolean properties are stored as ints 1 and 0.
         /// </summary>
         protected const string 
             DEV_PROP_AUTOMATIC_ASSIGNMENT = "CANInterface_AutomaticAssignment",

@@ -158,6 +158,15 @@ namespace torneTec.PlatformObjects.Common.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Defines whether an automatic page switch must be confirmed.
+        /// </summary>
+        public static string IDS_DESCRIPTION_CONFIRM_AUTO_PAGE_SWITCH {
+            get {
+                return ResourceManager.GetString("IDS_DESCRIPTION_CONFIRM_AUTO_PAGE_SWITCH", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Defines whether to read the values of those measurement variables repeatedly that are not part of a consistent measurement page by the cross technique during online operation.
         ///
         ///Values:
@@ -641,6 +650,24 @@ namespace torneTec.PlatformObjects.Common.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Defines whether the settings of the variable description are preferred.
+        /// </summary>
+        public static string IDS_DESCRIPTION_PREFER_SETTINGS_FROM_VAR_DESC {
+            get {
+                return ResourceManager.GetString("IDS_DESCRIPTION_PREFER_SETTINGS_FROM_VAR_DESC", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Defines whether the settings are read from the variable description.
+        /// </summary>
+        public static string IDS_DESCRIPTION_READ_SETTINGS_FROM_VAR_DESC {
+            get {
+                return ResourceManager.GetString("IDS_DESCRIPTION_READ_SETTINGS_FROM_VAR_DESC", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Defines whether calibration is resumed when measurements are started.
         ///
         ///Values:
@@ -689,6 +716,15 @@ namespace torneTec.PlatformObjects.Common.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Defines whether the page consistency is verified.
+        /// </summary>
+        public static string IDS_DESCRIPTION_VERIFY_PAGE_CONSISTANCY {
+            get {
+                return ResourceManager.GetString("IDS_DESCRIPTION_VERIFY_PAGE_CONSISTANCY", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Reserved for future use.
         ///
         ///Related topics:
@@ -699,6 +735,15 @@ namespace torneTec.PlatformObjects.Common.Resources {
         public static string IDS_DESCRIPTION_VERIFY_PAGE_CONSISTANCY1 {
             get {
                 return ResourceManager.GetString("IDS_DESCRIPTION_VERIFY_PAGE_CONSISTANCY1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Defines whether measurement variables are read by the cross technique.
+        /// </summary>
+        public static string IDS_DESCRIPTION__CROSS_READ {
+            get {
+                return ResourceManager.GetString("IDS_DESCRIPTION__CROSS_READ", resourceCulture);
             }
         }
         
@@ -980,6 +1025,24 @@ namespace torneTec.PlatformObjects.Common.Resources {
         public static string IDS_DISPLAY_NAME_PLATFORM_TYPE {
             get {
                 return ResourceManager.GetString("IDS_DISPLAY_NAME_PLATFORM_TYPE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prefer settings from variable description.
+        /// </summary>
+        public static string IDS_DISPLAY_NAME_PREFER_SETTINGS_FROM_VAR_DESC {
+            get {
+                return ResourceManager.GetString("IDS_DISPLAY_NAME_PREFER_SETTINGS_FROM_VAR_DESC", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Read settings from variable description.
+        /// </summary>
+        public static string IDS_DISPLAY_NAME_READ_SETTINGS_FROM_VAR_DESC {
+            get {
+                return ResourceManager.GetString("IDS_DISPLAY_NAME_READ_SETTINGS_FROM_VAR_DESC", resourceCulture);
             }
         }
         

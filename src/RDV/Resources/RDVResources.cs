@@ -529,6 +529,18 @@ namespace torneTec.PlatformObjects.RDV.Resources {
             }
         }
         
+        public static string IDS_DESCRIPTION_ENABLE_OFFLINE_SYNCHRONISATION {
+            get {
+                return ResourceManager.GetString("IDS_DESCRIPTION_ENABLE_OFFLINE_SYNCHRONISATION", resourceCulture);
+            }
+        }
+        
+        public static string IDS_DESCRIPTION_ENABLE_PLATFORM {
+            get {
+                return ResourceManager.GetString("IDS_DESCRIPTION_ENABLE_PLATFORM", resourceCulture);
+            }
+        }
+        
         public static string IDS_DESCRIPTION_ENABLE_RTSIM {
             get {
                 return ResourceManager.GetString("IDS_DESCRIPTION_ENABLE_RTSIM", resourceCulture);
@@ -1340,6 +1352,18 @@ namespace torneTec.PlatformObjects.RDV.Resources {
         public static string IDS_DISPLAY_NAME_DISPLAY_STATUS_INFORMATION {
             get {
                 return ResourceManager.GetString("IDS_DISPLAY_NAME_DISPLAY_STATUS_INFORMATION", resourceCulture);
+            }
+        }
+        
+        public static string IDS_DISPLAY_NAME_ENABLE_OFFLINE_SYNCHRONISATION {
+            get {
+                return ResourceManager.GetString("IDS_DISPLAY_NAME_ENABLE_OFFLINE_SYNCHRONISATION", resourceCulture);
+            }
+        }
+        
+        public static string IDS_DISPLAY_NAME_ENABLE_PLATFORM {
+            get {
+                return ResourceManager.GetString("IDS_DISPLAY_NAME_ENABLE_PLATFORM", resourceCulture);
             }
         }
         
