@@ -8,8 +8,8 @@ using torneTec.PlatformObjects.DoIP;
 namespace torneTec.PlatformObjects.KLine
 {
   /// <summary>
-  /// Hosts the interface selection control; OK and Cancel both just close the form, and neither
-  /// sets a DialogResult.
+  /// Hosts the interface selection control; OK closes the form with DialogResult.OK, Cancel just
+  /// closes it.
   /// </summary>
   public class EthernetInterfaceSelectionDialog : System.Windows.Forms.Form
   {
