@@ -1,7 +1,7 @@
 // Stand-in for the host's side of inheritance: the experiment's platform access and its simulation time
 // groups (torneTec.InterfaceDefinitions.CDNGPlatformManagement, torneTec.ControlDeskInterfaces.SimulationTimeGroups),
-// the service access (torneTec.Common.Types.Utilities), the platform events a child listens to, the
-// sequence controller's stop sequences and the device's synchronization interfaces.
+// the service access (torneTec.Common.Types.Utilities), the platform events a child listens to and the
+// device's synchronization interfaces.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -151,71 +151,6 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         event EventHandler<RTPEventArgs> RealTimeApplicationStopped;
         event EventHandler<RTPEventArgs> RealTimeApplicationUnloaded;
         event EventHandler<RTPEventArgs> RealTimeApplicationUnloadAttemptUpcoming;
-    }
-}
-
-namespace torneTec.ControlDeskSequenceController.Enums
-{
-    public enum SequenceTypes { StopLocalMeasurement, StopLocalOnlineCalibration, ContextChangeTransportLayer }
-}
-
-namespace torneTec.ControlDeskSequenceController.Interfaces
-{
-    using torneTec.ControlDeskSequenceController.Enums;
-
-    public interface ICSCSequence
-    {
-        ICSCContext CreateInitialContext();
-        ICSCResult Run(ICSCContext context);
-    }
-
-    public interface ICSCContextStopLocalMeasurement
-    {
-        string[] AffectedPlatforms { get; set; }
-    }
-
-    public interface ICSCContextStopLocalOnlineCalibration
-    {
-        string[] AffectedPlatforms { get; set; }
-    }
-}
-
-namespace torneTec.ControlDeskSequenceController.Helpers
-{
-    using torneTec.ControlDeskSequenceController.Enums;
-    using torneTec.ControlDeskSequenceController.Interfaces;
-
-    /// <summary>
-    /// A sequence of the controller: its run hands the affected platforms of its context to what the
-    /// host (a test, the example) gives it.
-    /// </summary>
-    public class PlatformsSequence : ICSCSequence
-    {
-        private readonly Action<string[]> run;
-
-        public PlatformsSequence(Action<string[]> run) { this.run = run; }
-
-        public ICSCContext CreateInitialContext() { return new Context(); }
-
-        public ICSCResult Run(ICSCContext context) { run(((Context)context).AffectedPlatforms); return (Context)context; }
-
-        private sealed class Context : ICSCContext, ICSCContextStopLocalMeasurement, ICSCContextStopLocalOnlineCalibration, ICSCResult
-        {
-            public bool ContinueSequence { get; set; } = true;
-            public bool Success => ContinueSequence;
-            public ICSCMessages Messages => null;
-            public string[] AffectedPlatforms { get; set; }
-        }
-    }
-
-    /// <summary>The sequence controller with the sequences the host hands it.</summary>
-    public class SequenceController : ISequenceController
-    {
-        public Dictionary<SequenceTypes, ICSCSequence> Sequences { get; } = new Dictionary<SequenceTypes, ICSCSequence>();
-
-        public ICSCContext CurrentContext => null;
-
-        public ICSCSequence GetSequence(SequenceTypes type) { return Sequences.TryGetValue(type, out ICSCSequence sequence) ? sequence : null; }
     }
 }
 

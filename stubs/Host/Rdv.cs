@@ -158,16 +158,23 @@ namespace torneTec.Common.Application
 
 namespace torneTec.Common
 {
-    /// <summary>The host's file dialog; no user here, so it is always cancelled.</summary>
+    /// <summary>The host's file dialog: an open or save dialog of WinForms with the filter and title it is given.</summary>
     public class DSCFileDialogWrapper
     {
-        public IEnumerable<string> SelectedFiles { get; } = new string[0];
+        private FileDialog m_Dialog;
 
-        public void CreateFileDialog(bool open, string filter, bool multiSelect, string title) { }
+        public IEnumerable<string> SelectedFiles { get { return m_Dialog.FileNames; } }
 
-        public DialogResult ShowDialog() { return DialogResult.Cancel; }
+        public void CreateFileDialog(bool open, string filter, bool multiSelect, string title)
+        {
+            m_Dialog = open ? new OpenFileDialog { Multiselect = multiSelect } : (FileDialog)new SaveFileDialog();
+            m_Dialog.Filter = filter;
+            m_Dialog.Title = title;
+        }
 
-        public void Destroy() { }
+        public DialogResult ShowDialog() { return m_Dialog.ShowDialog(); }
+
+        public void Destroy() { m_Dialog.Dispose(); }
     }
 }
 

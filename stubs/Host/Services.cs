@@ -1,6 +1,6 @@
 // Stand-in for the host's service access (torneTec.Common.ServiceProvider, ServiceProviderInterfaces,
-// TypeFactories), its feature manager service, the experiment and platform-name services, the
-// sequence controller and the reentrancy lock of verify and check-error.
+// TypeFactories), its feature manager service (it refuses every feature), the experiment and platform-name
+// services, the reentrancy lock of verify and check-error and the measurement-only mode of a platform.
 using System;
 using System.Collections.Generic;
 
@@ -128,35 +128,6 @@ namespace torneTec.ProjectExperimentInternalLib5
     {
         bool IsPlatformInExperiment(object platform);
         object GetCorrespondingPlatformItem(object platform, bool create);
-    }
-}
-
-namespace torneTec.ControlDeskSequenceController.Interfaces
-{
-    public interface ICSCMessages
-    {
-        void AddMessage(int messageStack);
-    }
-
-    public interface ICSCContext
-    {
-        bool ContinueSequence { get; set; }
-        ICSCMessages Messages { get; }
-    }
-
-    [System.Runtime.InteropServices.Guid("e91da733-a9ce-4f4c-a418-e97d0c60888f")]
-    public interface ISequenceController
-    {
-        ICSCContext CurrentContext { get; }
-        ICSCSequence GetSequence(torneTec.ControlDeskSequenceController.Enums.SequenceTypes type);
-    }
-}
-
-namespace torneTec.ControlDeskSequenceController.Interfaces.Context
-{
-    public interface ICSCContextCreateRasterService
-    {
-        object RasterService { set; }
     }
 }
 

@@ -1,7 +1,6 @@
-// Stand-in for the host's XCP pieces: the XCP raster providers of the variable framework
-// (torneTec.Common.VariableFramework.RasterService.Provider.*), the context-change sequence of the
-// sequence controller (torneTec.ControlDeskSequenceController), the LED cell of the property grid and the
-// XCP device's time stamp values. Small working replacements or declarations.
+// Stand-in for the host's XCP pieces: the raster providers of the variable framework and what they are
+// made from (torneTec.Common.VariableFramework.*, torneTec.Common.MessageHandler), the LED cell and the
+// list of the property grid and the XCP device's time stamp values. Small working replacements or declarations.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -87,62 +86,6 @@ namespace torneTec.Common.VariableFramework.RasterService.Provider.HardwarePolli
         public static IRasterProvider CreateDefaultProvider(IVariableDescriptionContainer container) { return new HardwarePollingRasterProvider(); }
 
         private sealed class HardwarePollingRasterProvider : IRasterProvider { }
-    }
-}
-
-namespace torneTec.ControlDeskSequenceController.Interfaces
-{
-    using torneTec.Common.VariableFramework.RasterService.Interfaces.Consumer;
-
-    public interface ICSCResult
-    {
-        bool Success { get; }
-    }
-
-    public interface ICSCContextChangeTransportLayer : ICSCContext
-    {
-        object VariableDescription { get; set; }
-        string PlatformId { get; set; }
-        IRasterService RasterService { get; set; }
-        string OldTransportLayerName { get; set; }
-        string NewTransportLayerName { get; set; }
-    }
-}
-
-namespace torneTec.ControlDeskSequenceController.Helpers
-{
-    using torneTec.Common.VariableFramework.RasterService.Interfaces.Consumer;
-    using torneTec.ControlDeskSequenceController.Interfaces;
-
-    /// <summary>
-    /// The context-change sequence of the transport layer: its run hands the context to what the host (a
-    /// test, the example) gives it; it succeeds when that did not stop the sequence.
-    /// </summary>
-    public class ChangeTransportLayerSequence : ICSCSequence
-    {
-        private readonly Action<ICSCContextChangeTransportLayer> run;
-
-        public ChangeTransportLayerSequence(Action<ICSCContextChangeTransportLayer> run) { this.run = run; }
-
-        public ICSCContext CreateInitialContext() { return new Context(); }
-
-        public ICSCResult Run(ICSCContext context)
-        {
-            run((Context)context);
-            return (Context)context;
-        }
-
-        private sealed class Context : ICSCContextChangeTransportLayer, ICSCResult
-        {
-            public bool ContinueSequence { get; set; } = true;
-            public ICSCMessages Messages => null;
-            public bool Success => ContinueSequence;
-            public object VariableDescription { get; set; }
-            public string PlatformId { get; set; }
-            public IRasterService RasterService { get; set; }
-            public string OldTransportLayerName { get; set; }
-            public string NewTransportLayerName { get; set; }
-        }
     }
 }
 
