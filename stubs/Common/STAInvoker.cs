@@ -1,6 +1,7 @@
 // Stand-in for the host tool's STA invoker (torneTec.Common.Automation). The host marshals
 // automation calls onto the thread that created the object; here the call runs on the calling
 // thread, and InvokeRequired is false while it runs so the re-entered member takes its direct path.
+// Also the automation flag and the enumerator wrapper of automation collections (torneTec.Common.Types.Automation).
 using System;
 using System.Reflection;
 using System.Threading;

@@ -1,6 +1,7 @@
 // Stand-in for the COM device driver interfaces (torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib,
 // DeviceInterfacesEnums, InternalDeviceEnumsLib): the interfaces and values through which the platforms
-// drive a device. The one device behind them is stubs/Device/StandInDevice.
+// drive a device, the typed access to its properties (torneTec.ControlDesk.Devices.Properties) and the host's
+// list of strings (torneTec.Common.DataTypes). The one device behind them is stubs/Device/StandInDevice.
 using System;
 
 namespace torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib

@@ -1,7 +1,7 @@
 // Stand-in for the host's side of inheritance: the experiment's platform access and its simulation time
 // groups (torneTec.InterfaceDefinitions.CDNGPlatformManagement, torneTec.ControlDeskInterfaces.SimulationTimeGroups),
-// the service access (torneTec.Common.Types.Utilities), the platform events a child listens to and the
-// device's synchronization interfaces.
+// the experiment's navigator items and grid refresh, the inheritance settings as the platform management
+// sets them up, the platform events a child listens to and the device's synchronization interfaces.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -122,15 +122,6 @@ namespace torneTec.CDNGPlatformManagementInterfaces
                 Groups.Remove(platform);
             }
         }
-    }
-}
-
-namespace torneTec.Common.Types.Utilities
-{
-    /// <summary>The host's services by interface, as registered with the service provider.</summary>
-    public static class ServiceAccess
-    {
-        public static T GetService<T>() where T : class { return new torneTec.Common.ServiceProvider.ServiceProvider().GetService<T>(); }
     }
 }
 

@@ -1,5 +1,6 @@
-// Stand-in for the host's message handling: messages, the message wrapper, the COM error-stack module
-// and the exception logger. Submitted messages go to standard error as text, so a run shows them.
+// Stand-in for the host's message handling: messages, the message handler and its wrapper, the COM error-stack
+// module and the exception of an error stack, the host's common texts and the exception logger. Submitted
+// messages go to standard error as text, so a run shows them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,6 +10,8 @@ namespace torneTec.Common.MessageHandler
     public enum Severity { Info, Warning, Error, Exception }
 
     public enum DialogFormat { Icons, YesNo }
+
+    public interface IMessageHandler { }
 
     /// <summary>A host message: its origin numbers, code and parameters.</summary>
     public class BaseMessage

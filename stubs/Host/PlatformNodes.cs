@@ -1,6 +1,7 @@
 // Stand-in for the host's navigator tree types (torneTec.Common.Foundation.BasicDataStructureInterfaces,
 // FundamentalTypes): the platform tree, its nodes and context menus. A node keeps the callbacks a platform
-// hands it; the host's navigator reads text, children and menus through them.
+// hands it; the host's navigator reads text, children and menus through them. Also the host's pair type and
+// the product's installation id.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

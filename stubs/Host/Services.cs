@@ -1,5 +1,5 @@
 // Stand-in for the host's service access (torneTec.Common.ServiceProvider, ServiceProviderInterfaces,
-// TypeFactories), its feature manager service (it refuses every feature), the experiment and platform-name
+// Types.Utilities, TypeFactories), its feature manager service (it refuses every feature), the experiment and platform-name
 // services, the reentrancy lock of verify and check-error and the measurement-only mode of a platform.
 using System;
 using System.Collections.Generic;
@@ -74,6 +74,15 @@ namespace torneTec.Common.ServiceProvider
     }
 
     public class ServiceProviderClass : ServiceProvider { }
+}
+
+namespace torneTec.Common.Types.Utilities
+{
+    /// <summary>The host's services by interface, as registered with the service provider.</summary>
+    public static class ServiceAccess
+    {
+        public static T GetService<T>() where T : class { return new torneTec.Common.ServiceProvider.ServiceProvider().GetService<T>(); }
+    }
 }
 
 namespace torneTec.Common.Foundation.BasicDataStructureInterfaces.TypeFactories

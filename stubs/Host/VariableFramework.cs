@@ -1,7 +1,8 @@
 // Stand-in for the host's variable framework: variable descriptions, raster services and the legacy raster
 // service registry, and the device-side interfaces a platform offers for them
 // (torneTec.Common.VariableFramework, torneTec.Common.BasicVarDesc, torneTec.LegacyRasterService,
-// torneTec.ControlDesk.Devices.*, torneTec.Common.VariableServicesInterfaces).
+// torneTec.ControlDesk.Devices.*, torneTec.Common.VariableServicesInterfaces) and the flight recorder upload
+// (torneTec.CmnDSMDMInterfacesLib).
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
-// Stand-in for the host's property-grid change notification (torneTec.Visualization): an object tells the
-// grid that it has changed.
+// Stand-in for the host's property-grid change notification (torneTec.Visualization): the interface and event
+// handler type of an object that tells the grid it has changed; declarations only.
 using System;
 
 namespace torneTec.Visualization

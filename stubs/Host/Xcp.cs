@@ -1,14 +1,9 @@
 // Stand-in for the host's XCP pieces: the raster providers of the variable framework and what they are
-// made from (torneTec.Common.VariableFramework.*, torneTec.Common.MessageHandler), the LED cell and the
-// list of the property grid and the XCP device's time stamp values. Small working replacements or declarations.
+// made from (torneTec.Common.VariableFramework.*), the LED cell and the list of the property grid and the
+// XCP device's time stamp values. Small working replacements or declarations.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-
-namespace torneTec.Common.MessageHandler
-{
-    public interface IMessageHandler { }
-}
 
 namespace torneTec.Common.VariableFramework.VariableDescriptionModel
 {
