@@ -19,8 +19,6 @@ namespace torneTec.InterfaceDefinitions.CDNGPlatformManagement
     }
 
     /// <summary>The platforms of the open experiment and the changes to them.</summary>
-    /// <remarks>Services are found by the GUID of their interface; Mono gives types without one an empty GUID.</remarks>
-    [System.Runtime.InteropServices.Guid("53ad1211-b924-495d-a8dc-d3583742a9df")]
     public interface IExperimentPlatformAccess
     {
         IEnumerable<IPlatformObject> GetPlatforms(ExperimentPlatformAccessScope scope);
