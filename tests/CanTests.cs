@@ -62,22 +62,6 @@ namespace torneTec.PlatformObjects.Tests
             platform.Dispose();
         }
 
-        /// <summary>Runs the action on the dialog of the type once a modal loop shows it.</summary>
-        private static void WhenShown<T>(Action<T> action) where T : Form
-        {
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-                if (form != null)
-                {
-                    timer.Dispose();
-                    action(form);
-                }
-            };
-            timer.Start();
-        }
-
         private static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).Single();
@@ -154,7 +138,7 @@ namespace torneTec.PlatformObjects.Tests
         public void InterfaceSelection_DialogFromTheGridEditor_WritesTheChosenChannel()
         {
             var selection = new PmCANInterfaceSelection(platform);
-            WhenShown<DSCANInterfaceSelectionDialog>(dialog =>
+            Action check = Bus.WhenShown<DSCANInterfaceSelectionDialog>(dialog =>
             {
                 Find<CheckBox>(dialog, "autoAssignCheckBox").Checked = false;
                 Node(Find<DataGridTreeView>(dialog, "interfaceSelectionTree"), "Vector Informatik", "VN1630", "CAN 1").Checked = true;
@@ -162,6 +146,7 @@ namespace torneTec.PlatformObjects.Tests
             });
 
             object result = new DSCANInterfaceSelectionTypeEditor().EditValue(new Context { Instance = platform }, null, selection);
+            check();
 
             Assert.Same(selection, result);
             Assert.Equal("Vector Informatik, VN1630, CAN 1", selection.ToString());
@@ -177,13 +162,14 @@ namespace torneTec.PlatformObjects.Tests
                 control.BuildTree(selection);
                 var tree = Find<DataGridTreeView>(control, "interfaceSelectionTree");
                 Find<CheckBox>(control, "autoAssignCheckBox").Checked = false;
-                WhenShown<OfflineConfigurationSettingsDialog>(dialog =>
+                Action check = Bus.WhenShown<OfflineConfigurationSettingsDialog>(dialog =>
                 {
                     Find<TextBox>(dialog, "m_UserIDEditBox").Text = " Bench ";
                     Find<TextBox>(dialog, "m_ChannelIndexEditBox").Text = "3";
                     Find<Button>(dialog, "m_OKButton").PerformClick();
                 });
                 Node(tree, "torneTec", "none selected").Checked = true;
+                check();
 
                 Assert.True(control.GetSelectedChannel(out CANSelectedChannelIdentity selected));
                 Assert.True(selection.WriteSelectedChannel(selected));
@@ -202,8 +188,9 @@ namespace torneTec.PlatformObjects.Tests
             var selection = new PmCANInterfaceSelection(platform);
             using (var control = new DSCANInterfaceSelectionControl())
             {
-                WhenShown<OfflineConfigurationSettingsDialog>(dialog => Find<Button>(dialog, "m_CancelButton").PerformClick());
+                Action check = Bus.WhenShown<OfflineConfigurationSettingsDialog>(dialog => Find<Button>(dialog, "m_CancelButton").PerformClick());
                 control.BuildTree(selection);
+                check();
 
                 Assert.False(control.GetSelectedChannel(out CANSelectedChannelIdentity selected));
             }
@@ -242,13 +229,14 @@ namespace torneTec.PlatformObjects.Tests
                 DataGridTreeViewNode vector = Node(tree, "Vector Informatik", "VN1630");
                 vector.Parent.Expand();
                 tree.CurrentCell = vector.Cells[0];
-                WhenShown<DSCANFlashUserIdentifierDialog>(dialog =>
+                Action check = Bus.WhenShown<DSCANFlashUserIdentifierDialog>(dialog =>
                 {
                     Find<TextBox>(dialog, "m_UserIDEditBox").Text = "Bench 7";
                     Find<Button>(dialog, "m_FlashButton").PerformClick();
                 });
 
                 Find<Button>(control, "flashButton").PerformClick();
+                check();
 
                 Assert.Equal("Bench 7", vector.Cells[0].Value);
             }
@@ -282,7 +270,7 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal(500000, settings.BaudRate);
 
             object samplesShown = null;
-            WhenShown<DSCANSettingsBTRDialog>(dialog =>
+            Action check = Bus.WhenShown<DSCANSettingsBTRDialog>(dialog =>
             {
                 Find<CheckBox>(dialog, "m_AdvancedSettingsCheckBox").Checked = true;
                 Find<TextBox>(dialog, "m_BTR0TextBox").Text = "43";
@@ -291,6 +279,7 @@ namespace torneTec.PlatformObjects.Tests
                 Find<Button>(dialog, "m_OKButton").PerformClick();
             });
             var btrs = (BTRPropertiesData)new DSCANSettingsBTRTypeEditor().EditValue(null, null, settings.BTRsForPropertyGrid);
+            check();
 
             Assert.Equal(1, samplesShown);
             Assert.Equal("0x43, 0x14", btrs.ToString());
@@ -337,7 +326,7 @@ namespace torneTec.PlatformObjects.Tests
             ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(new OwnerWindow());
             var settings = new PmCANSettings(platform);
             var rows = new List<BitTimingParameters>();
-            WhenShown<DSCANSettingsBitTimingParametersDialog>(dialog =>
+            Action check = Bus.WhenShown<DSCANSettingsBitTimingParametersDialog>(dialog =>
             {
                 var clock = Find<ComboBox>(dialog, "clockFrequencyComboBox");
                 clock.SelectedIndex = clock.Items.IndexOf("20 MHz");
@@ -352,7 +341,15 @@ namespace torneTec.PlatformObjects.Tests
                 Find<Button>(dialog, "m_OKButton").PerformClick();
             });
 
-            Assert.Same(settings, new DSCANSettingsBitTimingParametersTypeEditor().EditValue(null, null, settings));
+            try
+            {
+                Assert.Same(settings, new DSCANSettingsBitTimingParametersTypeEditor().EditValue(null, null, settings));
+                check();
+            }
+            finally
+            {
+                ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(null);
+            }
 
             Assert.NotEmpty(rows);
             Assert.All(rows, row => Assert.Equal(500000, row.BaudRate));

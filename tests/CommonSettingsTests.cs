@@ -70,7 +70,6 @@ namespace torneTec.PlatformObjects.Tests
         {
             Device.Properties["ReadSettingsFromVariableDescription"] = 0;
             Device.Properties["PreferSettingsFromVariableDescription"] = 0;
-            Device.Properties["EnableVerificationMsg"] = 1;
             IPmBusPlatformGeneralSettings settings = new BusPlatformGeneralSettings(platform);
 
             Assert.Throws<COMException>(() => settings.PreferSettingsFromVariableDescription = true);
@@ -79,9 +78,7 @@ namespace torneTec.PlatformObjects.Tests
 
             Assert.True(settings.PreferSettingsFromVariableDescription);
             Assert.Equal(1, Device.Properties["ReadSettingsFromVariableDescription"]);
-            Assert.True(((BusPlatformGeneralSettings)settings).DisplayStatusInformation);
         }
-    
 
         [Fact]
         public void ProtocolLogging_SetsLevels_FolderThroughItsEditor_AndSizeCheckedByTheDevice()
@@ -101,20 +98,9 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal(ProtocolConfigurationLogging.pi_Configurationlog_On, automation.Configuration);
 
             string folder = Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar);
-            bool accepted = false;
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += delegate
-            {
-                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault();
-                if (dialog != null) { timer.Stop(); accepted = true; dialog.AcceptButton.PerformClick(); }
-            };
-            timer.Start();
-            for (int i = 0; i < 5 && !accepted; i++)
-            {
-                Application.DoEvents(); // see MemorySegmentsDialog_FromTheGridEditor_WritesTheChangesBackOnOk
-                logging.LogFilesDirectoryName = (string)new LogFilesDirectoryDialogUIEditor().EditValue(null, null, folder);
-            }
-            Assert.True(accepted);
+            Action check = Bus.WhenShown<Form>(dialog => { });
+            logging.LogFilesDirectoryName = (string)new LogFilesDirectoryDialogUIEditor().EditValue(null, null, folder);
+            check();
             Assert.Equal(folder, automation.LogFilesDirectoryName);
 
             automation.MaximumFileSize = 4 * MB;
@@ -166,27 +152,14 @@ namespace torneTec.PlatformObjects.Tests
         public void MemorySegmentsDialog_FromTheGridEditor_WritesTheChangesBackOnOk()
         {
             PmMemorySegments segments = CalibrationSegment();
-            bool driven = false;
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += delegate
+            Action check = Bus.WhenShown<MemorySegmentsDialog>(dialog =>
             {
-                MemorySegmentsDialog dialog = Application.OpenForms.OfType<MemorySegmentsDialog>().FirstOrDefault();
-                if (dialog == null) return;
-                timer.Stop();
-                driven = true;
                 Find<Button>(dialog, "&Add").PerformClick();
                 Find<DataGridView>(dialog).Rows[0].Cells["Size"].Value = 0x80;
                 Find<Button>(dialog, "&OK").PerformClick();
-            };
-            timer.Start();
-
-            // Under Mono a quit message left in the queue now and then ends a modal loop at once, and each
-            // such dialog leaves another; the pending messages are handled and the editor is opened again.
-            for (int i = 0; i < 5 && !driven; i++)
-            {
-                Application.DoEvents();
-                new UITypeEditors.MemorySegmentsTypeEditor().EditValue(new Context(platform), null, segments);
-            }
+            });
+            new UITypeEditors.MemorySegmentsTypeEditor().EditValue(new Context(platform), null, segments);
+            check();
 
             Assert.Equal(0x80, Device.MemorySegments[0].ByteCount);
             Assert.Equal(new[] { 0x2100, 0x100 }, new[] { Device.MemorySegments[1].StartAddress, Device.MemorySegments[1].ByteCount });

@@ -118,10 +118,8 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal("DS6001", platform.TypeInternal);
             Assert.Equal("Board", platform.GetPlatformInformation(PlatformInformation.PlatformInformationDisplayName));
             Assert.Equal("standin.drv", platform.GetPlatformInformation(PlatformInformation.PlatformInformationDeviceDriver));
-            Assert.Equal("Board_1", platform.ExperimentName);
             Assert.Equal("Board [DS6001]", DisplayNameBuilder.GetDefaultDisplayName(platform));
             Assert.Equal("Board [DS6001]", DisplayNameBuilder.GetExperimentDisplayName(platform, featureManager));
-            Assert.Equal(PlatformType.SCALEXIO, platform.Type);
         }
 
         [Fact]

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace torneTec.PlatformObjects.Tests
 {
-    /// <summary>What the tests of the bus selections share: the grid's editor context, the dialogs and their controls.</summary>
+    /// <summary>What the tests share: the grid's editor context, the dialogs and their controls.</summary>
     internal static class Bus
     {
         /// <summary>The property grid's context of an editor: the selected objects.</summary>
@@ -27,32 +27,50 @@ namespace torneTec.PlatformObjects.Tests
             public object GetService(Type serviceType) => null;
         }
 
-        /// <summary>Once the editor shows its dialog of the type, runs the action on it and clicks OK (a failing
-        /// action closes it); the returned check throws what the action threw.</summary>
-        internal static Action WhenShown<T>(Action<T> action) where T : Form
+        /// <summary>Once a modal loop shows a dialog of the type and is idle, runs the user's action on it and,
+        /// unless the action closed it, clicks its OK; a dialog still open then is closed, so no modal loop is
+        /// left running. The returned check throws what the action threw, or fails if no dialog was shown.</summary>
+        internal static Action WhenShown<T>(Action<T> user) where T : Form
         {
             Exception failure = null;
+            bool shown = false;
             EventHandler idle = null;
             idle = (s, e) =>
             {
-                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault();
-                if (dialog != null)
+                T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Modal && f.Visible);
+                if (dialog == null)
                 {
-                    Application.Idle -= idle;
-                    try
+                    return;
+                }
+                Application.Idle -= idle;
+                shown = true;
+                try
+                {
+                    user(dialog);
+                    if (dialog.DialogResult == DialogResult.None)
                     {
-                        action(dialog);
-                        Find<Button>(dialog).Single(b => b.Name == "m_OKButton").PerformClick();
+                        (dialog.AcceptButton ?? Find<Button>(dialog).Single(b => b.Name == "m_OKButton")).PerformClick();
                     }
-                    catch (Exception exception)
-                    {
-                        failure = exception;
-                        dialog.Close();
-                    }
+                }
+                catch (Exception exception)
+                {
+                    failure = exception;
+                }
+                if (dialog.DialogResult == DialogResult.None)
+                {
+                    dialog.Close();
                 }
             };
             Application.Idle += idle;
-            return () => { if (failure != null) throw failure; };
+            return () =>
+            {
+                Application.Idle -= idle;
+                if (failure != null)
+                {
+                    throw failure;
+                }
+                Assert.True(shown, typeof(T).Name + " was not shown.");
+            };
         }
 
         internal static System.Collections.Generic.IEnumerable<T> Find<T>(Control control) where T : Control

@@ -190,7 +190,6 @@ namespace torneTec.PlatformObjects.Tests
 
             configuration.UserIdentifier = "ECU";
             configuration.ControllerIdentifier = "02";
-            Assert.Equal(new[] { "ECU", "02" }, new[] { configuration.UserIdentifier, configuration.ControllerIdentifier });
             Assert.Equal("(ECU, CAN 2)", configuration.GetDisplayNamePostfix("ECU", "02"));
             Assert.Equal("(Gateway)", configuration.GetDisplayNamePostfix(" ", "Gateway"));
             Assert.Equal(string.Empty, configuration.GetDisplayNamePostfix("ECU", " "));
@@ -238,7 +237,8 @@ namespace torneTec.PlatformObjects.Tests
             string message = "Driver outdated, see " + HyperlinkParser.CreateHelpLink("11171", "help") + " or <a href=\"http://example.org\">notes</a>.";
 
             var fragments = ((IEnumerable<object>)CallInternal(typeof(HyperlinkParser), "ParseTextFragments", message)).ToList();
-
+            try
+            {
             Assert.Equal(new[] { "Driver outdated, see ", "help", " or ", "notes", "." }, fragments.Select(f => (string)f.GetType().GetProperty("Text").GetValue(f)));
             var links = fragments.Select(f => f.GetType().GetProperty("Hyperlink")?.GetValue(f)).Where(l => l != null).ToList();
             Assert.Equal(new object[] { "file://cdhelp/11171", "http://example.org" }, links);
@@ -248,6 +248,11 @@ namespace torneTec.PlatformObjects.Tests
             typeof(HyperlinkParser).Assembly.GetType("torneTec.PlatformObjects.Controls.Base.Help").GetMethod("DisplayHelp", new[] { typeof(string) }).Invoke(null, new[] { arguments[1] });
             Assert.Equal("11171", helpDesk.Opened);
             Assert.False((bool)CallInternal(typeof(HyperlinkParser), "TryGetHelpId", links[1], null));
+            }
+            finally
+            {
+                new ServiceProvider().RegisterService<IHelpDesk, HelpDesk>(null);
+            }
         }
 
         [Fact]

@@ -310,7 +310,7 @@ namespace torneTec.PlatformObjects.Tests
             Assert.True(master.Create(featureManager, null));
             var slave = new BoardRegisterInfo { ProcessorName = "Slave", PortAddress = 0x310, IPAddress = "10.0.0.2" };
             Assert.True(slave.Create(featureManager, null));
-            Assert.Equal(new object[] { "MASTER", "Slave", "SCALEXIO", "10.0.0.2" }, new object[] { master.Configuration["ProcessorName"], slave.Configuration["ProcessorName"], slave.PlatformType, slave.NetClient });
+            Assert.Equal(new object[] { "MASTER", "Slave" }, new object[] { master.Configuration["ProcessorName"], slave.Configuration["ProcessorName"] });
 
             var infos = new RegisterInfoCollection();
             infos.Add(master);

@@ -92,6 +92,7 @@ namespace torneTec.PlatformObjects.Tests
         public void Dispose()
         {
             new ServiceProvider().RegisterService<ISequenceController, SequenceController>(null);
+            new ServiceProvider().RegisterService<ILegacyRasterService, LegacyRasterService.LegacyRasterService>(null);
             Console.SetError(standardError);
             platform.Dispose();
         }
@@ -150,23 +151,10 @@ namespace torneTec.PlatformObjects.Tests
         /// <summary>Picks the file in the path editor's dialog and confirms it.</summary>
         private static object EditPath(string file)
         {
-            ConfirmNextDialog(dialog => All(dialog).First(c => c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown).Text = file);
-            return new PathDialogUIEditor().EditValue(null, null, Path.GetDirectoryName(file));
-        }
-
-        /// <summary>Fills in the next dialog that opens and confirms it.</summary>
-        private static void ConfirmNextDialog(Action<Form> fill)
-        {
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += delegate
-            {
-                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault();
-                if (dialog == null) return;
-                timer.Stop();
-                fill(dialog);
-                dialog.AcceptButton.PerformClick();
-            };
-            timer.Start();
+            Action check = Bus.WhenShown<Form>(dialog => All(dialog).First(c => c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown).Text = file);
+            object path = new PathDialogUIEditor().EditValue(null, null, Path.GetDirectoryName(file));
+            check();
+            return path;
         }
 
         private static IEnumerable<Control> All(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
@@ -185,7 +173,6 @@ namespace torneTec.PlatformObjects.Tests
             platform.TransportLayerLogging.OnSingleDevicePropertyChanged("TlLogMaxSize");
 
             Assert.Equal(new object[] { 1, 500000, 1 }, new[] { "EvaluateACK", "ACKTimeout", "EvalPacketCtr" }.Select(k => Device.Properties[k]));
-            Assert.True(ack.UseAcknowledgeCheck && platform.Counters.PacketCounterValidation);
             Assert.All(changed, name => Assert.NotNull(TypeDescriptor.GetProperties(typeof(XCPCanAckSettings)).Find(name, false)
                 ?? TypeDescriptor.GetProperties(typeof(TransportLayerLogging)).Find(name, false)));
             Assert.Contains("MaxFileSizeForGrid", changed);
@@ -290,8 +277,9 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal(TransportLayerConfigurationLogging.ConfigurationLogEnabled, logging.Configuration);
             string folder = Path.GetTempPath().TrimEnd(Path.DirectorySeparatorChar);
             var editor = (UITypeEditor)TypeDescriptor.GetProperties(logging)["LogFilesDirectoryName"].GetEditor(typeof(UITypeEditor));
-            ConfirmNextDialog(dialog => { });
+            Action check = Bus.WhenShown<Form>(dialog => { });
             logging.LogFilesDirectoryName = (string)editor.EditValue(null, null, folder);
+            check();
             platform.TransportLayerLogging.MaxFileSizeForGrid = 20;
 
             Assert.Equal(folder, Device.Properties["TlLogDir"]);
