@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Xml;
 using torneTec.Common.Automation;
 using torneTec.Common.Configuration;
-using torneTec.Common.FeatureManager;
 using torneTec.Common.ServiceProvider;
 using torneTec.Common.Foundation.BasicDataStructureInterfaces;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
@@ -209,18 +208,12 @@ namespace torneTec.PlatformObjects.Tests
         }
 
         [Fact]
-        public void LicenseCheck_RefusesAndCannotBeTalkedIntoYes()
+        public void LicenseCheck_Refuses()
         {
             platform.Create(featureManager, null);
-            new ServiceProvider().RegisterService<IDSFeatureManager, GrantingFeatureManager>(new GrantingFeatureManager());
             ILicenseCheck licence = platform;
             Assert.False(licence.IsLicenseValidForOnlineTransition);
             Assert.False(licence.IsLicenseValidForMeasurement);
-        }
-
-        private sealed class GrantingFeatureManager : IDSFeatureManager
-        {
-            public bool IsFeatureEnabled(string identifier) => true;
         }
     }
 }

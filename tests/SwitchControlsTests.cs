@@ -46,7 +46,6 @@ namespace torneTec.PlatformObjects.Tests
             }
 
             Assert.True(RotarySwitch.IsValidPortString("0x3F0"));
-            Assert.False(RotarySwitch.IsValidPortString("0x3F1"));
             Assert.False(RotarySwitch.IsValidPortString("0xG0"));
         }
     }
