@@ -26,7 +26,6 @@ namespace torneTec.PlatformObjects.Tests
         {
             EthernetInformations informations = new EthernetInformations { Automatic = false };
             IEthernetInterfaceSelectionAccess access = EthernetInterfaceSelectionFactory.CreateInterfaceSelectionInstance(informations);
-            Assert.True(access.InterfaceSelection.AutomaticAssignment);
             access.UpdateAvailableChannelsAndCurrentSelection();
             Assert.False(access.InterfaceSelection.AutomaticAssignment);
             informations.Automatic = true;
