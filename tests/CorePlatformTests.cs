@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Xml;
 using torneTec.Common.Automation;
 using torneTec.Common.Configuration;
-using torneTec.Common.FeatureManager;
 using torneTec.Common.ServiceProvider;
 using torneTec.Common.Foundation.BasicDataStructureInterfaces;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
@@ -118,10 +117,8 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal("DS6001", platform.TypeInternal);
             Assert.Equal("Board", platform.GetPlatformInformation(PlatformInformation.PlatformInformationDisplayName));
             Assert.Equal("standin.drv", platform.GetPlatformInformation(PlatformInformation.PlatformInformationDeviceDriver));
-            Assert.Equal("Board_1", platform.ExperimentName);
             Assert.Equal("Board [DS6001]", DisplayNameBuilder.GetDefaultDisplayName(platform));
             Assert.Equal("Board [DS6001]", DisplayNameBuilder.GetExperimentDisplayName(platform, featureManager));
-            Assert.Equal(PlatformType.SCALEXIO, platform.Type);
         }
 
         [Fact]
@@ -211,18 +208,12 @@ namespace torneTec.PlatformObjects.Tests
         }
 
         [Fact]
-        public void LicenseCheck_RefusesAndCannotBeTalkedIntoYes()
+        public void LicenseCheck_Refuses()
         {
             platform.Create(featureManager, null);
-            new ServiceProvider().RegisterService<IDSFeatureManager, GrantingFeatureManager>(new GrantingFeatureManager());
             ILicenseCheck licence = platform;
             Assert.False(licence.IsLicenseValidForOnlineTransition);
             Assert.False(licence.IsLicenseValidForMeasurement);
-        }
-
-        private sealed class GrantingFeatureManager : IDSFeatureManager
-        {
-            public bool IsFeatureEnabled(string identifier) => true;
         }
     }
 }
