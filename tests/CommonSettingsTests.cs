@@ -154,6 +154,8 @@ namespace torneTec.PlatformObjects.Tests
             PmMemorySegments segments = CalibrationSegment();
             Action check = Bus.WhenShown<MemorySegmentsDialog>(dialog =>
             {
+                Control control = Find<MemorySegmentsControl>(dialog);
+                Assert.True(dialog.ClientRectangle.Contains(control.Bounds) && control.Bottom <= Find<Button>(dialog, "&OK").Top, control.Bounds + " in " + dialog.ClientSize);
                 Find<Button>(dialog, "&Add").PerformClick();
                 Find<DataGridView>(dialog).Rows[0].Cells["Size"].Value = 0x80;
                 Find<Button>(dialog, "&OK").PerformClick();

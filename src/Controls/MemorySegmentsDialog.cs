@@ -21,7 +21,8 @@ namespace torneTec.PlatformObjects.Controls
         public MemorySegmentsDialog(PmMemorySegments memorySegments)
         {
             Text = ControlResources.MEMORY_SEGMENTS_DialogCaption;
-            ClientSize = new Size(545, 290);
+            // The segment control has already scaled itself by its font; the client is sized around it.
+            ClientSize = new Size(m_MemorySegmentsControl.Width + 16, m_MemorySegmentsControl.Height + 48);
             StartPosition = FormStartPosition.CenterParent;
             ShowInTaskbar = false;
             MinimizeBox = false;
