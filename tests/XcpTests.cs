@@ -142,17 +142,26 @@ namespace torneTec.PlatformObjects.Tests
             settings.ChecksumCalculation.UseChecksumCalculation = true;
             Assert.Equal(XCPChecksumCalculationType.XCP_CS_CRC_32, settings.ChecksumCalculation.Algorithm);
             string dll = Path.GetTempFileName();
-            platform.XCPSettings.ChecksumCalculation.ChecksumDLLFullPath = (string)EditPath(dll);
+            platform.XCPSettings.ChecksumCalculation.ChecksumDLLFullPath = (string)EditPath(Path.GetDirectoryName(dll), dll);
             settings.SeedAndKeySettings.SeedAndKeyDLLFullPath = dll;
+            platform.XCPSettings.SeedAndKeySettings.SeedAndKeyDLLFullPath = (string)EditPath(dll);
             Assert.Equal(new object[] { dll, dll }, new[] { "ASAP1aExternalDll", "SeedKeyDll" }.Select(k => Device.Properties[k]));
             File.Delete(dll);
         }
 
-        /// <summary>Picks the file in the path editor's dialog and confirms it.</summary>
-        private static object EditPath(string file)
+        /// <summary>Edits the value in the path editor's dialog: picks the file and confirms it, or cancels where no file is given.</summary>
+        private static object EditPath(string value, string file = null)
         {
-            Action check = Bus.WhenShown<Form>(dialog => All(dialog).First(c => c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown).Text = file);
-            object path = new PathDialogUIEditor().EditValue(null, null, Path.GetDirectoryName(file));
+            Action check = Bus.WhenShown<Form>(dialog =>
+            {
+                if (file == null)
+                {
+                    dialog.CancelButton.PerformClick();
+                    return;
+                }
+                All(dialog).First(c => c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+            });
+            object path = new PathDialogUIEditor().EditValue(null, null, value);
             check();
             return path;
         }

@@ -12,7 +12,7 @@ namespace torneTec.PlatformObjects.UITypeEditors
 
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
-            String name = null;
+            object name = value;
             //// open the fileDialog
             OpenFileDialog ofd = new OpenFileDialog();
                         
@@ -27,7 +27,7 @@ namespace torneTec.PlatformObjects.UITypeEditors
             string dlls = "Dll(*.dll)|*.dll"
                         +"|All(*.*)|*.*";
             ofd.Filter = dlls;
-            // name stays null unless the user confirms with OK.
+            // name keeps the current value unless the user confirms with OK.
             if (ofd.ShowDialog() == DialogResult.OK)
             {
                 name = ofd.FileName;
