@@ -335,6 +335,7 @@ namespace torneTec.PlatformObjects.Tests
 
             public void DropDownControl(Control control)
             {
+                Assert.Equal(((ListBox)control).Items.Count, control.ClientSize.Height / ((ListBox)control).ItemHeight);
                 ((ListBox)control).SelectedIndex = m_Index;
                 typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new KeyEventArgs(Keys.Enter) });
             }

@@ -39,9 +39,6 @@ namespace torneTec.PlatformObjects.UITypeEditors
             dropdownItemList.MouseMove += DynamicDropdownUITypeEditor_MouseMove;
             dropdownItemList.MouseClick += DynamicDropdownUITypeEditor_MouseClick;
             dropdownItemList.KeyDown += DynamicDropdownUITypeEditor_KeyDown;
-
-            // The list is empty at this point, so this height is zero.
-            dropdownItemList.Height = dropdownItemList.ItemHeight * dropdownItemList.Items.Count;
         }
 
         /// <summary>
@@ -134,6 +131,7 @@ namespace torneTec.PlatformObjects.UITypeEditors
             {
                 // do not interrupt the execution flow of the application in case of exception
             }
+            dropdownItemList.Height = dropdownItemList.ItemHeight * dropdownItemList.Items.Count;
 
             object resultValue = value;
 
