@@ -6,8 +6,8 @@ using torneTec.PlatformObjects.Controls.InterfaceSelectionControl.ViewModel;
 namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.View
 {
     /// <summary>
-    /// Chooses the template of a row's interfaces cell: offline configurations get the one with a
-    /// configure button.
+    /// Chooses the template of a row's interfaces cell: configurable items and offline
+    /// configurations get the one with a configure button.
     /// </summary>
     [ComVisible(false)]
     public class InterfaceCellTemplateSelector : DataTemplateSelector
@@ -18,7 +18,7 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.View
 
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
-            return (item as InterfaceSelectionItem)?.IsOfflineConfigurable == true ? this.OfflineConfigurationTemplate : this.ItemTemplate;
+            return item is InterfaceSelectionItem selectionItem && (selectionItem.IsConfigurable || selectionItem.IsOfflineConfigurable) ? this.OfflineConfigurationTemplate : this.ItemTemplate;
         }
     }
 }
