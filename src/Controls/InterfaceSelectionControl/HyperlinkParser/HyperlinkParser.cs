@@ -10,8 +10,8 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.HyperlinkP
         private const string LinkTag = @"<a href=""{0}"">{1}</a>";
         private static readonly Regex RegexHelpLink = new Regex(@"^file:\/\/cdhelp\/(?<helpId>.+)$", RegexOptions.Compiled);
         /// <summary>
-        /// The greedy text group stretches to the last closing tag, so several links in one message
-        /// are read as a single fragment.
+        /// The lazy text group ends at the first closing tag, so each link in a message is read as a
+        /// fragment of its own.
         /// </summary>
         private static readonly Regex RegexLinkTag = new Regex(@"(?<tag><a href=""(?<link>[^""]+)"">(?<text>.+?)</a>)", RegexOptions.Compiled);
 
