@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml;
 using torneTec.Common.Automation;
+using torneTec.Common.PlatformServices;
 using torneTec.Common.Configuration;
 using torneTec.Common.ServiceProvider;
 using torneTec.Common.Foundation.BasicDataStructureInterfaces;
@@ -99,6 +100,26 @@ namespace torneTec.PlatformObjects.Tests
             platform.Connect();
             Assert.DoesNotContain("ConnectDevice", Device.Commands);
             Assert.Equal(ConnectionState.CONNECTION_STATE_CLOSED, platform.ConnectionState);
+        }
+
+        [Fact]
+        public void HostRename_ReachesThePlatformsName()
+        {
+            var names = new PlatformNames();
+            new ServiceProvider().RegisterService<IPlatformNameProvider, PlatformNames>(names);
+            try
+            {
+                platform.Create(featureManager, null);
+                platform.PoDisplayName = "Board";
+                platform.PoExperimentName = "Board_1";
+                names.Rename("Board_1", "Board", "Bench");
+                Assert.True(platform.GetProperty(PlatformProperty.DisplayName, out object name));
+                Assert.Equal("Bench", name);
+            }
+            finally
+            {
+                new ServiceProvider().RegisterService<IPlatformNameProvider, PlatformNames>(null);
+            }
         }
 
         [Fact]
@@ -214,6 +235,14 @@ namespace torneTec.PlatformObjects.Tests
             ILicenseCheck licence = platform;
             Assert.False(licence.IsLicenseValidForOnlineTransition);
             Assert.False(licence.IsLicenseValidForMeasurement);
+        }
+
+        /// <summary>The host's platform names: a rename goes to the subscribed platforms.</summary>
+        private sealed class PlatformNames : IPlatformNameProvider, IPlatformNameProviderEvents
+        {
+            public event PlatformRenamedHandler PlatformRenamed;
+
+            public void Rename(string id, string oldDisplayName, string newDisplayName) => PlatformRenamed?.Invoke(id, oldDisplayName, newDisplayName);
         }
     }
 }

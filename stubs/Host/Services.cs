@@ -114,6 +114,7 @@ namespace torneTec.Common.PlatformServices
 {
     public delegate void PlatformRenamedHandler(string id, string oldDisplayName, string newDisplayName);
 
+    [System.Runtime.InteropServices.Guid("8835157a-2ad8-41d5-a9cf-515a1f719cae")]
     public interface IPlatformNameProvider { }
 
     public interface IPlatformNameProviderEvents

@@ -41,6 +41,7 @@ namespace torneTec.Common.Configuration
         void ClearSetting(string section, string name);
     }
 
+    [System.Runtime.InteropServices.Guid("7995670b-502a-49a4-aac9-f8f517ae9145")]
     public interface IEnvironmentAccessor
     {
         string ApplicationSettingsPath { get; }

@@ -42,6 +42,7 @@ namespace torneTec.Common.VariableFramework.RasterService.Core
 
 namespace torneTec.ControlDesk.VariablesManagementInterfaces
 {
+    [System.Runtime.InteropServices.Guid("32735a61-05d2-4aa2-8256-11ace6fad10a")]
     public interface IVariablesManagement { }
 }
 
@@ -82,6 +83,7 @@ namespace torneTec.LegacyRasterService
 
 namespace torneTec.Common.VariableServicesInterfaces
 {
+    [System.Runtime.InteropServices.Guid("f44fbdb9-131f-44fb-901b-01eb26e1a2bb")]
     public interface IVsVariableServicesManager
     {
         IVsVariablesManagement VariablesManagement { get; }
@@ -136,6 +138,7 @@ namespace torneTec.ControlDesk.Devices.Connect
 namespace torneTec.CmnDSMDMInterfacesLib
 {
     /// <summary>Uploads the flight recorder data of a board.</summary>
+    [System.Runtime.InteropServices.Guid("3fa4ef08-670c-4177-8db0-f218fa918ed5")]
     public interface IDSMeasurementFlightRecorderUpload
     {
         void Upload(string boardName, string clientIP);
