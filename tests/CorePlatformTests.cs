@@ -15,6 +15,7 @@ using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformManagement.Foundation.Utils;
+using torneTec.PlatformManagement.PlatformObjects;
 using torneTec.PlatformObjects.ControlDeskPlatform;
 using torneTec.StandIn;
 using Xunit;
@@ -100,6 +101,21 @@ namespace torneTec.PlatformObjects.Tests
             platform.Connect();
             Assert.DoesNotContain("ConnectDevice", Device.Commands);
             Assert.Equal(ConnectionState.CONNECTION_STATE_CLOSED, platform.ConnectionState);
+        }
+
+        [Fact]
+        public void Connect_AfterADisconnect_HandsTheStoredConfigurationToTheSeeker()
+        {
+            featureManager.PlatformObjectAccess = new Seeker();
+            platform.Create(featureManager, null);
+            platform.SetPlatformState(PlatformStates.Plugged, PlugState.Plugged);
+            platform.Connect();
+            Device.NetClient = "Bench";
+            platform.Disconnect();
+            Device.NetClient = "-";
+
+            platform.Connect();
+            Assert.Equal("Bench", Device.NetClient);
         }
 
         [Fact]
@@ -235,6 +251,14 @@ namespace torneTec.PlatformObjects.Tests
             ILicenseCheck licence = platform;
             Assert.False(licence.IsLicenseValidForOnlineTransition);
             Assert.False(licence.IsLicenseValidForMeasurement);
+        }
+
+        /// <summary>The host's assignment to hardware: it assigns the platform and gives it the stored configuration back.</summary>
+        private sealed class Seeker : IPlatformObjectManager2, IPlatformSeeker
+        {
+            public IPlatformSeeker GetSeeker(IPlatformObject platform) => this;
+
+            public IPlatformObject ApplyPlatformAssignment(object stream, IPlatformObject platform) => stream == null || ((BasePlatform)platform).Deserialize(stream) ? platform : null;
         }
 
         /// <summary>The host's platform names: a rename goes to the subscribed platforms.</summary>

@@ -1,8 +1,11 @@
 // Stand-in for a COM device driver: the one in-memory device behind the device interfaces. Its properties
-// are a bag keyed by the names the platforms use; it keeps its states per state flag group, records the
-// calls it gets, and reports the messages its caller hands it. Later areas extend this partial class.
+// are a bag keyed by the names the platforms use, which it writes into a configuration stream and reads back
+// from it; it keeps its states per state flag group, records the calls it gets, and reports the messages its
+// caller hands it. Later areas extend this partial class.
 using System.Collections.Generic;
+using System.IO;
 using System.Runtime.InteropServices;
+using System.Runtime.Serialization.Formatters.Binary;
 using torneTec.Common.DSERRORMODULEWRAPPERLib3;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
@@ -42,8 +45,23 @@ namespace torneTec.StandIn
         public int CheckError() { return Call("CheckError"); }
         public int Verify() { return Call("Verify"); }
         public int PrepareDevice() { return Call("PrepareDevice"); }
-        public int LoadConfigurationStream(object stream) { return Call("LoadConfigurationStream"); }
-        public int SerializeStream(object stream) { return Call("SerializeStream"); }
+
+        public int LoadConfigurationStream(object stream)
+        {
+            foreach (KeyValuePair<string, object> property in (Dictionary<string, object>)new BinaryFormatter().Deserialize((Stream)stream))
+            {
+                Properties[property.Key] = property.Value;
+            }
+
+            return Call("LoadConfigurationStream");
+        }
+
+        public int SerializeStream(object stream)
+        {
+            new BinaryFormatter().Serialize((Stream)stream, Properties);
+            return Call("SerializeStream");
+        }
+
         public int InsertDeviceInfo(ref object deviceInfo) { return Call("InsertDeviceInfo"); }
 
         public int ExecuteCommand(int commandId, ref object param1, ref object param2, ref object param3, ref object param4)
