@@ -185,6 +185,17 @@ namespace torneTec.PlatformObjects.Tests
         }
 
         [Fact]
+        public void CalibrationMemoryCommands_AreVerifiedByTheDevice_AndReachItWithTheirPage()
+        {
+            Device.AllowedMemoryCommands.Add(3);
+            platform.Create(featureManager, null);
+            Assert.True(platform.VerifyCalibrationMemoryCmd(3));
+            Assert.False(platform.VerifyCalibrationMemoryCmd(4));
+            platform.ExecuteCalibrationMemoryCmd(3, 1);
+            Assert.Equal("ExecuteCommand DevCmdExecuteMemoryCmd 3 1", Device.Commands.Last());
+        }
+
+        [Fact]
         public void NavigatorTree_IsBuiltFromTheDeviceNodesAndMenus()
         {
             Device.AddNode(null, "Device", "Board");

@@ -1,5 +1,5 @@
 // Stand-in device, memory segments part: the segments its caller hands it, kept by name; remote commands
-// are recorded with their request and parameter.
+// are recorded with their request and parameter, memory commands with the command and the page (or answer) they carry.
 using System.Collections.Generic;
 using torneTec.Common.DataTypes;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
@@ -41,6 +41,7 @@ namespace torneTec.StandIn
         {
             return commandId == (int)DeviceRequests.DRQ_REMOTE_COMMAND ? $"{(DeviceRequests)commandId} {param1} {param2}"
                 : commandId == (int)DeviceRequests.DRQ_NEW_MEMORY_SEGMENTS ? ((DeviceRequests)commandId).ToString()
+                : commandId == (int)DeviceCommandId.DevCmdExecuteMemoryCmd || commandId == (int)DeviceCommandId.DevCmdVerifyMemoryCmd ? $"{(DeviceCommandId)commandId} {param1} {param2}"
                 : System.Enum.IsDefined(typeof(DeviceCommandId), commandId) ? ((DeviceCommandId)commandId).ToString() : $"{commandId} {param1}";
         }
 

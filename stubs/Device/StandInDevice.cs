@@ -1,7 +1,8 @@
 // Stand-in for a COM device driver: the one in-memory device behind the device interfaces. Its properties
 // are a bag keyed by the names the platforms use, which it writes into a configuration stream and reads back
-// from it; it keeps its states per state flag group, records the calls it gets, and reports the messages its
-// caller hands it. Later areas extend this partial class.
+// from it; it keeps its states per state flag group, records the calls it gets, answers whether a memory
+// command is allowed from the commands its caller allows, and reports the messages its caller hands it.
+// Later areas extend this partial class.
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -27,6 +28,9 @@ namespace torneTec.StandIn
 
         /// <summary>The calls the device got, in order, e.g. "Create" or "ExecuteCommand DevCmdRelease".</summary>
         public List<string> Commands { get; } = new List<string>();
+
+        /// <summary>The memory commands the device allows.</summary>
+        public List<int> AllowedMemoryCommands { get; } = new List<int>();
 
         /// <summary>The next call of the method reports the texts on a message stack, as an error or as warnings.</summary>
         public void ReportAt(string method, bool isError, params string[] texts)
@@ -66,6 +70,11 @@ namespace torneTec.StandIn
 
         public int ExecuteCommand(int commandId, ref object param1, ref object param2, ref object param3, ref object param4)
         {
+            if (commandId == (int)DeviceCommandId.DevCmdVerifyMemoryCmd)
+            {
+                param2 = AllowedMemoryCommands.Contains((int)param1);
+            }
+
             return Call("ExecuteCommand " + CommandName(commandId, param1, param2));
         }
 
