@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml;
 using torneTec.Common.Automation;
+using torneTec.Common.PlatformServices;
 using torneTec.Common.Configuration;
 using torneTec.Common.ServiceProvider;
 using torneTec.Common.Foundation.BasicDataStructureInterfaces;
@@ -14,6 +15,7 @@ using torneTec.InterfaceDefinitions.CDNGPlatformManagement;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformManagement.Automation;
 using torneTec.PlatformManagement.Foundation.Utils;
+using torneTec.PlatformManagement.PlatformObjects;
 using torneTec.PlatformObjects.ControlDeskPlatform;
 using torneTec.StandIn;
 using Xunit;
@@ -102,6 +104,41 @@ namespace torneTec.PlatformObjects.Tests
         }
 
         [Fact]
+        public void Connect_AfterADisconnect_HandsTheStoredConfigurationToTheSeeker()
+        {
+            featureManager.PlatformObjectAccess = new Seeker();
+            platform.Create(featureManager, null);
+            platform.SetPlatformState(PlatformStates.Plugged, PlugState.Plugged);
+            platform.Connect();
+            Device.NetClient = "Bench";
+            platform.Disconnect();
+            Device.NetClient = "-";
+
+            platform.Connect();
+            Assert.Equal("Bench", Device.NetClient);
+        }
+
+        [Fact]
+        public void HostRename_ReachesThePlatformsName()
+        {
+            var names = new PlatformNames();
+            new ServiceProvider().RegisterService<IPlatformNameProvider, PlatformNames>(names);
+            try
+            {
+                platform.Create(featureManager, null);
+                platform.PoDisplayName = "Board";
+                platform.PoExperimentName = "Board_1";
+                names.Rename("Board_1", "Board", "Bench");
+                Assert.True(platform.GetProperty(PlatformProperty.DisplayName, out object name));
+                Assert.Equal("Bench", name);
+            }
+            finally
+            {
+                new ServiceProvider().RegisterService<IPlatformNameProvider, PlatformNames>(null);
+            }
+        }
+
+        [Fact]
         public void Properties_Information_AndDisplayNames_ComeFromTheDevice()
         {
             platform.Create(featureManager, null);
@@ -145,6 +182,17 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Contains("Download", Device.Commands);
             Assert.Contains("Upload", Device.Commands);
             Assert.Contains("LoadMemoryImage " + image + " ecu.hex", Device.Commands);
+        }
+
+        [Fact]
+        public void CalibrationMemoryCommands_AreVerifiedByTheDevice_AndReachItWithTheirPage()
+        {
+            Device.AllowedMemoryCommands.Add(3);
+            platform.Create(featureManager, null);
+            Assert.True(platform.VerifyCalibrationMemoryCmd(3));
+            Assert.False(platform.VerifyCalibrationMemoryCmd(4));
+            platform.ExecuteCalibrationMemoryCmd(3, 1);
+            Assert.Equal("ExecuteCommand DevCmdExecuteMemoryCmd 3 1", Device.Commands.Last());
         }
 
         [Fact]
@@ -214,6 +262,22 @@ namespace torneTec.PlatformObjects.Tests
             ILicenseCheck licence = platform;
             Assert.False(licence.IsLicenseValidForOnlineTransition);
             Assert.False(licence.IsLicenseValidForMeasurement);
+        }
+
+        /// <summary>The host's assignment to hardware: it assigns the platform and gives it the stored configuration back.</summary>
+        private sealed class Seeker : IPlatformObjectManager2, IPlatformSeeker
+        {
+            public IPlatformSeeker GetSeeker(IPlatformObject platform) => this;
+
+            public IPlatformObject ApplyPlatformAssignment(object stream, IPlatformObject platform) => stream == null || ((BasePlatform)platform).Deserialize(stream) ? platform : null;
+        }
+
+        /// <summary>The host's platform names: a rename goes to the subscribed platforms.</summary>
+        private sealed class PlatformNames : IPlatformNameProvider, IPlatformNameProviderEvents
+        {
+            public event PlatformRenamedHandler PlatformRenamed;
+
+            public void Rename(string id, string oldDisplayName, string newDisplayName) => PlatformRenamed?.Invoke(id, oldDisplayName, newDisplayName);
         }
     }
 }
