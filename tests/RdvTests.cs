@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using torneTec.Common.Application;
+using torneTec.Common.Automation;
 using torneTec.Common.Configuration;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.Common.ServiceProvider;
@@ -130,6 +131,19 @@ namespace torneTec.PlatformObjects.Tests
             platform.SetPlatformState(PlatformStates.Plugged, PlugState.Unplugged);
 
             Assert.Throws<COMException>(() => platform.LoadRTApplication(application, LoadOption.None));
+            Assert.Null(featureManager.OpenTransaction);
+        }
+
+        [Fact]
+        public void LoadRTApplication_ThatTheBoardFailsUnderAutomation_EndsItsTransaction()
+        {
+            Connect();
+            Device.ReportAt("LoadRealtimeApplication", true, "The application does not fit.");
+
+            using (new AutomationFlag(true))
+            {
+                Assert.ThrowsAny<Exception>(() => platform.LoadRTApplication(application, LoadOption.None));
+            }
             Assert.Null(featureManager.OpenTransaction);
         }
 

@@ -367,8 +367,8 @@ namespace torneTec.PlatformObjects.RDV
             {
                 if (tHelper.RequestTransaction(new string[] { this.PoName }))
                 {
-                    // Every early exit, and an exception from resolving the path, cancels the
-                    // transaction that was requested, so that no request is left open.
+                    // Every early exit cancels the transaction that was requested. A request that
+                    // is left open would otherwise stay pending until the helper is disposed.
                     if (ConnectionState == ConnectionState.Disconnected)
                     {
                         tHelper.CancelTransaction();
@@ -378,15 +378,7 @@ namespace torneTec.PlatformObjects.RDV
                     string targetApplicationPath = string.Empty;
                     // The SDF path is resolved into the real application file before the existence
                     // check. An empty or missing result leads to a cancel and a null return.
-                    try
-                    {
-                        GetApplicationFilePathFromSDF(applicationFullPath, out targetApplicationPath);
-                    }
-                    catch (Exception)
-                    {
-                        tHelper.CancelTransaction();
-                        throw;
-                    }
+                    GetApplicationFilePathFromSDF(applicationFullPath, out targetApplicationPath);
                     applicationFullPath = targetApplicationPath;
                     if (string.IsNullOrEmpty(applicationFullPath) || !System.IO.File.Exists(applicationFullPath))
                     {

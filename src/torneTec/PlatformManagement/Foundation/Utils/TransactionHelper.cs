@@ -7,13 +7,15 @@ namespace torneTec.PlatformManagement.Foundation.Utils
 {
     /// <summary>
     /// Runs one transaction of a type through the application's transaction state: request, start,
-    /// then finish or cancel. Without a transaction state every step is granted. Disposing releases
-    /// the transaction state; a transaction still open is not ended by it.
+    /// then finish or cancel. Without a transaction state every step is granted. Disposing cancels
+    /// a transaction still open (requested or started, neither finished nor cancelled) and releases
+    /// the transaction state.
     /// </summary>
     public class TransactionHelper : IDisposable
     {
         private ITransactionState m_TransactionState;
         private readonly TransactionType m_Type;
+        private bool m_Open;
 
         /// <summary>
         /// Initializes a helper for transactions of the type.
@@ -35,7 +37,9 @@ namespace torneTec.PlatformManagement.Foundation.Utils
         /// </summary>
         public bool RequestTransaction(IEnumerable<string> platforms)
         {
-            return Granted(m_TransactionState == null || m_TransactionState.RequestTransaction(m_Type, platforms));
+            bool granted = Granted(m_TransactionState == null || m_TransactionState.RequestTransaction(m_Type, platforms));
+            m_Open |= granted;
+            return granted;
         }
 
         /// <summary>
@@ -43,7 +47,9 @@ namespace torneTec.PlatformManagement.Foundation.Utils
         /// </summary>
         public bool StartTransaction(IEnumerable<string> platforms, object info)
         {
-            return Granted(m_TransactionState == null || m_TransactionState.StartTransaction(m_Type, platforms, info));
+            bool granted = Granted(m_TransactionState == null || m_TransactionState.StartTransaction(m_Type, platforms, info));
+            m_Open |= granted;
+            return granted;
         }
 
         /// <summary>
@@ -52,6 +58,7 @@ namespace torneTec.PlatformManagement.Foundation.Utils
         public void FinishTransaction(IEnumerable<string> platforms, object info)
         {
             m_TransactionState?.FinishTransaction(m_Type, platforms, info);
+            m_Open = false;
         }
 
         /// <summary>
@@ -60,6 +67,7 @@ namespace torneTec.PlatformManagement.Foundation.Utils
         public void CancelTransaction()
         {
             m_TransactionState?.CancelTransaction(m_Type);
+            m_Open = false;
         }
 
         /// <summary>
@@ -80,6 +88,11 @@ namespace torneTec.PlatformManagement.Foundation.Utils
 
         public void Dispose()
         {
+            if (m_Open)
+            {
+                CancelTransaction();
+            }
+
             m_TransactionState = null;
         }
     }
