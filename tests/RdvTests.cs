@@ -75,10 +75,21 @@ namespace torneTec.PlatformObjects.Tests
             File.Delete(application);
         }
 
-        private void Connect()
+        private void Connect(BoardPlatform board = null)
         {
-            platform.SetPlatformState(PlatformStates.Plugged, PlugState.Plugged);
-            platform.Connect();
+            (board ?? platform).SetPlatformState(PlatformStates.Plugged, PlugState.Plugged);
+            (board ?? platform).Connect();
+        }
+
+        /// <summary>A second board in the experiment, connected, on a device of its own.</summary>
+        private BoardPlatform SecondBoard(string boardName)
+        {
+            var board = new BoardPlatform();
+            board.Create(featureManager, null);
+            board.PoName = "Second";
+            ((StandInDevice)board.PoInternalInterfaces).BoardName = boardName;
+            Connect(board);
+            return board;
         }
 
         [Fact]
@@ -145,6 +156,17 @@ namespace torneTec.PlatformObjects.Tests
                 Assert.ThrowsAny<Exception>(() => platform.LoadRTApplication(application, LoadOption.None));
             }
             Assert.Null(featureManager.OpenTransaction);
+        }
+
+        [Fact]
+        public void BoardName_OfEachBoard_IsReadFromItsDeviceOnConnect()
+        {
+            Device.BoardName = "rack1";
+            Connect();
+            using (BoardPlatform second = SecondBoard("rack2"))
+            {
+                Assert.Equal(new[] { "rack1", "rack2" }, new[] { platform, second }.Select(b => b.GetPlatformInformation(PlatformInformation.BoardName)));
+            }
         }
 
         /// <summary>A fresh board's assignment, and the settings store the recent network clients go to.</summary>

@@ -167,9 +167,8 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         IsMPSystemDevice, NetworkClient, HostName, PortAddress, DeviceMemoryPage, DeviceMemoryPageNames,
         DeviceMemoryPageCMD, DeviceMemoryPageDescripton, IsDeviceInExperiment, DeviceDriverName, SerialNumber,
         AssignmentMode, ProcessorName, EnableTopologyCheck, DisplayName, DeviceStatusMask, DeviceCalibrationStateMask,
-        DeviceConnectionType, NetClientName, PortNumber, AssignedBoardName, AssignedBoardSerialNumber, propState,
+        DeviceConnectionType, NetClientName, PortNumber, AssignedBoardName, AssignedBoardSerialNumber, propState, BoardName,
         PlatformPropertyDisplayName = DisplayName, CHANNEL = ProcessorName, VariableDescriptionPath = VariableDescription,
-        BoardName,
     }
 
     public enum PlatformInformation

@@ -1189,6 +1189,20 @@ namespace torneTec.PlatformManagement.PlatformObjects
 
                         break;
 
+                    case PlatformProperty.BoardName:
+                        devAssign = this.PoInternalInterfaces as IDeviceAssignment;
+                        if (null != devAssign)
+                        {
+                            property = devAssign.BoardName;
+                        }
+                        else
+                        {
+                            property = null;
+                            return false;
+                        }
+
+                        break;
+
                     case PlatformProperty.DeviceMemoryPage:
                         if (0 != devprop.IsProperty("DeviceMemoryPage_%d"))
                         {
