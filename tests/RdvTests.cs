@@ -169,6 +169,27 @@ namespace torneTec.PlatformObjects.Tests
             }
         }
 
+        [Fact]
+        public void AnotherClientsActivation_PausesVerifyOfItsBoard_AndResetsTheBoardAtItsEnd()
+        {
+            Connect();
+            using (BoardPlatform second = SecondBoard("rack2"))
+            {
+                var secondDevice = (StandInDevice)second.PoInternalInterfaces;
+                Device.Commands.Clear();
+                secondDevice.Commands.Clear();
+                featureManager.LocalClient = false;
+                Assert.True(featureManager.RequestTransaction(TransactionType.Activation, new[] { "Board" }));
+                platform.Verify();
+                second.Verify();
+                featureManager.FinishTransaction(TransactionType.Activation, new[] { "Board" }, application);
+                platform.Verify();
+
+                Assert.Equal(new[] { "ExecuteCommand 101 ", "ExecuteCommand 102 ", "Verify" }, Device.Commands);
+                Assert.Equal(new[] { "Verify" }, secondDevice.Commands);
+            }
+        }
+
         /// <summary>A fresh board's assignment, and the settings store the recent network clients go to.</summary>
         private AssignmentBase NewAssignment()
         {

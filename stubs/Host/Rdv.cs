@@ -124,15 +124,24 @@ namespace torneTec.Common.Application
 
     /// <summary>
     /// The host's feature manager with its transaction state: a transaction is refused while another one
-    /// is open (requested or started and not yet finished or cancelled).
+    /// is open (requested or started and not yet finished or cancelled). A request or start raises
+    /// TransactionStateChanging, a finish or cancel TransactionStateChanged, for the transaction's
+    /// platforms; the transaction is local unless another client of the host (e.g. a tool over
+    /// automation) requested it.
     /// </summary>
     public class TransactionFeatureManager : torneTec.InterfaceDefinitions.PlatformManagement.PlatformFeatureManager, ITransactionState, ITransactionStateEvents
     {
+        private IList<string> m_Platforms;
+        private bool m_Local;
+
         public event EventHandler<TransactionStateEventArgs> TransactionStateChanging;
         public event EventHandler<TransactionStateEventArgs> TransactionStateChanged;
 
         /// <summary>The open transaction, null if there is none.</summary>
         public TransactionType? OpenTransaction { get; private set; }
+
+        /// <summary>Whether the transactions requested next are this application's (true) or another client's.</summary>
+        public bool LocalClient { get; set; } = true;
 
         public bool RequestTransaction(TransactionType type, IEnumerable<string> platforms)
         {
@@ -142,17 +151,41 @@ namespace torneTec.Common.Application
             }
 
             OpenTransaction = type;
+            m_Platforms = new List<string>(platforms);
+            m_Local = LocalClient;
+            Raise(TransactionStateChanging, TransactionState.Changing, type);
             return true;
         }
 
         public bool StartTransaction(TransactionType type, IEnumerable<string> platforms, object info)
         {
-            return OpenTransaction == type || RequestTransaction(type, platforms);
+            if (OpenTransaction != type && !RequestTransaction(type, platforms))
+            {
+                return false;
+            }
+
+            Raise(TransactionStateChanging, TransactionState.Changing, type);
+            return true;
         }
 
-        public void FinishTransaction(TransactionType type, IEnumerable<string> platforms, object info) { OpenTransaction = null; }
+        public void FinishTransaction(TransactionType type, IEnumerable<string> platforms, object info) { End(); }
 
-        public void CancelTransaction(TransactionType type) { OpenTransaction = null; }
+        public void CancelTransaction(TransactionType type) { End(); }
+
+        private void End()
+        {
+            if (OpenTransaction != null)
+            {
+                TransactionType type = OpenTransaction.Value;
+                OpenTransaction = null;
+                Raise(TransactionStateChanged, TransactionState.Changed, type);
+            }
+        }
+
+        private void Raise(EventHandler<TransactionStateEventArgs> handler, TransactionState value, TransactionType type)
+        {
+            handler?.Invoke(this, new TransactionStateEventArgs { IsLocalTransaction = m_Local, NewValue = value, Transaction = type, AffectedPlatforms = m_Platforms });
+        }
     }
 }
 
