@@ -148,6 +148,23 @@ namespace torneTec.PlatformObjects.Tests
         }
 
         [Fact]
+        public void Editor_StoresTheAdapterLeftChecked_WhenAnotherIsCheckedAndTheConfiguredOneUnchecked()
+        {
+            string other = OwnAddresses().First(a => a != "127.0.0.1");
+            Device.Properties["XCPTLNetwAdapter"] = other;
+            Action check = Bus.WhenShown<NetworkAdapterSelectionDialog>(dialog =>
+            {
+                DataGridTreeViewNode[] nodes = Bus.All(Bus.Find<DataGridTreeView>(dialog).Single().Nodes).ToArray();
+                nodes.First(n => "127.0.0.1".Equals(n.Cells[1].Value)).Checked = true;
+                nodes.First(n => other.Equals(n.Cells[1].Value)).Checked = false;
+            });
+
+            new NetworkAdapterSelectionUITypeEditor().EditValue(new Bus.GridContext(platform), null, selection.AvailableNetworkAdaptersForPropertyGrid);
+            check();
+            Assert.Equal("127.0.0.1", Device.Properties["XCPTLNetwAdapter"]);
+        }
+
+        [Fact]
         public void WizardPage_StoresTheCheckedAdapterOnTheDevice()
         {
             using (NetworkAdapterSelectionWizardPage page = new NetworkAdapterSelectionWizardPage(selection.AvailableNetworkAdapters))

@@ -54,7 +54,7 @@ namespace torneTec.PlatformObjects.Ethernet
             this.selectionDataTreeView.BackgroundColor = System.Drawing.SystemColors.Window;
             this.selectionDataTreeView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             this.selectionDataTreeView.CheckBoxes = true;
-            this.selectionDataTreeView.CheckMode = torneTec.Common.Types.DataGridTreeView.DataGridTreeViewCheckMode.MultipleIndependent;
+            this.selectionDataTreeView.CheckMode = torneTec.Common.Types.DataGridTreeView.DataGridTreeViewCheckMode.Single;
             this.selectionDataTreeView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             this.selectionDataTreeView.Dock = DockStyle.Fill;
             this.selectionDataTreeView.ImageList = imageList;
@@ -266,7 +266,7 @@ namespace torneTec.PlatformObjects.Ethernet
         private void SelectionDataTreeView_AfterCheck(object sender, DataGridTreeViewNodeEventArgs e)
         {
             // The last node whose check state changed is kept, also one that was just unchecked
-            // (GetSelectedAdapter then gives none); several nodes can be checked independently.
+            // (GetSelectedAdapter then gives none); checking a node unchecks the one checked before.
             checkedNode = e.Node;
         }
 
