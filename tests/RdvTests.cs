@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using torneTec.Common.Application;
+using torneTec.Common.Automation;
 using torneTec.Common.Configuration;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.Common.ServiceProvider;
@@ -74,10 +75,21 @@ namespace torneTec.PlatformObjects.Tests
             File.Delete(application);
         }
 
-        private void Connect()
+        private void Connect(BoardPlatform board = null)
         {
-            platform.SetPlatformState(PlatformStates.Plugged, PlugState.Plugged);
-            platform.Connect();
+            (board ?? platform).SetPlatformState(PlatformStates.Plugged, PlugState.Plugged);
+            (board ?? platform).Connect();
+        }
+
+        /// <summary>A second board in the experiment, connected, on a device of its own.</summary>
+        private BoardPlatform SecondBoard(string boardName)
+        {
+            var board = new BoardPlatform();
+            board.Create(featureManager, null);
+            board.PoName = "Second";
+            ((StandInDevice)board.PoInternalInterfaces).BoardName = boardName;
+            Connect(board);
+            return board;
         }
 
         [Fact]
@@ -131,6 +143,51 @@ namespace torneTec.PlatformObjects.Tests
 
             Assert.Throws<COMException>(() => platform.LoadRTApplication(application, LoadOption.None));
             Assert.Null(featureManager.OpenTransaction);
+        }
+
+        [Fact]
+        public void LoadRTApplication_ThatTheBoardFailsUnderAutomation_EndsItsTransaction()
+        {
+            Connect();
+            Device.ReportAt("LoadRealtimeApplication", true, "The application does not fit.");
+
+            using (new AutomationFlag(true))
+            {
+                Assert.ThrowsAny<Exception>(() => platform.LoadRTApplication(application, LoadOption.None));
+            }
+            Assert.Null(featureManager.OpenTransaction);
+        }
+
+        [Fact]
+        public void BoardName_OfEachBoard_IsReadFromItsDeviceOnConnect()
+        {
+            Device.BoardName = "rack1";
+            Connect();
+            using (BoardPlatform second = SecondBoard("rack2"))
+            {
+                Assert.Equal(new[] { "rack1", "rack2" }, new[] { platform, second }.Select(b => b.GetPlatformInformation(PlatformInformation.BoardName)));
+            }
+        }
+
+        [Fact]
+        public void AnotherClientsActivation_PausesVerifyOfItsBoard_AndResetsTheBoardAtItsEnd()
+        {
+            Connect();
+            using (BoardPlatform second = SecondBoard("rack2"))
+            {
+                var secondDevice = (StandInDevice)second.PoInternalInterfaces;
+                Device.Commands.Clear();
+                secondDevice.Commands.Clear();
+                featureManager.LocalClient = false;
+                Assert.True(featureManager.RequestTransaction(TransactionType.Activation, new[] { "Board" }));
+                platform.Verify();
+                second.Verify();
+                featureManager.FinishTransaction(TransactionType.Activation, new[] { "Board" }, application);
+                platform.Verify();
+
+                Assert.Equal(new[] { "ExecuteCommand 101 ", "ExecuteCommand 102 ", "Verify" }, Device.Commands);
+                Assert.Equal(new[] { "Verify" }, secondDevice.Commands);
+            }
         }
 
         /// <summary>A fresh board's assignment, and the settings store the recent network clients go to.</summary>
