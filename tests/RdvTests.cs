@@ -162,7 +162,9 @@ namespace torneTec.PlatformObjects.Tests
         public void BoardName_OfEachBoard_IsReadFromItsDeviceOnConnect()
         {
             Device.BoardName = "rack1";
+            Device.SerialNumber = 4711;
             Connect();
+            Assert.Equal(4711, platform.GetPlatformInformation(PlatformInformation.PlatformInformationSerialNumber));
             using (BoardPlatform second = SecondBoard("rack2"))
             {
                 Assert.Equal(new[] { "rack1", "rack2" }, new[] { platform, second }.Select(b => b.GetPlatformInformation(PlatformInformation.BoardName)));

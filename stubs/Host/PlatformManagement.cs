@@ -178,8 +178,8 @@ namespace torneTec.InterfaceDefinitions.PlatformManagement
         PlatformInformationDeviceConnection, PlatformInformationDeviceFileExtensions, PlatformInformationDeviceFileFilter,
         PlatformInformationIsImageBasedPlatform, PlatformInformationNetworkClient, PlatformInformationPlatformName,
         PlatformInformationPlatformType, PlatformInformationSerialNumber, PlatformInformationDeviceType,
-        PlatformType = PlatformInformationPlatformType,
         ProcessorState, RealTimeApplicationPath, VariableDescriptionPath, BoardName,
+        PlatformType = PlatformInformationPlatformType,
     }
 
     public enum PlatformCalibrationState
