@@ -290,6 +290,36 @@ namespace torneTec.PlatformObjects.Tests
         }
 
         [Fact]
+        public void CanSettings_BTRDialog_ThePickedRowIsShownInTheFieldsAndWritten()
+        {
+            var settings = new PmCANSettings(platform);
+            var picked = new BTRData();
+            string shown = null;
+            Action check = Bus.WhenShown<DSCANSettingsBTRDialog>(dialog =>
+            {
+                Find<CheckBox>(dialog, "m_AdvancedSettingsCheckBox").Checked = true;
+                var baudrate = Find<ComboBox>(dialog, "m_BaudrateComboBox");
+                baudrate.SelectedIndex = baudrate.Items.IndexOf("250 kBit/s");
+                var table = Find<DataGridView>(dialog, "m_PossibleSettingsDataGridView");
+                var btr0 = Find<TextBox>(dialog, "m_BTR0TextBox");
+                foreach (int row in new[] { 1, table.Rows.Count - 1 })
+                {
+                    table.CurrentCell = table.Rows[row].Cells[0];
+                    picked = (BTRData)table.Rows[row].Tag;
+                    dialog.ActiveControl = btr0;
+                    shown = btr0.Text;
+                    dialog.ActiveControl = Find<TextBox>(dialog, "m_BTR1TextBox");
+                }
+                Find<Button>(dialog, "m_OKButton").PerformClick();
+            });
+            new DSCANSettingsBTRTypeEditor().EditValue(null, null, settings.BTRsForPropertyGrid);
+            check();
+
+            Assert.Equal(string.Format("{0:X}", picked.BTR0), shown);
+            Assert.Equal(new object[] { picked.BTR0, picked.BTR1 }, new[] { Device.Properties["CANSettings_BTR0"], Device.Properties["CANSettings_BTR1"] });
+        }
+
+        [Fact]
         public void BTRRules_RegistersGiveTheTiming_AndInvalidPairsOrAConnectedDeviceAreRefused()
         {
             BTRData data = PmCANSettings.GetBTRData(0x40, 0x14);

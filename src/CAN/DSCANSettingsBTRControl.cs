@@ -394,6 +394,8 @@ namespace torneTec.PlatformObjects.CAN
                 m_EventActive = true;
                 DataGridViewRow SelRow = m_PossibleSettingsDataGridView.SelectedRows[0];
                 BTRData btr = (BTRData)SelRow.Tag;
+                btr0 = btr.BTR0;
+                btr1 = btr.BTR1;
                 // The text boxes are changed while the guard is set, so BTRTextField_TextChanged
                 // does not parse them again and rebuild the table.
                 m_BTR0TextBox.Text = string.Format("0x{0:X2}", btr.BTR0);
