@@ -392,6 +392,26 @@ namespace torneTec.PlatformObjects.Tests
                 PmCANSettings.CalculateNominalBitTime(settings.FdBitTimeSegment1, settings.FdBitTimeSegment2)));
         }
         [Fact]
+        public void BitTiming_APlainOKOfTheDialogKeepsTheRegisters()
+        {
+            ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(new OwnerWindow());
+            Device.Properties["CANSettings_ClockFrequency"] = 20000000;
+            Device.Properties["CANSettings_BTR0"] = 0x44;
+            Device.Properties["CANSettings_BTR1"] = 0x1C;
+            Action check = Bus.WhenShown<DSCANSettingsBitTimingParametersDialog>(dialog => { });
+            try
+            {
+                new DSCANSettingsBitTimingParametersTypeEditor().EditValue(null, null, new PmCANSettings(platform));
+                check();
+            }
+            finally
+            {
+                ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(null);
+            }
+
+            Assert.Equal(new object[] { 0x44, 0x1C }, new[] { Device.Properties["CANSettings_BTR0"], Device.Properties["CANSettings_BTR1"] });
+        }
+        [Fact]
         public void BitTiming_LeavingAdvancedModeWithAnEmptyField_KeepsTheChosenRow()
         {
             var settings = new PmCANSettings(platform);

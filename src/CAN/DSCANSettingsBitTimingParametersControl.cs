@@ -964,6 +964,9 @@ namespace torneTec.PlatformObjects.CAN
             var desiredFirstDisplayedCellRowIndex = rowIndexToSelect - (table.DisplayedRowCount(false) / 2);
             table.FirstDisplayedScrollingRowIndex = Math.Max(desiredFirstDisplayedCellRowIndex, 0);
             table.Rows[rowIndexToSelect].Selected = true;
+            // The row becomes the current one too. A table without a current cell makes its first
+            // displayed row current when it gets the focus.
+            table.CurrentCell = table.Rows[rowIndexToSelect].Cells[0];
         }
 
         /// <summary>

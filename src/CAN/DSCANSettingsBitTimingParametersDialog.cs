@@ -21,9 +21,9 @@ namespace torneTec.PlatformObjects.CAN
             // which are null until then.
             InitializeComponent();
 
-            // The control is filled from canSettings here. The dialog passes edits back only
+            // The control is filled from canSettings in OnLoad. The dialog passes edits back only
             // through GetUserSelection.
-            m_SettingsControl.InitData(canSettings);
+            this.canSettings = canSettings;
             
             // initialize language-dependent strings
             Text = CanResources.CANSettingsBitTimingParametersDialog_Caption;
@@ -31,6 +31,16 @@ namespace torneTec.PlatformObjects.CAN
             // must be set after InitializeComponent.
             m_OKButton.Text = CanResources.CANSettingsBitTimingParametersDialog_OK;
             cancelButton.Text = CanResources.CANSettingsBitTimingParametersDialog_Cancel;
+        }
+
+        /// <summary>
+        /// Fills the control once its tables are created: creating a table makes its first row the
+        /// current one, which would replace the row of the settings.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            m_SettingsControl.InitData(canSettings);
         }
 
         /// <summary>
@@ -218,6 +228,7 @@ namespace torneTec.PlatformObjects.CAN
         private Button m_OKButton;
         private Button cancelButton;
         private DSCANSettingsBitTimingParametersControl m_SettingsControl;
+        private PmCANSettings canSettings;
         private TableLayoutPanel tableLayoutPanel1;
         private TableLayoutPanel tableLayoutPanel2;
 
