@@ -392,6 +392,42 @@ namespace torneTec.PlatformObjects.Tests
                 PmCANSettings.CalculateNominalBitTime(settings.FdBitTimeSegment1, settings.FdBitTimeSegment2)));
         }
         [Fact]
+        public void BitTiming_TheGridShowsAndSetsTheBaudRateAtTheStoredClock()
+        {
+            ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(new OwnerWindow());
+            var settings = new PmCANSettings(platform);
+            Action check = Bus.WhenShown<DSCANSettingsBitTimingParametersDialog>(dialog =>
+            {
+                var clock = Find<ComboBox>(dialog, "clockFrequencyComboBox");
+                clock.SelectedIndex = clock.Items.IndexOf("80 MHz");
+                var baudrate = Find<ComboBox>(dialog, "baudrateComboBox");
+                baudrate.SelectedIndex = baudrate.Items.IndexOf("500 kBit/s");
+            });
+            try
+            {
+                new DSCANSettingsBitTimingParametersTypeEditor().EditValue(null, null, settings);
+                check();
+            }
+            finally
+            {
+                ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(null);
+            }
+            Assert.Equal("500", settings.BaudRateForPropertyGrid);
+
+            var service = new EditorService(control =>
+            {
+                var list = (ListBox)control;
+                list.SelectedIndex = list.Items.IndexOf("125 kBit/s");
+                Raise(list, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+            });
+            settings.BaudRateForPropertyGrid = (string)new DSCANBaudRateSelectionTypeEditor().EditValue(null, service, settings.BaudRateForPropertyGrid);
+            Assert.Equal(125000, PmCANSettings.CalculateBaudrate(80000000, settings.Prescaler, settings.NominalBitTime));
+
+            // Where the device holds no clock, the registers are read at 16 MHz.
+            Device.Properties.Remove("CANSettings_ClockFrequency");
+            Assert.Equal(25000, settings.BaudRate);
+        }
+        [Fact]
         public void BitTiming_APlainOKOfTheDialogKeepsTheRegisters()
         {
             ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(new OwnerWindow());

@@ -1154,9 +1154,10 @@ namespace torneTec.PlatformObjects.CAN
       get
       {
         // The baud rate is never stored. It is always worked out again from the two registers read
-        // from the device, so it shows what the hardware holds, rounded down by the integer
-        // division.
-        return GetBTRData(this.BTR0, this.BTR1).BaudRate;
+        // from the device, at the stored clock (16 MHz where the device holds none), so it shows
+        // what the hardware holds, rounded down by the integer division.
+        BTRData Data = GetBTRData(this.BTR0, this.BTR1);
+        return CalculateBaudrate(this.m_Platform.IsDeviceProperty(DEV_PROP_CLOCK_FREQUENCY) ? this.ClockFrequency : FREQUENCY_SJA1000, Data.BRP, Data.NominalBitTime);
       }
 
       set
@@ -1165,16 +1166,15 @@ namespace torneTec.PlatformObjects.CAN
         // device is disconnected.
         this.m_Platform.CheckDeviceStateDisconnected();
 
-        BTRData Data;
+        BitTimingParameters Data = new BitTimingParameters();
         bool Result = false;
-        BTRData.InitData(out Data);
 
-        // The current sample count is passed on so that the SAM bit chosen for the new timing
-        // keeps its value.
-        Result = GetBestBTR(value, this.Samples, ref Data);
+        // The registers are searched at the stored clock, as the getter reads them. The current
+        // sample count is passed on so that the SAM bit chosen for the new timing keeps its value.
+        Result = GetBestBitTimingParameters(this.m_Platform.IsDeviceProperty(DEV_PROP_CLOCK_FREQUENCY) ? this.ClockFrequency : FREQUENCY_SJA1000, value, this.Samples, ref Data);
         if (Result)
         {
-          SetBitTimingRegister((byte)Data.BTR0, (byte)Data.BTR1);
+          SetBitTimingRegister((byte)CalculateBTR0(Data.SJW, Data.BRP), (byte)CalculateBTR1(Data.SAM, Data.TSEG1, Data.TSEG2));
         }
         else
         {
