@@ -1166,15 +1166,23 @@ namespace torneTec.PlatformObjects.CAN
         // device is disconnected.
         this.m_Platform.CheckDeviceStateDisconnected();
 
-        BitTimingParameters Data = new BitTimingParameters();
+        BTRData Data;
         bool Result = false;
+        BTRData.InitData(out Data);
+        int Clock = this.m_Platform.IsDeviceProperty(DEV_PROP_CLOCK_FREQUENCY) ? this.ClockFrequency : FREQUENCY_SJA1000;
+        BitTimingParameters Parameters = new BitTimingParameters();
 
-        // The registers are searched at the stored clock, as the getter reads them. The current
-        // sample count is passed on so that the SAM bit chosen for the new timing keeps its value.
-        Result = GetBestBitTimingParameters(this.m_Platform.IsDeviceProperty(DEV_PROP_CLOCK_FREQUENCY) ? this.ClockFrequency : FREQUENCY_SJA1000, value, this.Samples, ref Data);
+        // The current sample count is passed on so that the SAM bit chosen for the new timing
+        // keeps its value. At 16 MHz the fixed pairs and the rounding of GetBestBTR apply; at
+        // another stored clock the registers are searched at that clock, as the getter reads them.
+        Result = (FREQUENCY_SJA1000 == Clock) ? GetBestBTR(value, this.Samples, ref Data) : GetBestBitTimingParameters(Clock, value, this.Samples, ref Parameters);
         if (Result)
         {
-          SetBitTimingRegister((byte)CalculateBTR0(Data.SJW, Data.BRP), (byte)CalculateBTR1(Data.SAM, Data.TSEG1, Data.TSEG2));
+          if (FREQUENCY_SJA1000 != Clock)
+          {
+            Data = GetBTRData(CalculateBTR0(Parameters.SJW, Parameters.BRP), CalculateBTR1(Parameters.SAM, Parameters.TSEG1, Parameters.TSEG2));
+          }
+          SetBitTimingRegister((byte)Data.BTR0, (byte)Data.BTR1);
         }
         else
         {
