@@ -290,6 +290,36 @@ namespace torneTec.PlatformObjects.Tests
         }
 
         [Fact]
+        public void CanSettings_BTRDialog_ThePickedRowIsShownInTheFieldsAndWritten()
+        {
+            var settings = new PmCANSettings(platform);
+            var picked = new BTRData();
+            string shown = null;
+            Action check = Bus.WhenShown<DSCANSettingsBTRDialog>(dialog =>
+            {
+                Find<CheckBox>(dialog, "m_AdvancedSettingsCheckBox").Checked = true;
+                var baudrate = Find<ComboBox>(dialog, "m_BaudrateComboBox");
+                baudrate.SelectedIndex = baudrate.Items.IndexOf("250 kBit/s");
+                var table = Find<DataGridView>(dialog, "m_PossibleSettingsDataGridView");
+                var btr0 = Find<TextBox>(dialog, "m_BTR0TextBox");
+                foreach (int row in new[] { 1, table.Rows.Count - 1 })
+                {
+                    table.CurrentCell = table.Rows[row].Cells[0];
+                    picked = (BTRData)table.Rows[row].Tag;
+                    dialog.ActiveControl = btr0;
+                    shown = btr0.Text;
+                    dialog.ActiveControl = Find<TextBox>(dialog, "m_BTR1TextBox");
+                }
+                Find<Button>(dialog, "m_OKButton").PerformClick();
+            });
+            new DSCANSettingsBTRTypeEditor().EditValue(null, null, settings.BTRsForPropertyGrid);
+            check();
+
+            Assert.Equal(string.Format("{0:X}", picked.BTR0), shown);
+            Assert.Equal(new object[] { picked.BTR0, picked.BTR1 }, new[] { Device.Properties["CANSettings_BTR0"], Device.Properties["CANSettings_BTR1"] });
+        }
+
+        [Fact]
         public void BTRRules_RegistersGiveTheTiming_AndInvalidPairsOrAConnectedDeviceAreRefused()
         {
             BTRData data = PmCANSettings.GetBTRData(0x40, 0x14);
@@ -360,6 +390,62 @@ namespace torneTec.PlatformObjects.Tests
             Assert.True(settings.FdEnabled);
             Assert.Equal(1000000, PmCANSettings.CalculateBaudrate(20000000, settings.FdPrescaler,
                 PmCANSettings.CalculateNominalBitTime(settings.FdBitTimeSegment1, settings.FdBitTimeSegment2)));
+        }
+        [Fact]
+        public void BitTiming_TheGridShowsAndSetsTheBaudRateAtTheStoredClock()
+        {
+            ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(new OwnerWindow());
+            var settings = new PmCANSettings(platform);
+            Action check = Bus.WhenShown<DSCANSettingsBitTimingParametersDialog>(dialog =>
+            {
+                var clock = Find<ComboBox>(dialog, "clockFrequencyComboBox");
+                clock.SelectedIndex = clock.Items.IndexOf("80 MHz");
+                var baudrate = Find<ComboBox>(dialog, "baudrateComboBox");
+                baudrate.SelectedIndex = baudrate.Items.IndexOf("500 kBit/s");
+            });
+            try
+            {
+                new DSCANSettingsBitTimingParametersTypeEditor().EditValue(null, null, settings);
+                check();
+            }
+            finally
+            {
+                ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(null);
+            }
+            Assert.Equal("500", settings.BaudRateForPropertyGrid);
+
+            var service = new EditorService(control =>
+            {
+                var list = (ListBox)control;
+                list.SelectedIndex = list.Items.IndexOf("125 kBit/s");
+                Raise(list, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+            });
+            settings.BaudRateForPropertyGrid = (string)new DSCANBaudRateSelectionTypeEditor().EditValue(null, service, settings.BaudRateForPropertyGrid);
+            Assert.Equal(125000, PmCANSettings.CalculateBaudrate(80000000, settings.Prescaler, settings.NominalBitTime));
+
+            // Where the device holds no clock, the registers are read at 16 MHz.
+            Device.Properties.Remove("CANSettings_ClockFrequency");
+            Assert.Equal(25000, settings.BaudRate);
+        }
+        [Fact]
+        public void BitTiming_APlainOKOfTheDialogKeepsTheRegisters()
+        {
+            ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(new OwnerWindow());
+            Device.Properties["CANSettings_ClockFrequency"] = 20000000;
+            Device.Properties["CANSettings_BTR0"] = 0x44;
+            Device.Properties["CANSettings_BTR1"] = 0x1C;
+            Action check = Bus.WhenShown<DSCANSettingsBitTimingParametersDialog>(dialog => { });
+            try
+            {
+                new DSCANSettingsBitTimingParametersTypeEditor().EditValue(null, null, new PmCANSettings(platform));
+                check();
+            }
+            finally
+            {
+                ServiceProvider.Instance.RegisterService<IOwnerWindowProvider, OwnerWindow>(null);
+            }
+
+            Assert.Equal(new object[] { 0x44, 0x1C }, new[] { Device.Properties["CANSettings_BTR0"], Device.Properties["CANSettings_BTR1"] });
         }
         [Fact]
         public void BitTiming_LeavingAdvancedModeWithAnEmptyField_KeepsTheChosenRow()

@@ -1154,9 +1154,10 @@ namespace torneTec.PlatformObjects.CAN
       get
       {
         // The baud rate is never stored. It is always worked out again from the two registers read
-        // from the device, so it shows what the hardware holds, rounded down by the integer
-        // division.
-        return GetBTRData(this.BTR0, this.BTR1).BaudRate;
+        // from the device, at the stored clock (16 MHz where the device holds none), so it shows
+        // what the hardware holds, rounded down by the integer division.
+        BTRData Data = GetBTRData(this.BTR0, this.BTR1);
+        return CalculateBaudrate(this.m_Platform.IsDeviceProperty(DEV_PROP_CLOCK_FREQUENCY) ? this.ClockFrequency : FREQUENCY_SJA1000, Data.BRP, Data.NominalBitTime);
       }
 
       set
@@ -1168,12 +1169,19 @@ namespace torneTec.PlatformObjects.CAN
         BTRData Data;
         bool Result = false;
         BTRData.InitData(out Data);
+        int Clock = this.m_Platform.IsDeviceProperty(DEV_PROP_CLOCK_FREQUENCY) ? this.ClockFrequency : FREQUENCY_SJA1000;
+        BitTimingParameters Parameters = new BitTimingParameters();
 
         // The current sample count is passed on so that the SAM bit chosen for the new timing
-        // keeps its value.
-        Result = GetBestBTR(value, this.Samples, ref Data);
+        // keeps its value. At 16 MHz the fixed pairs and the rounding of GetBestBTR apply; at
+        // another stored clock the registers are searched at that clock, as the getter reads them.
+        Result = (FREQUENCY_SJA1000 == Clock) ? GetBestBTR(value, this.Samples, ref Data) : GetBestBitTimingParameters(Clock, value, this.Samples, ref Parameters);
         if (Result)
         {
+          if (FREQUENCY_SJA1000 != Clock)
+          {
+            Data = GetBTRData(CalculateBTR0(Parameters.SJW, Parameters.BRP), CalculateBTR1(Parameters.SAM, Parameters.TSEG1, Parameters.TSEG2));
+          }
           SetBitTimingRegister((byte)Data.BTR0, (byte)Data.BTR1);
         }
         else
