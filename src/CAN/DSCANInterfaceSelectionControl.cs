@@ -995,9 +995,16 @@ namespace torneTec.PlatformObjects.CAN
 		/// <param name="e">The event arguments which includes the node</param>
 		private void InterfaceSelectionTree_AfterCheck(object sender, DataGridTreeViewNodeEventArgs e)
 		{
-			// Records the node for both check and uncheck; with single-check mode this is the one
-			// node GetSelectedChannel reads.
-			checkedNode = e.Node;
+			// Records the node when it is checked and clears it when that node is unchecked; with
+			// single-check mode this is the one node GetSelectedChannel reads.
+			if (e.Node.Checked)
+			{
+				checkedNode = e.Node;
+			}
+			else if (checkedNode == e.Node)
+			{
+				checkedNode = null;
+			}
 		}
 		#endregion * InterfaceSelectionTree_AfterCheck
 
