@@ -370,11 +370,10 @@ namespace torneTec.PlatformObjects.CAN
                 return true;
             }
 
-            foreach (DSCANSearchAttributesIpAddressListItem item in this)
+            for (int i = 0; i < Count; i++)
             {
-                // Membership only, not order: a reordered array with equal length reports no
-                // change and the list is kept.
-                if (Array.Exists(newIpAddressesArray, element => element.Equals(item.IpAddress)) == false)
+                // Position by position, so duplicates and reordering are both detected.
+                if (String.Equals(newIpAddressesArray[i], this[i].IpAddress) == false)
                 {
                     return true;
                 }
