@@ -41,7 +41,7 @@ namespace torneTec.PlatformObjects.CAN.UIAutomation
             {
                 {
                     AutomationElementIdentifiers.LocalizedControlTypeProperty.Id,
-                    (cell, id) => ControlType.DataItem.Id
+                    (cell, id) => ControlType.DataItem.LocalizedControlType
                 },
                 {
                     AutomationElementIdentifiers.ControlTypeProperty.Id,
@@ -340,6 +340,7 @@ namespace torneTec.PlatformObjects.CAN.UIAutomation
         /// </summary>
         public void Select()
         {
+            grid.ClearSelection();
             grid.Rows[Row].Cells[Column].Selected = true;
         }
 
