@@ -30,7 +30,7 @@ namespace torneTec.PlatformObjects.CAN.UIAutomation
         /// </summary>
         private readonly Dictionary<int, Func<AutomationGridRow, int, object>> properties = new Dictionary<int, Func<AutomationGridRow, int, object>>
         {
-            { AutomationType.AutomationElementIdentifiers.LocalizedControlTypeProperty.Id, (row, id) => AutomationType.ControlType.DataItem.Id },
+            { AutomationType.AutomationElementIdentifiers.LocalizedControlTypeProperty.Id, (row, id) => AutomationType.ControlType.DataItem.LocalizedControlType },
             { AutomationType.AutomationElementIdentifiers.ControlTypeProperty.Id, (row, id) => AutomationType.ControlType.DataItem.Id },
             { AutomationType.AutomationElementIdentifiers.IsKeyboardFocusableProperty.Id, (row, id) => true },
             { AutomationType.AutomationElementIdentifiers.IsControlElementProperty.Id, (row, id) => true },
@@ -270,10 +270,12 @@ namespace torneTec.PlatformObjects.CAN.UIAutomation
         public void SetFocus()
         {
             // The grid is focused first so that setting CurrentCell moves the keyboard caret.
-            // Cells[0] throws when the grid has no columns.
+            // The first visible column is used, because a hidden cell cannot become current.
             this.grid.Focus();
             this.grid.Rows[this.rowIndex].Selected = true;
-            this.grid.CurrentCell = this.grid.Rows[this.rowIndex].Cells[0];
+            var firstColumn = this.grid.Columns.GetFirstColumn(DataGridViewElementStates.Visible);
+            if (firstColumn != null)
+                this.grid.CurrentCell = this.grid.Rows[this.rowIndex].Cells[firstColumn.Index];
         }
     }
 }
