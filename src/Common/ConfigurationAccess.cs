@@ -425,6 +425,7 @@ namespace torneTec.PlatformObjects.Common
                                 try
                                 {
                                     currentObject = getMethodInfo.Invoke(currentObject,null);
+                                    valid = null == currentObject;
                                 }
                                 catch
                                 {
