@@ -237,9 +237,9 @@ namespace torneTec.PlatformObjects.Controls
         /// </summary>
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
-            // Assumes a highlighted row exists, because SelectedRows[0] throws on an empty
-            // selection.
-            if (' ' == e.KeyChar) { ChangeSelection(SelectedRows[0].Index); }
+            // Space does nothing without a highlighted row, because SelectedRows[0] throws on an
+            // empty selection.
+            if ((' ' == e.KeyChar) && (0 < SelectedRows.Count)) { ChangeSelection(SelectedRows[0].Index); }
         }
 
         /// <summary>
