@@ -107,7 +107,7 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.View
 
                             this.children[i].Arrange(rect);
 
-                            pos += size.Width;
+                            pos += headerPresenter.Columns[i].ActualWidth;
                         }
                         else
                         {
