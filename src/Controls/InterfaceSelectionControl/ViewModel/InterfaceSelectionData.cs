@@ -427,10 +427,14 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.ViewModel
                     }
 
                     // The offline configuration is placed as the first child of its configurable
-                    // item, ahead of the detected children. The recursive call always returns a
-                    // list here, because currentItem.Children is read through LogError and is
-                    // never null at this point. If that read fails or returns null, Insert would
-                    // get a null list.
+                    // item, ahead of the detected children. The recursive call returns null when
+                    // currentItem.Children is null or its read fails, so an empty list is created
+                    // first in that case.
+                    if (children == null)
+                    {
+                        children = new List<IRelated>();
+                    }
+
                     children.Insert(0, offlineConfigurationSelectionItem);
                     this.offlineConfigurableItems.Add(offlineConfigurationSelectionItem);
                 }
