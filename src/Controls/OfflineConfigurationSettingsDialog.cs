@@ -156,7 +156,8 @@ namespace torneTec.PlatformObjects.Controls
         private void ChannelIndexEditBox_KeyPress(object sender, KeyPressEventArgs e)
         {
             // Setting Handled stops the character from being inserted into the text box.
-            if (m_ChannelIndexEditBox_InvalidKeyPressed)
+            if (m_ChannelIndexEditBox_InvalidKeyPressed ||
+                (('\b' != e.KeyChar) && (('0' > e.KeyChar) || ('9' < e.KeyChar))))
             {
                 e.Handled = true;
             }
@@ -168,11 +169,16 @@ namespace torneTec.PlatformObjects.Controls
         /// </summary>
         private void OKButton_Click(object sender, EventArgs e)
         {
+            // A leading zero parses away, so "07" becomes 7. If parsing fails, the dialog stays
+            // open and the stored values are kept.
+            int channelIndex;
+            if (!int.TryParse(m_ChannelIndexEditBox.Text.ToString(), System.Globalization.NumberStyles.Integer, null, out channelIndex))
+            {
+                return;
+            }
             // The ID is stored trimmed, so leading and trailing spaces never reach the caller.
             m_UserID = m_UserIDEditBox.Text.Trim();
-            // A leading zero parses away, so "07" becomes 7. If parsing fails, TryParse writes 0
-            // to m_ChannelIndex.
-            int.TryParse(m_ChannelIndexEditBox.Text.ToString(), System.Globalization.NumberStyles.Integer, null, out m_ChannelIndex);
+            m_ChannelIndex = channelIndex;
 
             this.DialogResult = DialogResult.OK;
             this.Close();
