@@ -71,6 +71,7 @@ namespace torneTec.PlatformObjects.Controls
                 }
                 else
                 {
+                    m_DisabledCheckBox.Checked = false;
                     List<char> list = new List<char>();
                     if (value.StartsWith("0x"))
                     {
