@@ -317,6 +317,10 @@ namespace torneTec.PlatformObjects.Controls
             int theSmallerOne = Math.Min(Width, Height);
             //container for text font
             m_Radius = theSmallerOne * 0.65f / 2.0f;
+            if (theSmallerOne <= 0)
+            {
+                return;
+            }
             // Radius is 0.65 of half the smaller side; for example, a 100x80 control gives a
             // radius of 26 and a 0.1 ratio gives an 8-point font.
             FontFamily ff;
