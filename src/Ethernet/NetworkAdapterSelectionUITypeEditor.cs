@@ -41,7 +41,8 @@ namespace torneTec.PlatformObjects.Ethernet
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
             // With a multi-selection the grid passes the instances as an object array; a single
-            // instance is not an array, so m_Device keeps whatever it held from an earlier call.
+            // instance is not an array and is taken directly.
+            m_Device = context.Instance as DeviceExtensionBase;
             var deviceContext = context.Instance as object[];
             if(deviceContext != null)
             {
