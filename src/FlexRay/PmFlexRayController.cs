@@ -69,8 +69,8 @@ namespace torneTec.PlatformObjects.FlexRay
     /// <returns>A hash code of this object.</returns>
     public override int GetHashCode()
     {
-      // The hash code stays reference-based even though Equals compares by value.
-      return base.GetHashCode();
+      // The hash code is based on the controller index, which is part of every value compared by Equals.
+      return this.m_ControllerIndex.GetHashCode();
     }
 
     /// <summary>
