@@ -266,7 +266,7 @@ namespace torneTec.PlatformObjects
                     // NotAvailable, PartialReconnect or CompleteReconnect.
                     DeviceAutomaticReconnectConcept automode= Translate(value);
                     object nValue = (int)automode;
-                    if (IsSelectableCmd("AutomaticReconnectConcept", value))
+                    if (IsSelectableCmd("AutomaticReconnectConcept", automode))
                     {
                         // A false result becomes a COMException that reaches only automated
                         // callers; interactive users see the previous value on the next read.
