@@ -354,7 +354,7 @@ namespace torneTec.PlatformObjects
                             if (val != null && Guid.TryParse(val.ToString(), out Guid guid))
                             {
                                 IExperimentPlatformAccess experimentPlatformAccess = ServiceAccess.GetService<IExperimentPlatformAccess>();
-                                IPlatformObject pObject = experimentPlatformAccess.GetPlatform(val.ToString());
+                                IPlatformObject pObject = experimentPlatformAccess?.GetPlatform(val.ToString());
                                 if (pObject != null)
                                 {
                                     deviceTypeAndProperty += ", " + InheritanceResources.IDS_PROP_INHERITANCE_DISPLAYNAMESUFFIX + " " + pObject.PoDisplayName;
