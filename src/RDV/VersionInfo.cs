@@ -318,9 +318,10 @@ namespace torneTec.PlatformObjects.RDV
         {
             try
             {
-                // Each node must be an element with Name, Version and Status attributes. Otherwise
-                // the lookup yields null and the exception leaves the whole parse, because
-                // CreateFromStream catches only ExternalException.
+                // Nodes that are not elements or lack a Name, Version or Status attribute are
+                // skipped, together with anything nested below them.
+                if (node.NodeType != XmlNodeType.Element || node.Attributes[m_keyName] == null || node.Attributes[m_keyVersion] == null || node.Attributes[m_keyStatus] == null)
+                    return;
                 string name = node.Attributes[m_keyName].Value.ToString();
                 // An empty Version or Status attribute is replaced by the default text, so these
                 // fields are never stored as empty strings.
