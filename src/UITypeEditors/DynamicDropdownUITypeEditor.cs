@@ -141,9 +141,9 @@ namespace torneTec.PlatformObjects.UITypeEditors
 
                 if (null != typeEditorService)
                 {
-                    // A null value throws here; when the current value is not in the list, nothing
+                    // When the current value is null or not in the list, nothing
                     // is preselected.
-                    int idx = dropdownItemList.FindStringExact(resultValue.ToString());
+                    int idx = (null != resultValue) ? dropdownItemList.FindStringExact(resultValue.ToString()) : -1;
 
                     if (idx != -1)
                     {
