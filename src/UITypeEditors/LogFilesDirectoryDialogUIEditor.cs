@@ -29,9 +29,9 @@ namespace torneTec.PlatformObjects.UITypeEditors
             string returnValue = null;
             FolderBrowserDialog dialog = new FolderBrowserDialog();
 
-            // value.ToString() throws on a null value; a path that does not exist is not preset
+            // A null value or a path that does not exist is not preset
             // and the dialog opens at its default folder.
-            if (Directory.Exists(value.ToString()))
+            if (value != null && Directory.Exists(value.ToString()))
             {
                 dialog.SelectedPath = value.ToString();
             }
@@ -43,7 +43,7 @@ namespace torneTec.PlatformObjects.UITypeEditors
             }
             else
             {
-                returnValue = value.ToString();
+                returnValue = value != null ? value.ToString() : null;
             }
 
             return returnValue;
