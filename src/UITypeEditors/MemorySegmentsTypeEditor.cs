@@ -45,9 +45,9 @@ namespace torneTec.PlatformObjects.UITypeEditors
                 segmentsDialog.ShowDialog();
                 segmentsDialog.HelpRequested -= new HelpEventHandler(OnHelpRequested);
             }
-            // Always returns null, even when no dialog was shown; the dialog edits the segments
-            // object in place.
-            return null;
+            // Always returns the original value, even when no dialog was shown; the dialog edits
+            // the segments object in place.
+            return value;
         }
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
