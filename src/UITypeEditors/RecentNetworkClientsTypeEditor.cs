@@ -240,6 +240,10 @@ namespace torneTec.PlatformObjects.UITypeEditors
             }
           }
         }
+        else
+        {
+          recentClients = context.Instance as IRecentNetworkClients;
+        }
 
         //dispose 'm_RecentNetworkClientsList' list object from old entries
         m_RecentNetworkClientsList.Items.Clear();
@@ -297,7 +301,10 @@ namespace torneTec.PlatformObjects.UITypeEditors
           if (m_SelectionPerformed)
           {
             //return selected value
-            valueToReturn = m_RecentNetworkClientsList.SelectedItem;
+            if (m_RecentNetworkClientsList.SelectedItem != null)
+            {
+              valueToReturn = m_RecentNetworkClientsList.SelectedItem;
+            }
             m_SelectionPerformed = false;
           }
 
