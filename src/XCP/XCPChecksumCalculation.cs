@@ -228,7 +228,7 @@ namespace torneTec.PlatformObjects.XCP
                     m_XcpBasePlatform.SetPropertyValueToDeviceProperties("SelectedCSAlgorithm",
                         "disabled");
                 }
-                else
+                else if (!this.UseChecksumCalculation)
                 {
                     // Writes the remembered algorithm back, which turns the calculation on again.
                     string tmp = this.Translate(this.m_LastSelectedChecksumType);
