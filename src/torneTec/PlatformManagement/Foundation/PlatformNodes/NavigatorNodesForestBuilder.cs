@@ -106,9 +106,12 @@ namespace torneTec.PlatformManagement.Foundation.PlatformNodes
 
       foreach (IPlatformNode item in tree.RootNodes)
       {
-        // Every root is searched and each result overwrites the previous one, so the Device found
-        // under the last root wins, and a last root with no Device resets the result to null.
+        // Roots are searched in order, and the first Device found under any root is kept.
         retNode = FilterChildren(item);
+        if (retNode != null)
+        {
+          break;
+        }
       }
       if (retNode != null)
       {
@@ -486,12 +489,12 @@ namespace torneTec.PlatformManagement.Foundation.PlatformNodes
           CreateContextMenu(menu, SubMenuID, node, item);
         }
         int nextMenuId = iMenuID;
-        // The next sibling is built with a null parent, so siblings reached this way are added at
-        // top menu level, even under a submenu.
+        // The next sibling is built with the same parent, so siblings stay at the level of the
+        // current item.
         node.GetSource().GetNextMenuItem(node.Type, ref nextMenuId);
         if (-1 != nextMenuId)
         {
-          CreateContextMenu(menu, nextMenuId, node, null);
+          CreateContextMenu(menu, nextMenuId, node, parent);
         }
       }
     }
