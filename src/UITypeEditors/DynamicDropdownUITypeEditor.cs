@@ -113,9 +113,9 @@ namespace torneTec.PlatformObjects.UITypeEditors
         {
             try
             {
-                // Late binding through dynamic: context.Instance must be indexable and its first
-                // element must expose a List<string> GetDropdownItemList member.
-                dynamic instance = context.Instance;
+                // Late binding through dynamic: the first selected object, or the single one, must
+                // expose a List<string> GetDropdownItemList member.
+                dynamic instance = context.Instance as object[] ?? new[] { context.Instance };
                 dropdownItemList.Items.Clear();
                 // With several selected objects, only the first one's list is offered.
                 List<string> availableItems = instance[0].GetDropdownItemList; // reads the GetDropdownItemList member of the first object instance.

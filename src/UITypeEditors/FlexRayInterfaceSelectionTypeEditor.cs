@@ -22,9 +22,9 @@ namespace torneTec.PlatformObjects.UITypeEditors
     [SuppressMessage("Microsoft.Globalization", "CA1303:DoNotPassLiteralsAsLocalizedParameters")]
     public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
     {
-      // Multi-selection in the property grid yields an object array; only then is a device looked
-      // up, so a single selected object leaves the field as it was from the last edit.
-      var instance = context.Instance as object[];
+      // Multi-selection in the property grid yields an object array; a single selected object is
+      // looked up as an array of one.
+      var instance = context.Instance as object[] ?? new[] { context.Instance };
       if (instance != null)
       {
         foreach (var current in instance)

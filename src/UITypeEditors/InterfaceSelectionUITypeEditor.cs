@@ -35,9 +35,9 @@ namespace torneTec.PlatformObjects.UITypeEditors
                 IComponentServices compServicesIntern = ServiceAccess.GetService<IComponentServices>();
                 if (null != compServicesIntern)
                 {
-                    // The first selected object is used as the device; a null context or an empty
-                    // selection skips the IP address step.
-                    object[] contextInstances = null != context ? context.Instance as object[] : null;
+                    // The first selected object, or the single one, is used as the device; a null
+                    // context or an empty selection skips the IP address step.
+                    object[] contextInstances = null != context ? context.Instance as object[] ?? new[] { context.Instance } : null;
                     DeviceExtensionBase deviceExtension;
                     deviceExtension = null != contextInstances && 0 < contextInstances.Length
                                           ? contextInstances[0] as DeviceExtensionBase

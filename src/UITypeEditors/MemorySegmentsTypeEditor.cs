@@ -19,10 +19,10 @@ namespace torneTec.PlatformObjects.UITypeEditors
 
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
-            // Only a multi-object selection (an object[] instance) is searched. The first
-            // DeviceExtensionBase found supplies help. A device from an earlier call stays set if
-            // none is found.
-            object[] instances = context.Instance as object[];
+            // A multi-object selection (an object[] instance) is searched, and a single object as
+            // an array of one. The first DeviceExtensionBase found supplies help. A device from an
+            // earlier call stays set if none is found.
+            object[] instances = context.Instance as object[] ?? new[] { context.Instance };
             if (instances != null)
             {
                 foreach (object instance in instances)
