@@ -46,7 +46,7 @@ namespace torneTec.PlatformObjects.Tests
             Device.Properties["EnableVerificationMsg"] = 0;
             Device.Properties["DeviceApplicationConcept"] = DeviceCalibrationConcepts.Standard;
             Device.SelectableLists["PredefinedBehavior"] = new[] { 0, 1 };
-            Device.SelectableLists["AutomaticReconnectConcept"] = new[] { (int)DeviceAutomaticReconnectConcept.Complete };
+            Device.SelectableLists["AutomaticReconnectConcept"] = new[] { (int)DeviceAutomaticReconnectConcept.Complete, (int)DeviceAutomaticReconnectConcept.PreparedAndNotAvailable };
             var settings = new CalibrationPlatformGeneralSettings(platform);
             IPmCalibrationPlatformGeneralSettings automation = settings;
 
@@ -57,6 +57,8 @@ namespace torneTec.PlatformObjects.Tests
 
             Assert.Equal(1, Device.Properties["PredefinedBehavior"]);
             Assert.Equal(AutomaticReconnectBehavior.CompleteReconnect, automation.AutomaticReconnectBehavior);
+            automation.AutomaticReconnectBehavior = AutomaticReconnectBehavior.NotAvailable;
+            Assert.Equal((int)DeviceAutomaticReconnectConcept.PreparedAndNotAvailable, Device.Properties["AutomaticReconnectConcept"]);
             Assert.Equal(InitialPageType.GroupSpecific, automation.InitialPage);
             Assert.True(automation.DisplayStatusInformation);
             Assert.Equal(new object[] { OnlineCalibrationBehavior.NoCommandActive, OnlineCalibrationBehavior.LoadFromNVRam },
@@ -160,8 +162,9 @@ namespace torneTec.PlatformObjects.Tests
                 Find<DataGridView>(dialog).Rows[0].Cells["Size"].Value = 0x80;
                 Find<Button>(dialog, "&OK").PerformClick();
             });
-            new UITypeEditors.MemorySegmentsTypeEditor().EditValue(new Context(platform), null, segments);
+            object edited = new UITypeEditors.MemorySegmentsTypeEditor().EditValue(new Context(platform), null, segments);
             check();
+            Assert.Same(segments, edited);
 
             Assert.Equal(0x80, Device.MemorySegments[0].ByteCount);
             Assert.Equal(new[] { 0x2100, 0x100 }, new[] { Device.MemorySegments[1].StartAddress, Device.MemorySegments[1].ByteCount });

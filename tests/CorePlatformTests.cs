@@ -242,12 +242,15 @@ namespace torneTec.PlatformObjects.Tests
         {
             var settings = new SettingsStore();
             settings.WriteString(@"Platforms\SCALEXIO\InitialProperties", "MeasurementOnlyModeEnabled", "True");
+            settings.WriteString(@"Platforms\SCALEXIO\InitialProperties\RegistrationInfo", "Name", "Bench");
+            settings.WriteString(@"Platforms\SCALEXIO\InitialProperties\Device", "NetClient", "Bench");
             new ServiceProvider().RegisterService<IReadSettings, SettingsStore>(settings);
             try
             {
                 Assert.False(platform.MeasurementOnlyModeEnabled);
                 platform.Create(featureManager, null);
                 Assert.True(platform.MeasurementOnlyModeEnabled);
+                Assert.Equal("Bench", Device.NetClient);
             }
             finally
             {
