@@ -202,6 +202,9 @@ namespace torneTec.PlatformObjects.Tests
             Device.AddNode("Device", "Pages", "Memory pages");
             Device.AddMenuItem("Device", "Reset", 7, true);
             Device.AddMenuItem("Device", "Flash", 8, false);
+            int tools = Device.AddMenuItem("Device", "Tools", 9, true);
+            Device.AddMenuItem("Device", "Trace", 10, true, tools);
+            Device.AddMenuItem("Device", "Log", 11, true, tools);
             platform.Create(featureManager, null);
 
             Assert.True(platform.RefreshPlatformTree());
@@ -210,8 +213,9 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal("Board", root.DisplayText);
             Assert.Equal("Memory pages", ((PlatformNode<INavigatorNodes2>)root.Children.Single()).DisplayText);
             var menu = (PlatformContextMenu<INavigatorNodes2>)root.ContextMenu;
-            Assert.Equal(new[] { "Reset", "Flash" }, menu.Items.Select(i => i.DisplayText));
-            Assert.Equal(new[] { true, false }, menu.Items.Select(i => i.Enabled));
+            Assert.Equal(new[] { "Reset", "Flash", "Tools" }, menu.Items.Select(i => i.DisplayText));
+            Assert.Equal(new[] { true, false, true }, menu.Items.Select(i => i.Enabled));
+            Assert.Equal(new[] { "Trace", "Log" }, menu.Items[2].Items.Select(i => i.DisplayText));
 
             platform.Update(1);
             Assert.True(platform.RefreshPlatformTree());

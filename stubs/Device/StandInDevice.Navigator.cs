@@ -1,5 +1,6 @@
 // Stand-in device: the navigator nodes and their context menus, as its caller hands them.
 using System.Collections.Generic;
+using System.Linq;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 
@@ -20,20 +21,22 @@ namespace torneTec.StandIn
             SetNodeAttribute(type, (int)NAVNodeAttributes.attrText, text);
         }
 
-        /// <summary>Adds an item to the context menu of the node.</summary>
-        public void AddMenuItem(string nodeType, string text, int command, bool enabled)
+        /// <summary>Adds an item to the context menu of the node, or to the submenu of the parent item; gives the item's id.</summary>
+        public int AddMenuItem(string nodeType, string text, int command, bool enabled, int parentMenuId = -1)
         {
-            if (!m_Menus.ContainsKey(nodeType))
+            string menu = parentMenuId < 0 ? nodeType : nodeType + "/" + parentMenuId;
+            if (!m_Menus.ContainsKey(menu))
             {
-                m_Menus[nodeType] = new List<int>();
+                m_Menus[menu] = new List<int>();
             }
 
-            m_Menus[nodeType].Add(m_MenuItems.Count);
+            m_Menus[menu].Add(m_MenuItems.Count);
             m_MenuItems.Add(new Dictionary<int, object>
             {
                 { (int)NAVMenuItemAttrs.attrType, 0 }, { (int)NAVMenuItemAttrs.attrText, text }, { (int)NAVMenuItemAttrs.attrCommand, command },
                 { (int)NAVMenuItemAttrs.attrImageIndex, -1 }, { (int)NAVMenuItemAttrs.attrFlags, enabled ? 1 : 0 },
             });
+            return m_MenuItems.Count - 1;
         }
 
         public int GetFirstRootNode(ref long id, ref string nodeType) { return Next(m_Children[string.Empty], -1, ref id, ref nodeType); }
@@ -83,13 +86,14 @@ namespace torneTec.StandIn
 
         public int GetNextMenuItem(string nodeType, ref int menuId)
         {
-            var items = m_Menus[nodeType];
+            int id = menuId;
+            var items = m_Menus.Values.First(m => m.Contains(id));
             int index = items.IndexOf(menuId);
             menuId = index >= 0 && index + 1 < items.Count ? items[index + 1] : -1;
             return 0;
         }
 
-        public int GetFirstSubMenuItem(string nodeType, int menuId, out int subMenuId) { subMenuId = -1; return 0; }
+        public int GetFirstSubMenuItem(string nodeType, int menuId, out int subMenuId) { return GetFirstMenuItem(nodeType + "/" + menuId, out subMenuId); }
 
         public int GetMenuItemAttribute(string nodeType, int menuId, int attribute, out object value)
         {
