@@ -128,6 +128,9 @@ namespace torneTec.PlatformObjects.Tests
                 Find<CheckBox>(page, "autoAssignCheckBox").Checked = false;
                 Node(tree, "torneTec", "DCI-CAN1", "CAN 2").Checked = true;
                 Assert.True(page.IsSwitchToNextPageAllowed);
+                // Unchecking the channel again leaves no selection.
+                Node(tree, "torneTec", "DCI-CAN1", "CAN 2").Checked = false;
+                Assert.False(page.GetSelectedChannel(out CANSelectedChannelIdentity none));
             }
 
             Assert.Equal("DCI-CAN1", Device.Properties["CANInterface_InterfaceName"]);
@@ -517,6 +520,11 @@ namespace torneTec.PlatformObjects.Tests
             descriptor.Add();
             descriptor.RemoveAt(0);
             Assert.Equal(new[] { "0.0.0.0" }, stored());
+            // The device changes one of two equal addresses; the next grid edit starts from the device's list.
+            descriptor.Add();
+            Device.Properties["CANInterface_SearchAttributes_IpAddresses"] = new[] { "0.0.0.0", "10.0.0.2" };
+            descriptor.Add();
+            Assert.Equal(new[] { "0.0.0.0", "10.0.0.2", "0.0.0.0" }, stored());
 
             // Automation hands in an array; its strings are written and the channels read again.
             IPmCANInterfaceSearchAttributes automation = selection.InterfaceSearchAttributes;

@@ -141,6 +141,10 @@ namespace torneTec.PlatformObjects.Tests
             settings.ChecksumCalculation.UseChecksumCalculation = false;
             settings.ChecksumCalculation.UseChecksumCalculation = true;
             Assert.Equal(XCPChecksumCalculationType.XCP_CS_CRC_32, settings.ChecksumCalculation.Algorithm);
+            // Switching on a calculation that is already on keeps the active algorithm.
+            settings.ChecksumCalculation.Algorithm = XCPChecksumCalculationType.XCP_CS_ADD_12;
+            settings.ChecksumCalculation.UseChecksumCalculation = true;
+            Assert.Equal("ADD_12", Device.Properties["SelectedCSAlgorithm"]);
             string dll = Path.GetTempFileName();
             platform.XCPSettings.ChecksumCalculation.ChecksumDLLFullPath = (string)EditPath(Path.GetDirectoryName(dll), dll);
             settings.SeedAndKeySettings.SeedAndKeyDLLFullPath = dll;
