@@ -205,10 +205,10 @@ namespace torneTec.PlatformObjects.Tests
             return new AssignmentBase(new AssignmentControllerBase(platform));
         }
 
-        private static object Edit(object instance, string property, object value, Action<Control> user)
+        private static object Edit(object instance, string property, object value, Action<Control> user, bool single = false)
         {
             var editor = (UITypeEditor)TypeDescriptor.GetProperties(instance)[property].GetEditor(typeof(UITypeEditor));
-            return editor.EditValue(new Context(new[] { instance }), new DropDown(user), value);
+            return editor.EditValue(new Context(single ? instance : new[] { instance }), new DropDown(user), value);
         }
 
         private static void Press(Control control, string handler, Keys key)
@@ -265,6 +265,16 @@ namespace torneTec.PlatformObjects.Tests
 
             Edit(assignment, "NetClientInternal", "192.168.140.5", c => Press(c, "OnKeyUp", Keys.Delete));
             Assert.Equal(new[] { "rtpc" }, assignment.RecentNetworkClients);
+
+            object kept = Edit(assignment, "NetClientInternal", "192.168.140.5", c =>
+            {
+                Assert.Equal(new[] { "192.168.140.5", "rtpc" }, ((ListBox)c).Items.Cast<string>());
+                Press(c, "OnKeyUp", Keys.Delete);
+                Press(c, "OnKeyUp", Keys.Delete);
+                Press(c, "OnKeyDown", Keys.Return);
+            }, single: true);
+            Assert.Equal("192.168.140.5", kept);
+            Assert.Empty(assignment.RecentNetworkClients);
         }
 
         [Fact]
@@ -342,6 +352,10 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal(new[] { "5.2", "initialized", null }, new[] { firmware.Version, firmware.Status, firmware.Typ });
             VersionInfo fpga = Child(firmware, "FPGA");
             Assert.Equal(new[] { "[Default]", "uninitialized", "XC7" }, new[] { fpga.Version, fpga.Status, fpga.Typ });
+
+            Device.Properties["VersionStream"] = new[] { "5.2", "<Inventory><Module Name=\"Boot\" Version=\"1.0\" Status=\"1\" /><!-- spare slot --><Module Name=\"IO\" Version=\"2.0\" Status=\"1\" /></Inventory>" };
+            VersionInfo withComment = inventory.VersionInfo;
+            Assert.Equal(new[] { "1.0", "2.0" }, new[] { Child(withComment, "Boot").Version, Child(withComment, "IO").Version });
         }
 
         [Fact]
