@@ -25,8 +25,8 @@ namespace torneTec.PlatformObjects.CAN
 					// The delegate is bound to the explicit interface member by its full name, so
 					// renaming the interface or its namespace only fails at runtime. Running it on
 					// the STA thread re-enters this getter, where InvokeRequired is false.
-					STAInvoker.STACallWrapper<int> mi = (STAInvoker.STACallWrapper<int>)Delegate.CreateDelegate(typeof(STAInvoker.STACallWrapper<int>), this, "torneTec.PlatformManagement.Automation.IPmCANInterfaceVendors.get_Count");
-					return m_STAInvoker.Call<int>(mi);
+					STAInvoker.STACallWrapper<int> call = (STAInvoker.STACallWrapper<int>)Delegate.CreateDelegate(typeof(STAInvoker.STACallWrapper<int>), this, "torneTec.PlatformManagement.Automation.IPmCANInterfaceVendors.get_Count");
+					return m_STAInvoker.Call<int>(call);
 				}
 				else
 				{
@@ -43,8 +43,8 @@ namespace torneTec.PlatformObjects.CAN
 		{
 			if (m_STAInvoker.InvokeRequired)
 			{
-				STAInvoker.STACallWrapper<System.Collections.IEnumerator> mi = (STAInvoker.STACallWrapper<System.Collections.IEnumerator>)Delegate.CreateDelegate(typeof(STAInvoker.STACallWrapper<System.Collections.IEnumerator>), this, "torneTec.PlatformManagement.Automation.IPmCANInterfaceVendors.GetEnumerator");
-				return m_STAInvoker.Call<System.Collections.IEnumerator>(mi);
+				STAInvoker.STACallWrapper<System.Collections.IEnumerator> call = (STAInvoker.STACallWrapper<System.Collections.IEnumerator>)Delegate.CreateDelegate(typeof(STAInvoker.STACallWrapper<System.Collections.IEnumerator>), this, "torneTec.PlatformManagement.Automation.IPmCANInterfaceVendors.GetEnumerator");
+				return m_STAInvoker.Call<System.Collections.IEnumerator>(call);
 			}
 			else
 			{
@@ -58,8 +58,8 @@ namespace torneTec.PlatformObjects.CAN
 		{
 			if (m_STAInvoker.InvokeRequired)
 			{
-				STAInvoker.STACallWrapper<bool, string> mi = (STAInvoker.STACallWrapper<bool, string>)Delegate.CreateDelegate(typeof(STAInvoker.STACallWrapper<bool, string>), this, "torneTec.PlatformManagement.Automation.IPmCANInterfaceVendors.Contains");
-				return m_STAInvoker.Call<bool, string>(mi, Vendor);
+				STAInvoker.STACallWrapper<bool, string> call = (STAInvoker.STACallWrapper<bool, string>)Delegate.CreateDelegate(typeof(STAInvoker.STACallWrapper<bool, string>), this, "torneTec.PlatformManagement.Automation.IPmCANInterfaceVendors.Contains");
+				return m_STAInvoker.Call<bool, string>(call, Vendor);
 			}
 			else
 			{
@@ -73,8 +73,8 @@ namespace torneTec.PlatformObjects.CAN
 		{
 			if (m_STAInvoker.InvokeRequired)
 			{
-				STAInvoker.STACallWrapper<IPmCANInterfaceVendor, object> mi = (STAInvoker.STACallWrapper<IPmCANInterfaceVendor, object>)Delegate.CreateDelegate(typeof(STAInvoker.STACallWrapper<IPmCANInterfaceVendor, object>), this, "torneTec.PlatformManagement.Automation.IPmCANInterfaceVendors.Item");
-				return m_STAInvoker.Call<IPmCANInterfaceVendor, object>(mi, Index);
+				STAInvoker.STACallWrapper<IPmCANInterfaceVendor, object> call = (STAInvoker.STACallWrapper<IPmCANInterfaceVendor, object>)Delegate.CreateDelegate(typeof(STAInvoker.STACallWrapper<IPmCANInterfaceVendor, object>), this, "torneTec.PlatformManagement.Automation.IPmCANInterfaceVendors.Item");
+				return m_STAInvoker.Call<IPmCANInterfaceVendor, object>(call, Index);
 			}
 			else
 			{

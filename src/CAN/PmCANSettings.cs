@@ -688,11 +688,11 @@ namespace torneTec.PlatformObjects.CAN
 
       // BTR0 only up to 0x3F, which means SJW is always 1. BTR1 only up to 0x7F, which means SAM
       // is always 0. Neither field changes the baud rate, so every reachable rate is still found.
-      for (int Run1 = 0; Run1 <= 0x3F; Run1++)
+      for (int btr0 = 0; btr0 <= 0x3F; btr0++)
       {
-        for (int Run2 = 0; Run2 <= 0x7F; Run2++)
+        for (int btr1 = 0; btr1 <= 0x7F; btr1++)
         {
-          BTRData Data = GetBTRData(Run1, Run2);
+          BTRData Data = GetBTRData(btr0, btr1);
           if (Data.IsValid)
           {
             // The dictionary is used as a set of rates. The counts are collected but never read.
@@ -799,18 +799,18 @@ namespace torneTec.PlatformObjects.CAN
     /// Out: the possible bit timing register combinations.</param>
     public static bool GetPossibleBTRs(int BaudRate, CANSampleCount SampleCount, ref List<BTRData> PossibleBTRs)
     {
-      // SAM sits in bit 7 of BTR1. Letting Run2 run from 0x00..0x7F or from 0x80..0xFF keeps only
+      // SAM sits in bit 7 of BTR1. Letting btr1 run from 0x00..0x7F or from 0x80..0xFF keeps only
       // register values whose SAM matches the sample count asked for.
       int SAM = (SampleCount == CANSampleCount.One) ? 0 : 0x80;
-      int TSEG2_Min = SAM;
-      int TSEG2_Max = 0x7F | SAM;
+      int btr1Min = SAM;
+      int btr1Max = 0x7F | SAM;
 
       PossibleBTRs.Clear();
-      for (int Run1 = 0; Run1 <= 0xFF; Run1++)
+      for (int btr0 = 0; btr0 <= 0xFF; btr0++)
       {
-        for (int Run2 = TSEG2_Min; Run2 <= TSEG2_Max; Run2++)
+        for (int btr1 = btr1Min; btr1 <= btr1Max; btr1++)
         {
-          BTRData CurrData = GetBTRData(Run1, Run2);
+          BTRData CurrData = GetBTRData(btr0, btr1);
           // The rate must match exactly in integer bit/s. A rate that is only reachable through
           // rounding gives no entries.
           if (CurrData.IsValid && (BaudRate == CurrData.BaudRate))
@@ -1741,11 +1741,11 @@ namespace torneTec.PlatformObjects.CAN
     {
       int SAM = (SampleCount == CANSampleCount.One) ? 0 : 0x80;
       List<BTRData> PossibleBTRs = new List<BTRData>();
-      for (int Run1 = 0; Run1 <= 0xFF; Run1++)
+      for (int btr0 = 0; btr0 <= 0xFF; btr0++)
       {
-        for (int Run2 = SAM; Run2 <= (0x7F | SAM); Run2++)
+        for (int btr1 = SAM; btr1 <= (0x7F | SAM); btr1++)
         {
-          BTRData CurrData = GetBTRData(Run1, Run2);
+          BTRData CurrData = GetBTRData(btr0, btr1);
           if (CurrData.IsValid && (BaudRate == CalculateBaudrate(ClockFrequency, CurrData.BRP, CurrData.NominalBitTime)))
           {
             PossibleBTRs.Add(CurrData);

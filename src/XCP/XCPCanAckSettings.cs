@@ -57,15 +57,15 @@ namespace torneTec.PlatformObjects.XCP
             {
                 // Any failure reading the state is swallowed and reported as Disconnected, so the
                 // dependency binding below treats an unreachable platform as disconnected.
-                ConnectionState e = ConnectionState.Disconnected;
+                ConnectionState state = ConnectionState.Disconnected;
                 try
                 {
-                    e = this.m_platform.ConnectionState;
+                    state = this.m_platform.ConnectionState;
                 }
                 catch (Exception)
                 {
                 }
-                return e;
+                return state;
             }
         }
 

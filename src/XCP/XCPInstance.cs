@@ -131,14 +131,14 @@ namespace torneTec.PlatformObjects.XCP
 
             // The old name must be read from the platform before WriteSelectedInstance runs, and
             // that read throws if the current selection cannot be resolved.
-            ICSCContextChangeTransportLayer ctch_cntxt = sequence.CreateInitialContext() as ICSCContextChangeTransportLayer;
+            ICSCContextChangeTransportLayer context = sequence.CreateInitialContext() as ICSCContextChangeTransportLayer;
 
-            ctch_cntxt.VariableDescription = platform.ActiveVariableDescription;
-            ctch_cntxt.PlatformId = platform.PoExperimentName;
-            ctch_cntxt.RasterService = cumPF.RasterService;
-            ctch_cntxt.OldTransportLayerName = this.instanceSelection.SelectedInstance.TransportLayerInstance;
-            ctch_cntxt.NewTransportLayerName = this.TransportLayerInstance;
-            return ctch_cntxt;
+            context.VariableDescription = platform.ActiveVariableDescription;
+            context.PlatformId = platform.PoExperimentName;
+            context.RasterService = cumPF.RasterService;
+            context.OldTransportLayerName = this.instanceSelection.SelectedInstance.TransportLayerInstance;
+            context.NewTransportLayerName = this.TransportLayerInstance;
+            return context;
         }
         #endregion
 

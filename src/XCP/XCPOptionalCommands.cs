@@ -72,12 +72,12 @@ namespace torneTec.PlatformObjects.XCP
                 STAInvoker.STACallWrapper<bool, string> method = (STAInvoker.STACallWrapper<bool, string>) Delegate.CreateDelegate(typeof(STAInvoker.STACallWrapper<bool, string>), this, "torneTec.PlatformManagement.Automation.IPmXCPOptionalCommands.Contains");
                 return this.m_STAInvoker.Call<bool, string>(method, Command);
             }
-            bool flag2;
+            bool contains;
             using (new AutomationFlag(true))
             {
-                flag2 = this.Contains(Command);
+                contains = this.Contains(Command);
             }
-            return flag2;
+            return contains;
         }
 
         IPmXCPOptionalCommand IPmXCPOptionalCommands.Item(object Index)
@@ -87,12 +87,12 @@ namespace torneTec.PlatformObjects.XCP
                 STAInvoker.STACallWrapper<IPmXCPOptionalCommand, object> method = (STAInvoker.STACallWrapper<IPmXCPOptionalCommand, object>) Delegate.CreateDelegate(typeof(STAInvoker.STACallWrapper<IPmXCPOptionalCommand, object>), this, "torneTec.PlatformManagement.Automation.IPmXCPOptionalCommands.Item");
                 return this.m_STAInvoker.Call<IPmXCPOptionalCommand, object>(method, Index);
             }
-            IPmXCPOptionalCommand command2;
+            IPmXCPOptionalCommand command;
             using (new AutomationFlag(true))
             {
-                command2 = this.Item(Index);
+                command = this.Item(Index);
             }
-            return command2;
+            return command;
         }
 
         /// <summary>
@@ -100,16 +100,16 @@ namespace torneTec.PlatformObjects.XCP
         /// </summary>
         public bool Contains(string Command)
         {
-            bool flag = false;
+            bool found = false;
             for (int i = 0; i < this.m_XcpOptCmds.Count; i++)
             {
                 if (this.m_XcpOptCmds[i].Name.Equals(Command, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
 
         public IEnumerator GetEnumerator()
@@ -124,21 +124,21 @@ namespace torneTec.PlatformObjects.XCP
         /// </summary>
         public XcpOptionalCommand Item(object Index)
         {
-            int num = 0;
+            int position = 0;
             // A null index yields TypeCode.Empty, so it takes the numeric branch.
             TypeCode typeCode = Convert.GetTypeCode(Index);
             if (TypeCode.String == typeCode)
             {
-                bool flag = false;
-                for (num = 0; num < this.m_XcpOptCmds.Count; num++)
+                bool found = false;
+                for (position = 0; position < this.m_XcpOptCmds.Count; position++)
                 {
-                    if (this.m_XcpOptCmds[num].Name.Equals((string) Index, StringComparison.InvariantCultureIgnoreCase))
+                    if (this.m_XcpOptCmds[position].Name.Equals((string) Index, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        flag = true;
+                        found = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!found)
                 {
                     // An unknown name throws instead of returning null.
                     throw new ArgumentOutOfRangeException();
@@ -153,14 +153,14 @@ namespace torneTec.PlatformObjects.XCP
                     // out-of-range position throws from the list indexer below, e.g. 6 with six
                     // commands.
                     int num2 = (int) Convert.ChangeType(Index, typeof(int));
-                    num = num2;
+                    position = num2;
                 }
                 catch (InvalidCastException)
                 {
                     throw new ArgumentException();
                 }
             }
-            return this.m_XcpOptCmds[num];
+            return this.m_XcpOptCmds[position];
         }
 
         int IPmXCPOptionalCommands.Count

@@ -32,13 +32,13 @@ namespace torneTec.PlatformObjects.XCP
         // so the device read always happens on that thread.
         if (m_STAInvoker.InvokeRequired)
           return m_STAInvoker.Call(new torneTec.Common.Automation.STAInvoker.STACallWrapper<ECUStateFlag>(() => ((IPmXCPResources)this).CAL_PAG));
-        ECUStateFlag p;
+        ECUStateFlag state;
         // The flag is scoped by using, so it is disposed even if the device read throws.
         using (new torneTec.Common.Automation.AutomationFlag(true))
         {
-          p = CAL_PAG;
+          state = CAL_PAG;
         }
-        return p;
+        return state;
       }
     }
 
@@ -48,12 +48,12 @@ namespace torneTec.PlatformObjects.XCP
       {
         if (m_STAInvoker.InvokeRequired)
           return m_STAInvoker.Call(new torneTec.Common.Automation.STAInvoker.STACallWrapper<ECUStateFlag>(() => ((IPmXCPResources)this).DAQ));
-        ECUStateFlag e;
+        ECUStateFlag state;
         using (new torneTec.Common.Automation.AutomationFlag(true))
         {
-          e = DAQ;
+          state = DAQ;
         }
-        return e;
+        return state;
       }
     }
 
@@ -63,12 +63,12 @@ namespace torneTec.PlatformObjects.XCP
       {
         if (m_STAInvoker.InvokeRequired)
           return m_STAInvoker.Call(new torneTec.Common.Automation.STAInvoker.STACallWrapper<ECUStateFlag>(() => ((IPmXCPResources)this).STIM));
-        ECUStateFlag a;
+        ECUStateFlag state;
         using (new torneTec.Common.Automation.AutomationFlag(true))
         {
-          a = STIM;
+          state = STIM;
         }
-        return a;
+        return state;
       }
     }
 
@@ -78,12 +78,12 @@ namespace torneTec.PlatformObjects.XCP
       {
         if (m_STAInvoker.InvokeRequired)
           return m_STAInvoker.Call(new torneTec.Common.Automation.STAInvoker.STACallWrapper<ECUStateFlag>(() => ((IPmXCPResources)this).PGM));
-        ECUStateFlag a;
+        ECUStateFlag state;
         using (new torneTec.Common.Automation.AutomationFlag(true))
         {
-          a = PGM;
+          state = PGM;
         }
-        return a;
+        return state;
       }
     }
 

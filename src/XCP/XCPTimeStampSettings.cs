@@ -222,10 +222,10 @@ namespace torneTec.PlatformObjects.XCP
         /// Only sizes 1, 2 and 4 are mapped. XCP_TS_SIZE_OFF throws, which is why the Size getter
         /// replaces OFF before translating. The initial None is never returned.
         /// </summary>
-        private PlatformManagement.Automation.XCPTimeStampSize Translate(TimeStampSize tssiz)
+        private PlatformManagement.Automation.XCPTimeStampSize Translate(TimeStampSize size)
         {
             PlatformManagement.Automation.XCPTimeStampSize result = PlatformManagement.Automation.XCPTimeStampSize.XCPTimeStampSizeNone;
-            switch (tssiz)
+            switch (size)
             {
                 case TimeStampSize.XCP_TS_SIZE_1:
                     {
@@ -469,7 +469,7 @@ namespace torneTec.PlatformObjects.XCP
             {
                 m_XcpBasePlatform.CheckDeviceStateDisconnected();
 
-                IXcpPlatformBase xcpbp;
+                IXcpPlatformBase xcpPlatform;
                 // The value is boxed so that a correction returned through corr can replace it
                 // directly.
                 object val = value;
@@ -479,10 +479,10 @@ namespace torneTec.PlatformObjects.XCP
                 // setting the new ticks
                 try
                 {
-                    xcpbp = (IXcpPlatformBase)m_XcpBasePlatform.Device;
+                    xcpPlatform = (IXcpPlatformBase)m_XcpBasePlatform.Device;
                     // The identifier is passed to the device as given. corr stays null when the
                     // value is accepted unchanged.
-                    xcpbp.VerifyPropertyValue(16777222, val, ref corr);
+                    xcpPlatform.VerifyPropertyValue(16777222, val, ref corr);
                 }
                 catch (Exception e)
                 {

@@ -306,12 +306,12 @@ namespace torneTec.PlatformObjects.XCP
                         object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
                         if ((data != null) && (data.Length == 2) && ((data[0] is bool) && (!((bool)data[0]))))
                         {
-                            string b = data[1] as string;
+                            string message = data[1] as string;
                             // A block flag with no string message is ignored and the write goes
                             // ahead.
-                            if (b != null)
+                            if (message != null)
                             {
-                                throw new InvalidOperationException(b);
+                                throw new InvalidOperationException(message);
                             }
                         }
                         // Runs inside the automation scope, so the device check and the
@@ -357,10 +357,10 @@ namespace torneTec.PlatformObjects.XCP
                         object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
                         if ((data != null) && (data.Length == 2) && ((data[0] is bool) && (!((bool)data[0]))))
                         {
-                            string b = data[1] as string;
-                            if (b != null)
+                            string message = data[1] as string;
+                            if (message != null)
                             {
-                                throw new InvalidOperationException(b);
+                                throw new InvalidOperationException(message);
                             }
                         }
                         this.T2 = value;
@@ -404,10 +404,10 @@ namespace torneTec.PlatformObjects.XCP
                         object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
                         if ((data != null) && (data.Length == 2) && ((data[0] is bool) && (!((bool)data[0]))))
                         {
-                            string b = data[1] as string;
-                            if (b != null)
+                            string message = data[1] as string;
+                            if (message != null)
                             {
-                                throw new InvalidOperationException(b);
+                                throw new InvalidOperationException(message);
                             }
                         }
                         this.T7 = value;

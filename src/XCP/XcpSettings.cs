@@ -230,8 +230,8 @@ namespace torneTec.PlatformObjects.XCP
         // re-enters this same interface member on the STA thread, where InvokeRequired is false,
         // so the call does not loop.
         if (this.m_STAInvoker.InvokeRequired) {
-          STAInvoker.STACallWrapper<IPmXCPSeedAndKeySettings> x = new STAInvoker.STACallWrapper<IPmXCPSeedAndKeySettings>(() => ((IPmXCPSettings)this).SeedAndKeySettings);
-          IPmXCPSeedAndKeySettings y = m_STAInvoker.Call<IPmXCPSeedAndKeySettings>(x);
+          STAInvoker.STACallWrapper<IPmXCPSeedAndKeySettings> call = new STAInvoker.STACallWrapper<IPmXCPSeedAndKeySettings>(() => ((IPmXCPSettings)this).SeedAndKeySettings);
+          IPmXCPSeedAndKeySettings y = m_STAInvoker.Call<IPmXCPSeedAndKeySettings>(call);
           return y;
         }
         // The AutomationFlag scope marks the inner property access as coming from automation until
@@ -245,8 +245,8 @@ namespace torneTec.PlatformObjects.XCP
     IPmXCPChecksumCalculation IPmXCPSettings.ChecksumCalculation {
       get {
         if (this.m_STAInvoker.InvokeRequired) {
-          STAInvoker.STACallWrapper<IPmXCPChecksumCalculation> x = new STAInvoker.STACallWrapper<IPmXCPChecksumCalculation>(() => ((IPmXCPSettings)this).ChecksumCalculation);
-          IPmXCPChecksumCalculation y = m_STAInvoker.Call<IPmXCPChecksumCalculation>(x);
+          STAInvoker.STACallWrapper<IPmXCPChecksumCalculation> call = new STAInvoker.STACallWrapper<IPmXCPChecksumCalculation>(() => ((IPmXCPSettings)this).ChecksumCalculation);
+          IPmXCPChecksumCalculation y = m_STAInvoker.Call<IPmXCPChecksumCalculation>(call);
           return y;
         }
         using (new AutomationFlag(true)) {
@@ -258,8 +258,8 @@ namespace torneTec.PlatformObjects.XCP
     bool IPmXCPSettings.QuickStart {
       get {
         if( this.m_STAInvoker.InvokeRequired ) {
-          STAInvoker.STACallWrapper<bool> x = new STAInvoker.STACallWrapper<bool>(() => ((IPmXCPSettings)this).QuickStart);
-          bool y = m_STAInvoker.Call<bool>(x);
+          STAInvoker.STACallWrapper<bool> call = new STAInvoker.STACallWrapper<bool>(() => ((IPmXCPSettings)this).QuickStart);
+          bool y = m_STAInvoker.Call<bool>(call);
           return y;
         }
         using( new AutomationFlag(true) ) {
@@ -270,8 +270,8 @@ namespace torneTec.PlatformObjects.XCP
         if( this.m_STAInvoker.InvokeRequired ) {
           // This is the setter counterpart of the STA re-dispatch. The value is handed through the
           // invoker, and the real work happens in the else branch on the STA thread.
-          STAInvoker.STACallWrapperVoid<bool> x = new STAInvoker.STACallWrapperVoid<bool>(v => ((IPmXCPSettings)this).QuickStart = v);
-          this.m_STAInvoker.Call<bool>(x, value);
+          STAInvoker.STACallWrapperVoid<bool> call = new STAInvoker.STACallWrapperVoid<bool>(v => ((IPmXCPSettings)this).QuickStart = v);
+          this.m_STAInvoker.Call<bool>(call, value);
         } else {
           // The flag is disposed in the finally block, so it is released even when the
           // configuration check throws or the QuickStart setter rejects the value.
@@ -298,8 +298,8 @@ namespace torneTec.PlatformObjects.XCP
     IPmXCPSettingsAdvanced IPmXCPSettings.Advanced {
       get {
         if (this.m_STAInvoker.InvokeRequired) {
-          STAInvoker.STACallWrapper<IPmXCPSettingsAdvanced> x = new STAInvoker.STACallWrapper<IPmXCPSettingsAdvanced>(() => ((IPmXCPSettings)this).Advanced);
-          IPmXCPSettingsAdvanced y = m_STAInvoker.Call<IPmXCPSettingsAdvanced>(x);
+          STAInvoker.STACallWrapper<IPmXCPSettingsAdvanced> call = new STAInvoker.STACallWrapper<IPmXCPSettingsAdvanced>(() => ((IPmXCPSettings)this).Advanced);
+          IPmXCPSettingsAdvanced y = m_STAInvoker.Call<IPmXCPSettingsAdvanced>(call);
           return y;
         }
         using (new AutomationFlag(true)) {

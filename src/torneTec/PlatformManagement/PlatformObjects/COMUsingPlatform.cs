@@ -210,12 +210,12 @@ namespace torneTec.PlatformManagement.PlatformObjects
                     ccContainter.FindConnectionPoint(ref eventID, out cp);
                     if (null != cp)
                     {
-                        int conv;
+                        int cookie;
                         // Advise keeps a reference to this platform in the driver; the returned
                         // cookie is needed by DestroyDevice to unadvise, otherwise the driver
                         // keeps calling into a disposed object and keeps it alive.
-                        cp.Advise(this, out conv);
-                        this.cookie = conv;
+                        cp.Advise(this, out cookie);
+                        this.cookie = cookie;
 
                         // Only the connection point is released; the container is the device
                         // itself and must stay alive.
@@ -226,9 +226,9 @@ namespace torneTec.PlatformManagement.PlatformObjects
                     ccContainter.FindConnectionPoint(ref eventID, out cp);
                     if (null != cp)
                     {
-                        int conv;
-                        cp.Advise(this, out conv);
-                        this.cookie2 = conv;
+                        int cookie;
+                        cp.Advise(this, out cookie);
+                        this.cookie2 = cookie;
 
                         Marshal.ReleaseComObject(cp);
                     }
@@ -3233,18 +3233,18 @@ namespace torneTec.PlatformManagement.PlatformObjects
                 ISubDeviceFactorySupport factory = device as ISubDeviceFactorySupport;
                 if (null != factory)
                 {
-                    object podev;
-                    int hr = factory.GetSubDeviceFactory(out podev);
+                    object subDeviceFactory;
+                    int hr = factory.GetSubDeviceFactory(out subDeviceFactory);
 
                     // The stack is only handled when a factory object came back; a failing call
                     // that returns no factory falls through silently to returning this platform.
-                    if (podev != null)
+                    if (subDeviceFactory != null)
                     {
                         this.HandleStack(hr);
 
                         if (name != null)
                         {
-                            IIOPlatforms ioList = podev as IIOPlatforms;
+                            IIOPlatforms ioList = subDeviceFactory as IIOPlatforms;
                             if (null != ioList)
                             {
                                 // The lookup key is the type argument; the name argument only has
@@ -3257,7 +3257,7 @@ namespace torneTec.PlatformManagement.PlatformObjects
 
                             else
                             {
-                                IPmIOPlatforms ioList2 = podev as IPmIOPlatforms;
+                                IPmIOPlatforms ioList2 = subDeviceFactory as IPmIOPlatforms;
                                 if (null != ioList2)
                                 {
                                     if (ioList2.Contains(type))
@@ -3405,22 +3405,22 @@ namespace torneTec.PlatformManagement.PlatformObjects
             // One notification is raised per entry; if any entry is empty, every iteration raises
             // a full refresh instead, so an array of n names with one empty entry gives n full
             // refreshes.
-            foreach (string test in propertyNames)
+            foreach (string propertyName in propertyNames)
             {
                 if (null != this.PropertyChanged)
                 {
-                    bool hasNorp = false;
+                    bool hasEmptyName = false;
 
                     foreach (string property in propertyNames)
                     {
                         if (string.IsNullOrEmpty(property))
                         {
-                            hasNorp = true;
+                            hasEmptyName = true;
                             break;
                         }
                     }
 
-                    if (hasNorp)
+                    if (hasEmptyName)
                     {
                         bool oldSetting = AutomationFlag.IsAutomated;
                         try
@@ -3435,7 +3435,7 @@ namespace torneTec.PlatformManagement.PlatformObjects
                     }
                     else
                     {
-                        this.PropertyChanged(this, new PropertyChangedEventArgs(test));
+                        this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
                     }
                 }
             }
