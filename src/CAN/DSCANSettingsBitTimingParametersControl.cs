@@ -2029,7 +2029,7 @@ namespace torneTec.PlatformObjects.CAN
                 this.clockFrequencyComboBox.Text = currentFrequency;
                 this.clockFrequencyComboBox.SelectedIndexChanged += new System.EventHandler(this.ClockFrequencyComboBox_SelectedIndexChanged);
 
-                // ungrey baudrate grid (bug 719588)
+                // ungrey baudrate grid
                 this.baudrateDataGridView.Select();
             }
         }
