@@ -1356,8 +1356,7 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                PlatformProposedCalibrationState proposedCalibrationState = (PlatformProposedCalibrationState)GetPlatformState(PlatformStates.PlatformStateProposedCalibration);
-                return proposedCalibrationState;
+                return (PlatformProposedCalibrationState)GetPlatformState(PlatformStates.PlatformStateProposedCalibration);
             }
         }
 
@@ -1366,8 +1365,7 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                MeasurementState measurementState = (MeasurementState)GetPlatformState(PlatformStates.PlatformStateMeasurement);
-                return measurementState;
+                return (MeasurementState)GetPlatformState(PlatformStates.PlatformStateMeasurement);
             }
         }
 
@@ -1379,8 +1377,7 @@ namespace torneTec.PlatformObjects
                 // Reading the plug state is refused while the connection is closed, so callers
                 // must check ConnectionState before reading this.
                 CheckDeviceStateConnected();
-                PlugState plugState = (PlugState)GetPlatformState(PlatformStates.PlatformStatePlug);
-                return plugState;
+                return (PlugState)GetPlatformState(PlatformStates.PlatformStatePlug);
             }
         }
 
@@ -2194,8 +2191,7 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                String ret = CommonResources.IDS_CAPTION_ALL_PROPERTIES;
-                return ret;
+                return CommonResources.IDS_CAPTION_ALL_PROPERTIES;
             }
 
         }

@@ -514,8 +514,7 @@ namespace torneTec.PlatformObjects
                 // This getter has no try/catch. A failing device read or a non-int value reaches
                 // every caller, automated or not. Any nonzero code reads as true.
                 int pageCheck = (int)DeviceExtension.GetPropertyValueFromDeviceProperty("EnableSecondCRC");
-                bool retVal = (pageCheck == 0) ? false : true;
-                return retVal;
+                return (pageCheck == 0) ? false : true;
             }
             [DebuggerStepThrough()]
             set
@@ -561,8 +560,7 @@ namespace torneTec.PlatformObjects
                 // Only Enabled reads as true; any other stored code, not just Disabled, reads as
                 // false. Read errors reach the caller because this getter has no catch.
                 AutomaticPageSwitchValue confirmAutoPageSwitch = (AutomaticPageSwitchValue)DeviceExtension.GetPropertyValueFromDeviceProperty("AllowAutomaticPageSwitch");
-                bool retVal = (AutomaticPageSwitchValue.Enabled == confirmAutoPageSwitch) ? true : false;
-                return retVal;
+                return (AutomaticPageSwitchValue.Enabled == confirmAutoPageSwitch) ? true : false;
             }
             [DebuggerStepThrough()]
             set
@@ -692,8 +690,7 @@ namespace torneTec.PlatformObjects
                 // Same shape as VerifyPageConsistency: no catch, and any nonzero code reads as
                 // true.
                 int shadow = (int)DeviceExtension.GetPropertyValueFromDeviceProperty("CrossReadEnabled");
-                bool retVal = (shadow == 0) ? false : true;
-                return retVal;
+                return (shadow == 0) ? false : true;
             }
             [DebuggerStepThrough()]
             set
@@ -1111,8 +1108,7 @@ namespace torneTec.PlatformObjects
         {
             // Uses the same list and remapping as the ResumeOnlineCalibrationBehavior setter's
             // selectable check.
-            bool returnval = IsSelectableCmd("AutomaticReconnectBehaviour", behavior);
-            return returnval;
+            return IsSelectableCmd("AutomaticReconnectBehaviour", behavior);
         }
         
         /// <summary>
@@ -1124,8 +1120,7 @@ namespace torneTec.PlatformObjects
         {
             // Uses the same list and remapping as the StartOnlineCalibrationBehavior setter's
             // selectable check.
-            bool returnval = IsSelectableCmd("PredefinedBehavior", behavior);
-            return returnval;
+            return IsSelectableCmd("PredefinedBehavior", behavior);
         }
         #region private methods
 

@@ -58,8 +58,7 @@ namespace torneTec.PlatformObjects.CAN
 
         public override string ToString()
         {
-            string strString = GetStringRepresentation(m_ChannelIndex);
-            return strString;
+            return GetStringRepresentation(m_ChannelIndex);
         }
 
         #endregion

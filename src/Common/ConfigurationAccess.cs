@@ -16,8 +16,7 @@ namespace torneTec.PlatformObjects.Common
         static private torneTec.Common.ServiceProvider.ServiceProvider GetServiceProvider()
         {
             // Not cached, so every setting access pays for a fresh provider and lookup.
-            torneTec.Common.ServiceProvider.ServiceProvider provider = new ServiceProviderClass();
-            return provider;
+            return new ServiceProviderClass();
         }
 
         // get seetings read access object

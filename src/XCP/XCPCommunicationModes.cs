@@ -317,8 +317,7 @@ namespace torneTec.PlatformObjects.XCP
         {
             get
             {
-                int Value = (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("MBMmaxBS");
-                return Value;
+                return (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("MBMmaxBS");
 
             }
             set
@@ -418,8 +417,7 @@ namespace torneTec.PlatformObjects.XCP
             // Hidden from the grid in favour of the scaled MASTER_BLOCK_MODE_MIN_STForGrid.
             get
             {
-                int Value = (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("MBMminST");
-                return Value;
+                return (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("MBMminST");
 
             }
             set

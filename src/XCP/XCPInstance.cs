@@ -127,15 +127,13 @@ namespace torneTec.PlatformObjects.XCP
 
         private ICSCContextChangeTransportLayer CreateChangeTransportLayerContext(ICSCSequence sequence, DeviceExtensionBase platform)
         {
-            torneTec.PlatformManagement.PlatformObjects.COMUsingPlatform cumPF = platform;
-
             // The old name must be read from the platform before WriteSelectedInstance runs, and
             // that read throws if the current selection cannot be resolved.
             ICSCContextChangeTransportLayer context = sequence.CreateInitialContext() as ICSCContextChangeTransportLayer;
 
             context.VariableDescription = platform.ActiveVariableDescription;
             context.PlatformId = platform.PoExperimentName;
-            context.RasterService = cumPF.RasterService;
+            context.RasterService = platform.RasterService;
             context.OldTransportLayerName = this.instanceSelection.SelectedInstance.TransportLayerInstance;
             context.NewTransportLayerName = this.TransportLayerInstance;
             return context;

@@ -152,8 +152,7 @@ namespace torneTec.PlatformObjects.XCP
                     // ArgumentException; a format or overflow failure passes through unchanged. An
                     // out-of-range position throws from the list indexer below, e.g. 6 with six
                     // commands.
-                    int num2 = (int) Convert.ChangeType(Index, typeof(int));
-                    position = num2;
+                    position = (int) Convert.ChangeType(Index, typeof(int));
                 }
                 catch (InvalidCastException)
                 {

@@ -125,8 +125,7 @@ namespace torneTec.PlatformObjects.XCP
         {
             get
             {
-                string result = (string)m_XcpPlatform.GetPropertyValueFromDeviceProperty("SeedKeyDll");
-                return result;
+                return (string)m_XcpPlatform.GetPropertyValueFromDeviceProperty("SeedKeyDll");
             }
             set
             {

@@ -462,8 +462,7 @@ namespace torneTec.PlatformObjects.XCP
             get
             {
                 // The unboxing cast requires the device to return an int.
-                int result = (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty(@"XcpTSTicks");
-                return result;
+                return (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty(@"XcpTSTicks");
             }
             set
             {
@@ -536,8 +535,7 @@ namespace torneTec.PlatformObjects.XCP
             get
             {
                 int tsEnabeld = (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("XcpTimestampEnabled");
-                bool tsEnabeldBool = tsEnabeld == 0 ? false : true;
-                return tsEnabeldBool;
+                return tsEnabeld == 0 ? false : true;
             }
             set
             {

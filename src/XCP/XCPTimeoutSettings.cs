@@ -77,8 +77,7 @@ namespace torneTec.PlatformObjects.XCP
             {
                 // The cast assumes the stored device property is a boxed int; any other stored
                 // type throws InvalidCastException here.
-                int value = (int)(m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("TimeoutT1"));
-                return value;
+                return (int)(m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("TimeoutT1"));
             }
             set
             {
@@ -148,8 +147,7 @@ namespace torneTec.PlatformObjects.XCP
         {
             get
             {
-                int value = (int)(m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("TimeoutT2"));
-                return value;
+                return (int)(m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("TimeoutT2"));
             }
             set
             {
@@ -208,8 +206,7 @@ namespace torneTec.PlatformObjects.XCP
         {
             get
             {
-                int value = (int)(m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("TimeoutT7"));
-                return value;
+                return (int)(m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("TimeoutT7"));
             }
             set
             {

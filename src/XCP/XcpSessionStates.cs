@@ -69,8 +69,7 @@ namespace torneTec.PlatformObjects.XCP
                 int state = xcpPlatform.EcuStateClrDaqRequ();
                 // The raw int from the device is cast unchecked, so a value outside the enum
                 // passes through here and ends up as a gray LED.
-                ECUStateFlag ecuState = (ECUStateFlag)state;
-                return ecuState;
+                return (ECUStateFlag)state;
             }
         }
 
@@ -88,8 +87,7 @@ namespace torneTec.PlatformObjects.XCP
             {
                 IXcpPlatformBase xcpPlatform = (IXcpPlatformBase)m_platform.Device;
                 int state = xcpPlatform.EcuStateDaqRunning();
-                ECUStateFlag ecuState = (ECUStateFlag)state;
-                return ecuState;
+                return (ECUStateFlag)state;
             }
         }
 
@@ -108,8 +106,7 @@ namespace torneTec.PlatformObjects.XCP
             {
                 IXcpPlatformBase xcpPlatform = (IXcpPlatformBase)m_platform.Device;
                 int state = xcpPlatform.EcuStateResume();
-                ECUStateFlag ecuState = (ECUStateFlag)state;
-                return ecuState;
+                return (ECUStateFlag)state;
             }
         }
 
@@ -127,8 +124,7 @@ namespace torneTec.PlatformObjects.XCP
             {
                 IXcpPlatformBase xcpPlatform = (IXcpPlatformBase)m_platform.Device;
                 int state = xcpPlatform.EcuStateStoreCalRequ();
-                ECUStateFlag ecuState = (ECUStateFlag)state;
-                return ecuState;
+                return (ECUStateFlag)state;
             }
         }
 
@@ -146,8 +142,7 @@ namespace torneTec.PlatformObjects.XCP
             {
                 IXcpPlatformBase xcpPlatform = (IXcpPlatformBase)m_platform.Device;
                 int state = xcpPlatform.EcuStateStoreDaqRequ();
-                ECUStateFlag ecuState = (ECUStateFlag)state;
-                return ecuState;
+                return (ECUStateFlag)state;
             }
         }
 

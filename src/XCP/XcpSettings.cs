@@ -231,8 +231,7 @@ namespace torneTec.PlatformObjects.XCP
         // so the call does not loop.
         if (this.m_STAInvoker.InvokeRequired) {
           STAInvoker.STACallWrapper<IPmXCPSeedAndKeySettings> call = new STAInvoker.STACallWrapper<IPmXCPSeedAndKeySettings>(() => ((IPmXCPSettings)this).SeedAndKeySettings);
-          IPmXCPSeedAndKeySettings y = m_STAInvoker.Call<IPmXCPSeedAndKeySettings>(call);
-          return y;
+          return m_STAInvoker.Call<IPmXCPSeedAndKeySettings>(call);
         }
         // The AutomationFlag scope marks the inner property access as coming from automation until
         // the using block ends.
@@ -246,8 +245,7 @@ namespace torneTec.PlatformObjects.XCP
       get {
         if (this.m_STAInvoker.InvokeRequired) {
           STAInvoker.STACallWrapper<IPmXCPChecksumCalculation> call = new STAInvoker.STACallWrapper<IPmXCPChecksumCalculation>(() => ((IPmXCPSettings)this).ChecksumCalculation);
-          IPmXCPChecksumCalculation y = m_STAInvoker.Call<IPmXCPChecksumCalculation>(call);
-          return y;
+          return m_STAInvoker.Call<IPmXCPChecksumCalculation>(call);
         }
         using (new AutomationFlag(true)) {
           return this.ChecksumCalculation;
@@ -259,8 +257,7 @@ namespace torneTec.PlatformObjects.XCP
       get {
         if( this.m_STAInvoker.InvokeRequired ) {
           STAInvoker.STACallWrapper<bool> call = new STAInvoker.STACallWrapper<bool>(() => ((IPmXCPSettings)this).QuickStart);
-          bool y = m_STAInvoker.Call<bool>(call);
-          return y;
+          return m_STAInvoker.Call<bool>(call);
         }
         using( new AutomationFlag(true) ) {
           return this.QuickStart;
@@ -299,8 +296,7 @@ namespace torneTec.PlatformObjects.XCP
       get {
         if (this.m_STAInvoker.InvokeRequired) {
           STAInvoker.STACallWrapper<IPmXCPSettingsAdvanced> call = new STAInvoker.STACallWrapper<IPmXCPSettingsAdvanced>(() => ((IPmXCPSettings)this).Advanced);
-          IPmXCPSettingsAdvanced y = m_STAInvoker.Call<IPmXCPSettingsAdvanced>(call);
-          return y;
+          return m_STAInvoker.Call<IPmXCPSettingsAdvanced>(call);
         }
         using (new AutomationFlag(true)) {
           return this.Advanced;

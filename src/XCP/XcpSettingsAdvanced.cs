@@ -115,8 +115,7 @@ namespace torneTec.PlatformObjects.XCP
                 // The device stores this flag as an int; any non-zero value reads as true and
                 // writes are normalised to 0 or 1.
                 int intValue = (int) m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("GetStatusEnabled");
-                bool retValue = (intValue == 0) ? false : true;
-                return retValue;
+                return (intValue == 0) ? false : true;
             }
             set
             {
@@ -162,8 +161,7 @@ namespace torneTec.PlatformObjects.XCP
         {
             get
             {
-                int iMAXCTO = (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("maxcto");
-                return iMAXCTO;
+                return (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("maxcto");
             }
             set
             {
@@ -230,8 +228,7 @@ namespace torneTec.PlatformObjects.XCP
         {
             get
             {
-                int iMaxDTO = (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("maxdto");
-                return iMaxDTO;
+                return (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("maxdto");
             }
             set
             {
@@ -313,8 +310,7 @@ namespace torneTec.PlatformObjects.XCP
                 // Stored on the device as an int; non-zero reads as true, and the setter writes
                 // only 0 or 1.
                 int intValue = (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("PID_OFF");
-                bool retValue = (intValue == 0) ? false : true;
-                return retValue;
+                return (intValue == 0) ? false : true;
             }
             set
             {
@@ -353,8 +349,7 @@ namespace torneTec.PlatformObjects.XCP
                 // Stored on the device as an int; non-zero reads as true, and the setter writes
                 // only 0 or 1.
                 int intValue = (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("ReadXCPSettingsFromECU");
-                bool retValue = (intValue == 0) ? false : true;
-                return retValue;
+                return (intValue == 0) ? false : true;
             }
             set
             {
@@ -381,8 +376,7 @@ namespace torneTec.PlatformObjects.XCP
                 // The device key differs from the property name; the change notification below
                 // uses the property name so bindings refresh.
                 int intValue = (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("SplitMeaArrayIntoBaseTypes");
-                bool retValue = (intValue == 0) ? false : true;
-                return retValue;
+                return (intValue == 0) ? false : true;
             }
             set
             {
