@@ -8,7 +8,6 @@ using torneTec.Common;
 using torneTec.PlatformObjects.RDV.Resources;
 using Implementation = torneTec.PlatformObjects;
 using Automation = torneTec.PlatformManagement.Automation;
-using Regression = torneTec.PlatformManagement.Foundation;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
@@ -412,10 +411,10 @@ namespace torneTec.PlatformObjects
                             switch (iActiveCmd)
                             {
                                 case (int)Automation.OnlineCalibrationBehavior.EnterCalibrationWS:
-                                    oValue = (object)Automation.OnlineCalibrationBehavior.ControlAndEnterWorkspace;
+                                    oValue = Automation.OnlineCalibrationBehavior.ControlAndEnterWorkspace;
                                     break;
                                 case (int)Automation.OnlineCalibrationBehavior.LeaveCalibrationWS:
-                                    oValue = (object)Automation.OnlineCalibrationBehavior.StopControlAndLeaveWorkspace;
+                                    oValue = Automation.OnlineCalibrationBehavior.StopControlAndLeaveWorkspace;
                                     break;
                                 default:
                                     oValue = oValue;
@@ -906,10 +905,10 @@ namespace torneTec.PlatformObjects
                 try
                 {
                     m_device.CheckDeviceStateDisconnected();
-                    object oValue = (DsDaqAccessService)value;
+                    object oValue = value;
                     // The device decides whether to accept the service; a false result becomes an
                     // exception that reaches only automated callers.
-                    bool result = DeviceExtension.SetDevicePropertyValue("MeasurementService", (object)oValue);
+                    bool result = DeviceExtension.SetDevicePropertyValue("MeasurementService", oValue);
                     if (!result)
                     {
                         throw (new COMException(RDVResources.IDS_PROPERTY_NOT_AVAILABLE));

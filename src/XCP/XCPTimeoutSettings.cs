@@ -85,7 +85,7 @@ namespace torneTec.PlatformObjects.XCP
                 // is never asked to check the value.
                 m_XcpBasePlatform.CheckDeviceStateDisconnected();
                 torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP.IXcpPlatformBase device;
-                object inval = (object) value;
+                object inval = value;
                 object outval = null;
                 bool verificationResult = true;
                 try
@@ -154,7 +154,7 @@ namespace torneTec.PlatformObjects.XCP
                 // Same flow as T1; only the property name and the verification identifier differ.
                 m_XcpBasePlatform.CheckDeviceStateDisconnected();
                 torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP.IXcpPlatformBase device;
-                object inval = (object) value;
+                object inval = value;
                 object outval = null;
                 bool verificationResult = true;
                 try
@@ -213,7 +213,7 @@ namespace torneTec.PlatformObjects.XCP
                 // Same flow as T1; only the property name and the verification identifier differ.
                 m_XcpBasePlatform.CheckDeviceStateDisconnected();
                 torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP.IXcpPlatformBase device;
-                object inval = (object) value;
+                object inval = value;
                 object outval = null;
                 bool verificationResult = true;
                 try
