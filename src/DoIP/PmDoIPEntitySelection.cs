@@ -63,7 +63,7 @@ namespace torneTec.PlatformObjects.DoIP
         }
         else
         {
-          // The automation flag makes IsValid throw for an invalidated object while an automation
+          // The automation flag makes ThrowIfInvalid throw for an invalidated object while an automation
           // client is reading, but not for in-process reads.
           using (new AutomationFlag(true))
           {
@@ -85,7 +85,7 @@ namespace torneTec.PlatformObjects.DoIP
       {
         // Throws only when invalid and automated, otherwise returns the stored value even for an
         // invalid object.
-        IsValid();
+        ThrowIfInvalid();
         return automaticAssignment;
       }
     }
@@ -118,7 +118,7 @@ namespace torneTec.PlatformObjects.DoIP
     {
       // Pulls Automatic from the informations object; an invalid object reached through automation
       // throws before anything is copied.
-      IsValid();
+      ThrowIfInvalid();
       automaticAssignment = informations.Automatic;
     }
 
@@ -135,7 +135,7 @@ namespace torneTec.PlatformObjects.DoIP
     /// <summary>
     /// Guards public reads; the HRESULT is passed as a signed int to the COMException.
     /// </summary>
-    private void IsValid()
+    private void ThrowIfInvalid()
     {
       if (!valid && AutomationFlag.IsAutomated)
         throw new System.Runtime.InteropServices.COMException(Resource.Invalidobject, -2147417848);

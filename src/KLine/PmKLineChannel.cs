@@ -135,7 +135,7 @@ namespace torneTec.PlatformObjects.KLine
 			set { this.valid = value; }
 		}
 		
-		private void IsValid()
+		private void ThrowIfInvalid()
 		{
 			if ((this.valid == false) && (AutomationFlag.IsAutomated == true))
 			{
@@ -196,7 +196,7 @@ namespace torneTec.PlatformObjects.KLine
 		/// </summary>
 		public Int32 ControllerIndex
 		{
-			get { this.IsValid(); return this.controllerIndex; }
+			get { this.ThrowIfInvalid(); return this.controllerIndex; }
 		}
 
 		/// <summary>
@@ -204,7 +204,7 @@ namespace torneTec.PlatformObjects.KLine
 		/// </summary>
 		public PmKLineInterface Interface
 		{
-			get { IsValid(); return this.klineInterface; }
+			get { ThrowIfInvalid(); return this.klineInterface; }
 		}
 
 		#endregion
@@ -217,11 +217,11 @@ namespace torneTec.PlatformObjects.KLine
 			// The disconnect check on the selection runs before the channel's own validity check,
 			// so a disconnected selection is reported first.
 			interfaceSelection.CheckDisconnected();
-			IsValid();
+			ThrowIfInvalid();
 			KLineSelectedChannelIdentity m_selectedChannel;
 			KLineSelectedChannelIdentity.InitData(out m_selectedChannel);
 			KLineChannelIdentity selectedChannelIdentity = new KLineChannelIdentity();
-			// The properties are read through IsValid, so a removal that happens during automation
+			// The properties are read through ThrowIfInvalid, so a removal that happens during automation
 			// throws before anything is written.
 			selectedChannelIdentity.ChannelIndex = this.ControllerIndex;
 			selectedChannelIdentity.InterfaceName = this.Interface.Name;

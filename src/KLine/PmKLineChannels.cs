@@ -52,7 +52,7 @@ namespace torneTec.PlatformObjects.KLine
         /// Determines if the device platform object is valid. If the validity flag is false
         /// the K-Line collection is not valid anymore - probably there was a RefreshDevices()
         /// </summary>
-        private void IsValid()
+        private void ThrowIfInvalid()
         {
             if (!this.valid)
             {
@@ -69,7 +69,7 @@ namespace torneTec.PlatformObjects.KLine
         /// <returns>Enumerator to iterate through the collection</returns>
         public new IEnumerator GetEnumerator()
         {
-            IsValid();
+            ThrowIfInvalid();
             // Wraps the list enumerator for COM clients. Validity is checked once here and not
             // again while enumerating.
             return new torneTec.Common.Types.Automation.GenericEnumeratorWrapper(base.GetEnumerator());
@@ -82,7 +82,7 @@ namespace torneTec.PlatformObjects.KLine
         /// <returns>True, if an object with given controller index was found</returns>
         public bool Contains(object item)
         {
-            IsValid();
+            ThrowIfInvalid();
             // Only a boxed int is accepted. Other numeric types such as short or double throw
             // ArgumentOutOfRangeException without any conversion.
             if (item is int)
@@ -99,7 +99,7 @@ namespace torneTec.PlatformObjects.KLine
 
         public PmKLineChannel ItemByControllerIndex(object index)
         {
-            IsValid();
+            ThrowIfInvalid();
             try
             {
                 // Convert.ChangeType accepts any IConvertible, so 2.0 or "2" become 2. A
@@ -123,7 +123,7 @@ namespace torneTec.PlatformObjects.KLine
 
         public PmKLineChannel Item(object index)
         {
-            IsValid();
+            ThrowIfInvalid();
             try
             {
                 int i = (int)Convert.ChangeType(index, typeof(int));
@@ -152,7 +152,7 @@ namespace torneTec.PlatformObjects.KLine
                     torneTec.Common.Automation.STAInvoker.STACallWrapper<int> wrapper = (torneTec.Common.Automation.STAInvoker.STACallWrapper<int>)Delegate.CreateDelegate(typeof(torneTec.Common.Automation.STAInvoker.STACallWrapper<int>), this, "torneTec.PlatformManagement.Automation.IPmKLineChannels.get_Count");
                     return m_STAInvoker.Call<int>(wrapper);
                 }
-                // The flag marks the call as automated for its duration, so that IsValid throws
+                // The flag marks the call as automated for its duration, so that ThrowIfInvalid throws
                 // for an invalidated collection.
                 using (new torneTec.Common.Automation.AutomationFlag(true))
                 {

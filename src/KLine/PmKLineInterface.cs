@@ -61,7 +61,7 @@ namespace torneTec.PlatformObjects.KLine
         /// Invalid objects throw only while the automation flag is set. Internal code can still
         /// read an invalidated object without an exception.
         /// </summary>
-        private void IsValid()
+        private void ThrowIfInvalid()
         {
             if (!this.valid && AutomationFlag.IsAutomated)
             {
@@ -129,7 +129,7 @@ namespace torneTec.PlatformObjects.KLine
         {
             get
             {
-                IsValid();
+                ThrowIfInvalid();
                 return this.channels;
             }
         }
@@ -137,12 +137,12 @@ namespace torneTec.PlatformObjects.KLine
         {
             get
             {
-                IsValid();
+                ThrowIfInvalid();
                 return this.supportsFlashingOfUserId;
             }
             set
             {
-                IsValid();
+                ThrowIfInvalid();
                 this.supportsFlashingOfUserId = value;
             }
         }
@@ -150,7 +150,7 @@ namespace torneTec.PlatformObjects.KLine
         {
             get
             {
-                IsValid();
+                ThrowIfInvalid();
                 return this.name;
             }
         }
@@ -158,7 +158,7 @@ namespace torneTec.PlatformObjects.KLine
         {
             get
             {
-                IsValid();
+                ThrowIfInvalid();
                 return this.serialNumber;
             }
         }
@@ -166,12 +166,12 @@ namespace torneTec.PlatformObjects.KLine
         {
             get
             {
-                IsValid();
+                ThrowIfInvalid();
                 return this.userIdentifier;
             }
             set
             {
-                IsValid();
+                ThrowIfInvalid();
                 this.userIdentifier = value;
             }
         }
@@ -179,7 +179,7 @@ namespace torneTec.PlatformObjects.KLine
         {
             get
             {
-                IsValid();
+                ThrowIfInvalid();
                 return this.vendor;
             }
         }
@@ -198,7 +198,7 @@ namespace torneTec.PlatformObjects.KLine
                     return m_STAInvoker.Call(STAProxy);
                 }
 
-                // The flag is scoped to this call, which makes IsValid throw for invalidated
+                // The flag is scoped to this call, which makes ThrowIfInvalid throw for invalidated
                 // objects only during automation access.
                 using (new AutomationFlag(true))
                 {

@@ -132,7 +132,7 @@ namespace torneTec.PlatformObjects.KLine
 
         #region Private Helpers
 
-        private void IsValid(){
+        private void ThrowIfInvalid(){
             if ((this.valid == false) && (AutomationFlag.IsAutomated))
             {
                 // 0x80010108 is the standard COM HRESULT RPC_E_DISCONNECTED, so a script holding
@@ -247,7 +247,7 @@ namespace torneTec.PlatformObjects.KLine
         /// </summary>
         internal void WriteSelectedChannel(KLineSelectedChannelIdentity channel)
         {
-            this.IsValid();
+            this.ThrowIfInvalid();
 
             // If the selected channel is updated via script
             // 1. update the member for the user interface (selectedChannel)
@@ -335,13 +335,13 @@ namespace torneTec.PlatformObjects.KLine
 		{
 			get 
 			{
-                this.IsValid();
+                this.ThrowIfInvalid();
 				return this.automaticAssignment;
 			}
 
 			set 
 			{
-                this.IsValid();
+                this.ThrowIfInvalid();
                 // The disconnect check runs before the automation rule, so a connected platform
                 // fails here even when the value would not change.
                 this.CheckDisconnected();
@@ -412,7 +412,7 @@ namespace torneTec.PlatformObjects.KLine
 		{
 			get 
 			{
-                this.IsValid();
+                this.ThrowIfInvalid();
                 // This builds a new collection on each call, so adding to or removing from the
                 // result does not change the vendors. The channel objects themselves are shared.
                 PmKLineChannels availableChannels = new PmKLineChannels();
@@ -469,7 +469,7 @@ namespace torneTec.PlatformObjects.KLine
 		{
 			get 
 			{
-                this.IsValid();
+                this.ThrowIfInvalid();
 				return this.selectedChannel;
 			}
 		}
@@ -504,7 +504,7 @@ namespace torneTec.PlatformObjects.KLine
 		{
 			get 
 			{
-                this.IsValid();
+                this.ThrowIfInvalid();
 				return this.vendors;
 			}
 		}
@@ -570,7 +570,7 @@ namespace torneTec.PlatformObjects.KLine
         /// <remarks>If the current active rec config file has been changed this method browse all available rec configuration files to find out the actual kline channels.</remarks>
         public void UpdateAvailableChannelsAndCurrentSelection()
         {
-            this.IsValid();
+            this.ThrowIfInvalid();
 
             // update the automatic assignment member
             this.automaticAssignment = this.klinePlatformAccess.SelectedChannel.AutomaticAssignment;
@@ -668,7 +668,7 @@ namespace torneTec.PlatformObjects.KLine
                 }
                 else
                 {
-                    // The AutomationFlag scope makes IsValid and the script-only rules in the
+                    // The AutomationFlag scope makes ThrowIfInvalid and the script-only rules in the
                     // setter apply for this call.
                     using (AutomationFlag flag = new AutomationFlag(true))
                     {

@@ -46,7 +46,7 @@ public class PmKLineInterfaceVendor : Automation.IPmKLineInterfaceVendor
 				return m_STAInvoker.Call(CreatedDelegateRB);
 			}
 				
-			// The automation flag marks this call as coming from a client, so IsValid throws on an
+			// The automation flag marks this call as coming from a client, so ThrowIfInvalid throws on an
 			// invalidated vendor instead of returning stale data.
 			using (new torneTec.Common.Automation.AutomationFlag(true))
 			{
@@ -91,7 +91,7 @@ public class PmKLineInterfaceVendor : Automation.IPmKLineInterfaceVendor
 		}
 	}
 
-	private void IsValid()
+	private void ThrowIfInvalid()
 	{ 
 		// Internal callers can still read an invalidated vendor; only automated access is
 		// rejected.
@@ -146,7 +146,7 @@ public class PmKLineInterfaceVendor : Automation.IPmKLineInterfaceVendor
 		{ 
 			return false;
 		}
-		// Reads the other object's public Name, which runs IsValid on it.
+		// Reads the other object's public Name, which runs ThrowIfInvalid on it.
 		return this.name.Equals(((PmKLineInterfaceVendor)obj).Name);
 	}
 
@@ -166,7 +166,7 @@ public class PmKLineInterfaceVendor : Automation.IPmKLineInterfaceVendor
 	{ 
 		get
 		{ 
-			IsValid();
+			ThrowIfInvalid();
 			return this.availableInterfaces;
 		}
 	}
@@ -178,7 +178,7 @@ public class PmKLineInterfaceVendor : Automation.IPmKLineInterfaceVendor
 	{ 
 		get
 		{ 
-			IsValid();
+			ThrowIfInvalid();
 			return this.name;
 		}
 	}

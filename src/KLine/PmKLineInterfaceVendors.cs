@@ -48,7 +48,7 @@ namespace torneTec.PlatformObjects.KLine
         /// <summary>
         /// Validation
         /// </summary>
-        private void IsValid()
+        private void ThrowIfInvalid()
         {
             // Throws only for a caller inside an AutomationFlag scope, which the COM-facing
             // members open. Direct managed callers keep working on an invalidated collection.
@@ -72,7 +72,7 @@ namespace torneTec.PlatformObjects.KLine
                     };
                     return m_STAInvoker.Call(DelegatedCall);
                 }
-                // The flag marks this as an automated call, so IsValid throws a COMException for
+                // The flag marks this as an automated call, so ThrowIfInvalid throws a COMException for
                 // an invalidated collection. The using block clears the mark even if the lookup
                 // throws.
                 using (AutomationFlag f = new AutomationFlag(true))
@@ -172,7 +172,7 @@ namespace torneTec.PlatformObjects.KLine
         /// <exception cref="ArgumentException">If item is not a string or a <see cref="PmKLineInterfaceVendor"/></exception>
         public bool Contains(object item)
         {
-            this.IsValid();
+            this.ThrowIfInvalid();
             // Name matching uses string.Equals, so it is case-sensitive and exact. A vendor whose
             // Name is null would throw NullReferenceException here.
             if (item is string)
@@ -214,7 +214,7 @@ namespace torneTec.PlatformObjects.KLine
         ///<returns>an <see cref="GenericEnumeratorWrapper"/>.</returns>
         public new System.Collections.IEnumerator GetEnumerator()
         {
-            this.IsValid();
+            this.ThrowIfInvalid();
             // Hides List.GetEnumerator. Callers typed as the derived class get the wrapper, but
             // callers holding it as a List still get the plain list enumerator.
             return (System.Collections.IEnumerator)new GenericEnumeratorWrapper((System.Collections.IEnumerator)base.GetEnumerator());
@@ -229,7 +229,7 @@ namespace torneTec.PlatformObjects.KLine
         /// <exception cref="ArgumentException">If the type of the argument index an unexpected type.</exception>
         public PmKLineInterfaceVendor Item(object index)
         {
-            this.IsValid();
+            this.ThrowIfInvalid();
             // Name lookup returns the first match, so duplicate names resolve to the earliest
             // entry. An unknown name gives ArgumentOutOfRangeException, the same as a bad
             // position.

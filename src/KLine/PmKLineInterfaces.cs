@@ -35,7 +35,7 @@ namespace torneTec.PlatformObjects.KLine
 
         /// <summary>
         /// Automation calls arriving off the STA thread are marshalled back through STAInvoker. On
-        /// the right thread, AutomationFlag marks the call as automated so IsValid can reject it.
+        /// the right thread, AutomationFlag marks the call as automated so ThrowIfInvalid can reject it.
         /// </summary>
         int IPmKLineInterfaces.Count
         {
@@ -138,7 +138,7 @@ namespace torneTec.PlatformObjects.KLine
         /// Invalid collections are rejected only for automation callers, using the HRESULT
         /// 0x80010108. In-process code can still use them.
         /// </summary>
-        private void IsValid()
+        private void ThrowIfInvalid()
         {
             if (!valid && AutomationFlag.IsAutomated)
                 throw new COMException(Resource.Invalidobject, unchecked((int)0x80010108));
@@ -155,7 +155,7 @@ namespace torneTec.PlatformObjects.KLine
         /// <returns>True if the object or string is present in the collection  else false</returns>
         public bool Contains(object item)
         {
-            IsValid();
+            ThrowIfInvalid();
             if (item is PmKLineInterface)
             {
                 foreach (PmKLineInterface temp in this)
@@ -192,7 +192,7 @@ namespace torneTec.PlatformObjects.KLine
         /// <returns>Object of type PmKLineInterface </returns>
         public PmKLineInterface Item(object index)
         {
-            IsValid();
+            ThrowIfInvalid();
             if (index is string)
             {
                 string temp = index.ToString();

@@ -30,7 +30,7 @@ namespace torneTec.PlatformObjects.KLine
 			this.valid = true;
 		}
 
-		private void IsValid()
+		private void ThrowIfInvalid()
 		{
 			if ((this.valid == false) && (AutomationFlag.IsAutomated == true))
 			{
@@ -60,7 +60,7 @@ namespace torneTec.PlatformObjects.KLine
 		/// </summary>
 		public PmKLineChannel Channel
 		{
-			get { IsValid(); return this.channel; }
+			get { ThrowIfInvalid(); return this.channel; }
 		}
 
 		/// <summary>
@@ -68,7 +68,7 @@ namespace torneTec.PlatformObjects.KLine
 		/// </summary>
 		public Boolean SelectedChannelActive
 		{
-			get { IsValid(); return this.selectedChannelActive; }
+			get { ThrowIfInvalid(); return this.selectedChannelActive; }
 			set { this.selectedChannelActive = value; }
 		}
 
