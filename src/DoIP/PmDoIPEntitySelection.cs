@@ -138,7 +138,7 @@ namespace torneTec.PlatformObjects.DoIP
     private void ThrowIfInvalid()
     {
       if (!valid && AutomationFlag.IsAutomated)
-        throw new System.Runtime.InteropServices.COMException(Resource.Invalidobject, -2147417848);
+        throw new System.Runtime.InteropServices.COMException(Resource.Invalidobject, (int)KLineHelper.NativeRPCHResults.RPC_E_DISCONNECTED);
     }
 
   }

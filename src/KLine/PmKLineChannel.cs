@@ -142,7 +142,7 @@ namespace torneTec.PlatformObjects.KLine
 				// Removal is only reported while an automation call is in progress; internal
 				// callers outside an AutomationFlag scope still get the stored values after the
 				// channel was removed.
-				throw new COMException(Resource.Invalidobject, -2147417848); // RPC_E_DISCONNECTED
+				throw new COMException(Resource.Invalidobject, (int)KLineHelper.NativeRPCHResults.RPC_E_DISCONNECTED);
 			}
 		}
 		#endregion

@@ -59,7 +59,7 @@ namespace torneTec.PlatformObjects.KLine
                 // An invalid collection only throws for automation callers. Direct .NET callers go
                 // on and use the stale data.
                 if (torneTec.Common.Automation.AutomationFlag.IsAutomated)
-                    throw new System.Runtime.InteropServices.COMException(torneTec.Common.ManagedResources.Resource.Invalidobject, -2147417848);
+                    throw new System.Runtime.InteropServices.COMException(torneTec.Common.ManagedResources.Resource.Invalidobject, (int)KLineHelper.NativeRPCHResults.RPC_E_DISCONNECTED);
             }
         }
 

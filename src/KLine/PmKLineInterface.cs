@@ -66,7 +66,7 @@ namespace torneTec.PlatformObjects.KLine
             if (!this.valid && AutomationFlag.IsAutomated)
             {
                 // The fixed HRESULT tells the COM client that this object is no longer usable.
-                throw new COMException(ManagedResources.Invalidobject, unchecked((int)0x80010108));
+                throw new COMException(ManagedResources.Invalidobject, (int)KLineHelper.NativeRPCHResults.RPC_E_DISCONNECTED);
             }
         }
         #endregion

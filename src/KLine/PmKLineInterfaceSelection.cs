@@ -138,7 +138,7 @@ namespace torneTec.PlatformObjects.KLine
                 // 0x80010108 is the standard COM HRESULT RPC_E_DISCONNECTED, so a script holding
                 // an invalidated object sees an ordinary disconnected-object error. Outside
                 // automation an invalid object is still usable.
-                throw new COMException(Resource.Invalidobject, unchecked((int)0x80010108));
+                throw new COMException(Resource.Invalidobject, (int)KLineHelper.NativeRPCHResults.RPC_E_DISCONNECTED);
             }
         }
 

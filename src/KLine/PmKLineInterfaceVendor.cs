@@ -97,7 +97,7 @@ public class PmKLineInterfaceVendor : Automation.IPmKLineInterfaceVendor
 		// rejected.
 		if (!this.valid && torneTec.Common.Automation.AutomationFlag.IsAutomated)
 		{ 
-			throw new COMException(torneTec.Common.ManagedResources.Resource.Invalidobject, -2147417848);
+			throw new COMException(torneTec.Common.ManagedResources.Resource.Invalidobject, (int)KLineHelper.NativeRPCHResults.RPC_E_DISCONNECTED);
 		}
 	}
 

@@ -141,7 +141,7 @@ namespace torneTec.PlatformObjects.KLine
         private void ThrowIfInvalid()
         {
             if (!valid && AutomationFlag.IsAutomated)
-                throw new COMException(Resource.Invalidobject, unchecked((int)0x80010108));
+                throw new COMException(Resource.Invalidobject, (int)KLineHelper.NativeRPCHResults.RPC_E_DISCONNECTED);
         }
 
         #endregion

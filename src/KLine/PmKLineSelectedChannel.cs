@@ -34,7 +34,7 @@ namespace torneTec.PlatformObjects.KLine
 		{
 			if ((this.valid == false) && (AutomationFlag.IsAutomated == true))
 			{
-				throw new COMException(Resource.Invalidobject, -2147417848); // RPC_E_DISCONNECTED
+				throw new COMException(Resource.Invalidobject, (int)KLineHelper.NativeRPCHResults.RPC_E_DISCONNECTED);
 			}
 		}
 
