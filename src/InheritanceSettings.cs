@@ -2538,9 +2538,9 @@ namespace torneTec.PlatformObjects
 
                 // The XGrid depends on the execution mode, so it is refreshed when a provider is
                 // present.
-                IXGridProvider yXgridProvider = this.device.FeatureManager.GetFeature("XGridProvider") as IXGridProvider;
+                IXGridProvider xGridProvider = this.device.FeatureManager.GetFeature("XGridProvider") as IXGridProvider;
 
-                yXgridProvider?.RefreshXGrid();
+                xGridProvider?.RefreshXGrid();
 
                 UpdateGrid("ModelIsExecutedInRealTimeEnabled");
             }

@@ -77,9 +77,9 @@ namespace torneTec.PlatformObjects.KLine
         /// </summary>
         internal PmKLineChannel AddChannel(int channelIndex)
         {
-            PmKLineChannel tchannel = new PmKLineChannel(this.interfaceSelection, channelIndex, this);
-			this.channels.Add(tchannel);
-            return tchannel;
+            PmKLineChannel channel = new PmKLineChannel(this.interfaceSelection, channelIndex, this);
+			this.channels.Add(channel);
+            return channel;
         }
 
         /// <summary>
@@ -108,8 +108,8 @@ namespace torneTec.PlatformObjects.KLine
         {
             if (obj is PmKLineInterface)
             {
-                PmKLineInterface kobj = (PmKLineInterface)obj;
-                return (kobj.SerialNumber.Equals(this.serialNumber) && this.Vendor.Name.Equals(kobj.Vendor.Name) && kobj.Name.Equals(this.name));
+                PmKLineInterface other = (PmKLineInterface)obj;
+                return (other.SerialNumber.Equals(this.serialNumber) && this.Vendor.Name.Equals(other.Vendor.Name) && other.Name.Equals(this.name));
             }
             return false;
         }
@@ -283,15 +283,15 @@ namespace torneTec.PlatformObjects.KLine
                     // Configuration may be blocked through an AppDomain slot. The slot is honoured
                     // only when it is a two-element array holding a bool false and a string
                     // message.
-                    object[] tchk = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
-                    if ((tchk != null) && (tchk.Length == 2) && (tchk[0] is bool) && !((bool)tchk[0]))
+                    object[] configurationAllowed = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
+                    if ((configurationAllowed != null) && (configurationAllowed.Length == 2) && (configurationAllowed[0] is bool) && !((bool)configurationAllowed[0]))
                     {
-                        string tmsg = tchk[1] as string;
+                        string refusalMessage = configurationAllowed[1] as string;
                         // When configuration is blocked but no message string is present, the
                         // write still goes through.
-                        if (tmsg != null)
+                        if (refusalMessage != null)
                         {
-                            throw new InvalidOperationException(tmsg);
+                            throw new InvalidOperationException(refusalMessage);
                         }
                     }
                     // Assigned through the public property, so an invalidated object throws here

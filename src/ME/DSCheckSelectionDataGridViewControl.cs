@@ -50,14 +50,14 @@ namespace torneTec.PlatformObjects.ME {
 			// Clear the old values.
 			m_SelectionDataGridView.Rows.Clear();
 			bool bFound = false;
-			foreach (PmMeInterface mEInteface in availableInterfaces)
+			foreach (PmMeInterface meInterface in availableInterfaces)
 			{
 				var dataRow = new DataGridViewRow();
-				dataRow.CreateCells(m_SelectionDataGridView, mEInteface.Name, mEInteface.SerialNumber, mEInteface.Comment);
+				dataRow.CreateCells(m_SelectionDataGridView, meInterface.Name, meInterface.SerialNumber, meInterface.Comment);
 				int rowIndex = m_SelectionDataGridView.Rows.Add(dataRow);
 				// Matching is by Name only, and bFound keeps the first matching row checked even
 				// if a later row repeats the name.
-				if ((selectedInterface != null) && (!bFound) && (selectedInterface.Name == mEInteface.Name))
+				if ((selectedInterface != null) && (!bFound) && (selectedInterface.Name == meInterface.Name))
 				{
 					bFound = true;
 					m_SelectionDataGridView.SelectedRow = rowIndex;

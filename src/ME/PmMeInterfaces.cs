@@ -75,7 +75,7 @@ namespace torneTec.PlatformObjects.ME
             // Stored names must already be free of surrounding whitespace to match.
             string SearchName = InterfaceName.Trim();
             string InterfaceNameCompare = "";
-            bool bErg = false;
+            bool found = false;
             // Index is reset to -1 first, so a caller never sees a stale value when nothing is
             // found.
             Index = -1;
@@ -88,7 +88,7 @@ namespace torneTec.PlatformObjects.ME
                 if (SearchName == InterfaceNameCompare)
                 {
                     //interface found
-                    bErg = true;
+                    found = true;
                     Index = i;
                     // The search stops at the first match, so among duplicates the earliest added
                     // entry wins.
@@ -96,7 +96,7 @@ namespace torneTec.PlatformObjects.ME
                 }
             }
 
-            return bErg;
+            return found;
         }
 
         /// <summary>
@@ -123,13 +123,13 @@ namespace torneTec.PlatformObjects.ME
         ///<param name="InterfaceName">interface name</param>
         public PmMeInterface GetInterface(string InterfaceName)
         {
-            bool bErg = false;
+            bool found = false;
             int Index = 0;
 
             //get Index of interface
-            bErg = GetIndexByName(InterfaceName, ref Index);
+            found = GetIndexByName(InterfaceName, ref Index);
 
-            if (true == bErg)
+            if (true == found)
                 return m_InterfaceCollection[Index];
 
             //return null if not in collection
@@ -143,14 +143,14 @@ namespace torneTec.PlatformObjects.ME
         /// <param name="InterfaceName">Interface name</param>
         public void DeleteInterface(string InterfaceName)
         {
-            bool bErg = false;
+            bool found = false;
             int Index = 0;
 
             //get Index of interface
-            bErg = GetIndexByName(InterfaceName, ref Index);
+            found = GetIndexByName(InterfaceName, ref Index);
 
             //delete Element
-            if (true == bErg)
+            if (true == found)
                 m_InterfaceCollection.RemoveAt(Index);
         }
 
@@ -187,12 +187,12 @@ namespace torneTec.PlatformObjects.ME
         /// <param name="InterfaceName">Interface name</param>
         public bool Contains(string InterfaceName)
         {
-            bool bErg = false;
+            bool found = false;
             int Index = 0;
 
             //get Index of interface
-            bErg = GetIndexByName(InterfaceName, ref Index);
-            return bErg;
+            found = GetIndexByName(InterfaceName, ref Index);
+            return found;
         }
 
         /// <summary>
@@ -208,13 +208,13 @@ namespace torneTec.PlatformObjects.ME
             if (TypeCode.String == Convert.GetTypeCode(Index))
             {
                 string InterfaceName = (string)Index;
-                bool bErg = false;
+                bool found = false;
                 int NameIndex = 0;
 
                 //get Index of interface
-                bErg = GetIndexByName(InterfaceName, ref NameIndex);
+                found = GetIndexByName(InterfaceName, ref NameIndex);
 
-                if (true == bErg)
+                if (true == found)
                     return m_InterfaceCollection[NameIndex];
 
                 // A missing name throws here, whereas GetInterface returns null for the same

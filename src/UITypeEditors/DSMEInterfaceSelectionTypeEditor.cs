@@ -50,10 +50,10 @@ namespace torneTec.PlatformObjects.UITypeEditors
 
                 if (DialogResult.OK == _result)
                 {
-                    PmMeInterface _mi = selectDlg.GetSelectedInterface();
+                    PmMeInterface selectedInterface = selectDlg.GetSelectedInterface();
                     // A refused write becomes a COMException so automation callers see the
                     // failure; the grid value stays unchanged.
-                    bool status = edit.WriteSelectedInterface(_mi);
+                    bool status = edit.WriteSelectedInterface(selectedInterface);
 
                     if (!status)
                     {
