@@ -15,10 +15,10 @@ namespace torneTec.PlatformObjects.Common
         /// <returns>Combined IP Addresses with "|" altered between in case second IP address is valid.</returns>
         public static string Combine(string ipAddress1, string ipAddress2)
         {
-            // Validity here only means non-empty; no address syntax is checked.
-            if (IsValidIP(ipAddress2))
+            // HasAddress only checks for a non-empty string; no address syntax is checked.
+            if (HasAddress(ipAddress2))
             {
-                ipAddress1 = IsValidIP(ipAddress1) ? ipAddress1 + "|" + ipAddress2 : ipAddress2;
+                ipAddress1 = HasAddress(ipAddress1) ? ipAddress1 + "|" + ipAddress2 : ipAddress2;
             }
 
             // When the second address is empty or null, the first is returned unchanged, even if
@@ -26,7 +26,7 @@ namespace torneTec.PlatformObjects.Common
             return ipAddress1;
         }
 
-        private static bool IsValidIP(string ip)
+        private static bool HasAddress(string ip)
         {
             return !string.IsNullOrEmpty(ip);
         }
