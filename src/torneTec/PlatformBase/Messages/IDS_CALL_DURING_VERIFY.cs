@@ -11,8 +11,8 @@ namespace torneTec.PlatformBase.Messages
       : base(Severity.Exception)
     {
       ModuleName = "PlatformBase";
-      MainModuleNumber = (ushort)6;
-      SubModuleNumber = (ushort)2001;
+      MainModuleNumber = 6;
+      SubModuleNumber = 2001;
       MessageCode = 17U;
       DialogFormat = DialogFormat.Icons;
     }

@@ -12,8 +12,8 @@ namespace torneTec.PlatformBase.Messages
       : base(Severity.Error)
     {
       ModuleName = "PlatformBase";
-      MainModuleNumber = (ushort)6;
-      SubModuleNumber = (ushort)2001;
+      MainModuleNumber = 6;
+      SubModuleNumber = 2001;
       MessageCode = 15U;
       DialogFormat = DialogFormat.Icons;
       AddParameter((object) property);
