@@ -138,10 +138,9 @@ namespace torneTec.PlatformObjects.Ethernet
             // comes before the property write.
             m_NetworkAdapterSelection.GetPlatform().CheckDeviceStateDisconnected();
 
-            object value = (object)m_IP;
             // The adapter's IP address, not its name, is what gets stored in the device
             // configuration.
-            bool bRetVal = m_NetworkAdapterSelection.GetPlatform().SetDevicePropertyValue("XCPTLNetwAdapter", value);
+            bool bRetVal = m_NetworkAdapterSelection.GetPlatform().SetDevicePropertyValue("XCPTLNetwAdapter", m_IP);
 
             if (false == bRetVal)
             {

@@ -98,7 +98,7 @@ namespace torneTec.PlatformObjects.FlexRay
             int i = 0;
             try
             {
-                i = (int)System.Convert.ChangeType((object)Index, typeof(int));
+                i = (int)System.Convert.ChangeType(Index, typeof(int));
 
                 // The first controller whose ControllerIndex matches is returned, so duplicate
                 // hardware indexes hide the later entries.

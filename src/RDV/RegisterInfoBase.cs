@@ -93,11 +93,11 @@ namespace torneTec.PlatformObjects.RDV
         // throw on a duplicate key.
         if (base.Configuration.ContainsKey("ProcessorName"))
         {
-          base.Configuration["ProcessorName"] = ((object)m_ProcessorName);
+          base.Configuration["ProcessorName"] = m_ProcessorName;
         }
         else
         {
-          base.Configuration.Add("ProcessorName", ((object)m_ProcessorName)); 
+          base.Configuration.Add("ProcessorName", m_ProcessorName); 
         }
       }
     }
@@ -154,7 +154,7 @@ namespace torneTec.PlatformObjects.RDV
     {
       m_Configuration = new Dictionary<string,object>();
       // Seeds the entry with the current processor name, "MASTER" unless changed earlier.
-      this.Configuration["ProcessorName"] = ((object)m_ProcessorName); 
+      this.Configuration["ProcessorName"] = m_ProcessorName; 
       // A featureManager that is not an IFeatureManager makes fm null and the next call throws
       // NullReferenceException instead of returning false.
       IFeatureManager fm = featureManager as IFeatureManager;
