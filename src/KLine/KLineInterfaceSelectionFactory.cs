@@ -17,8 +17,7 @@ namespace torneTec.PlatformObjects.KLine
         {           
             // The factory returns the interface type so that callers never depend on
             // PmKLineInterfaceSelection directly.
-            IKLineInterfaceSelectionAccess kLineInterfaceSelectionAccess = new PmKLineInterfaceSelection(klinePlatform);
-            return kLineInterfaceSelectionAccess;
+            return new PmKLineInterfaceSelection(klinePlatform);
         }
     }
 }

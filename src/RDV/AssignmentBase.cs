@@ -668,13 +668,12 @@ namespace torneTec.PlatformObjects.RDV
             }
             set
             {
-                String s = value;
                 int sn = 0;
                 try
                 {
                     // TryParse leaves sn at 0 for null or non-numeric input, so such input clears
                     // the serial number instead of failing.
-                    int.TryParse(s, out sn);
+                    int.TryParse(value, out sn);
                     if (m_assignmentController != null)
                     {
                         m_assignmentController.SerialNumber = sn;
