@@ -10,8 +10,6 @@ using torneTec.PlatformManagement.PlatformObjects;
 using torneTec.PlatformObjects.Common.Resources;
 using torneTec.PlatformObjects.Ethernet.Resources;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
-using dsBase = torneTec.PlatformObjects;
-using VSPlt = torneTec.PlatformManagement.PlatformObjects;
 
 namespace torneTec.PlatformObjects.Ethernet
 {

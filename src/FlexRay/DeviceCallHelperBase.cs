@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP;
 using torneTec.PlatformManagement.PlatformObjects;
-using dsBase = torneTec.PlatformObjects;
-using VSPlt = torneTec.PlatformManagement.PlatformObjects;
 
 namespace torneTec.PlatformObjects.FlexRay
 {
