@@ -2,7 +2,7 @@
 // are a bag keyed by the names the platforms use, which it writes into a configuration stream and reads back
 // from it; it keeps its states per state flag group, records the calls it gets, answers whether a memory
 // command is allowed from the commands its caller allows, and reports the messages its caller hands it.
-// Later areas extend this partial class.
+// The other StandInDevice.*.cs files extend this partial class.
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
