@@ -104,6 +104,9 @@ namespace torneTec.PlatformObjects.Tests
             logging.LogFilesDirectoryName = (string)new LogFilesDirectoryDialogUIEditor().EditValue(null, null, folder);
             check();
             Assert.Equal(folder, automation.LogFilesDirectoryName);
+            check = Bus.WhenShown<Form>(dialog => { });
+            new LogFilesDirectoryDialogUIEditor().EditValue(null, null, null);
+            check();
 
             automation.MaximumFileSize = 4 * MB;
             Assert.Throws<ArgumentException>(() => automation.MaximumFileSize = 20 * MB);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using torneTec.InterfaceDefinitions.PlatformManagement;
 using torneTec.PlatformObjects.Controls;
@@ -70,8 +71,14 @@ namespace torneTec.PlatformObjects.Tests
             using (DSMEInterfaceSelectionWizardPage page = new DSMEInterfaceSelectionWizardPage(selection))
             {
                 page.PaneEntered();
-                Bus.Find<CheckSelectionDataGridView>(page).Single().SelectedRow = 1;
+                CheckSelectionDataGridView grid = Bus.Find<CheckSelectionDataGridView>(page).Single();
+                grid.SelectedRow = 1;
                 Assert.True(page.IsSwitchToNextPageAllowed);
+
+                // Space without a highlighted row changes nothing.
+                grid.ClearSelection();
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { new KeyPressEventArgs(' ') });
+                Assert.Equal(1, grid.SelectedRow);
             }
 
             Assert.Equal("MABX-2", Device.Properties["InterfaceName"]);

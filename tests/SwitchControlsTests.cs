@@ -43,6 +43,10 @@ namespace torneTec.PlatformObjects.Tests
 
                 rotary.Value = "0x000";
                 Assert.Equal(RDVResources.IDS_DEFAULT_VALUE, rotary.Value);
+
+                rotary.Value = RDVResources.IDS_DEFAULT_VALUE;
+                rotary.Value = "0x120";
+                Assert.Equal("0x120", rotary.Value);
             }
 
             Assert.True(RotarySwitch.IsValidPortString("0x3F0"));

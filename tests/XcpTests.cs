@@ -265,6 +265,8 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal(new[] { "CAN 1", "CAN 2" }, property.Converter.GetStandardValues(new Context(selection)).Cast<string>());
             Assert.Equal(2, selection.AvailableInstances.Count);
             property.SetValue(selection, new DynamicDropdownUITypeEditor().EditValue(new Context(new[] { selection }), new DropDown(1), "CAN 1"));
+            // A single selected object with no value yet offers its list too.
+            Assert.Equal("CAN 1", new DynamicDropdownUITypeEditor().EditValue(new Context(selection), new DropDown(0), null));
 
             Assert.Equal("CAN 2", Device.Properties["ACTIVE_TL_INSTANCE_NAME"]);
             ITransportLayerInfo layer = ((XcpRasterProvider)platform.Raster.RasterProvider.First()).TransportLayerInfo;
