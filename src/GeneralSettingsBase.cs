@@ -8,7 +8,6 @@ using torneTec.Common;
 using torneTec.PlatformObjects.RDV.Resources;
 using Implementation = torneTec.PlatformObjects;
 using Automation = torneTec.PlatformManagement.Automation;
-using Regression = torneTec.PlatformManagement.Foundation;
 using torneTec.Visualization;
 using torneTec.Visualization.PropertyGrid;
 using torneTec.Common.InterfaceDefinitions.DeviceInterfacesEnums;
@@ -266,7 +265,7 @@ namespace torneTec.PlatformObjects
                     // NotAvailable, PartialReconnect or CompleteReconnect.
                     DeviceAutomaticReconnectConcept automode= Translate(value);
                     object nValue = (int)automode;
-                    if (IsSelectableCmd("AutomaticReconnectConcept", value))
+                    if (IsSelectableCmd("AutomaticReconnectConcept", automode))
                     {
                         // A false result becomes a COMException that reaches only automated
                         // callers; interactive users see the previous value on the next read.
@@ -412,10 +411,10 @@ namespace torneTec.PlatformObjects
                             switch (iActiveCmd)
                             {
                                 case (int)Automation.OnlineCalibrationBehavior.EnterCalibrationWS:
-                                    oValue = (object)Automation.OnlineCalibrationBehavior.ControlAndEnterWorkspace;
+                                    oValue = Automation.OnlineCalibrationBehavior.ControlAndEnterWorkspace;
                                     break;
                                 case (int)Automation.OnlineCalibrationBehavior.LeaveCalibrationWS:
-                                    oValue = (object)Automation.OnlineCalibrationBehavior.StopControlAndLeaveWorkspace;
+                                    oValue = Automation.OnlineCalibrationBehavior.StopControlAndLeaveWorkspace;
                                     break;
                                 default:
                                     oValue = oValue;
@@ -514,8 +513,7 @@ namespace torneTec.PlatformObjects
                 // This getter has no try/catch. A failing device read or a non-int value reaches
                 // every caller, automated or not. Any nonzero code reads as true.
                 int pageCheck = (int)DeviceExtension.GetPropertyValueFromDeviceProperty("EnableSecondCRC");
-                bool retVal = (pageCheck == 0) ? false : true;
-                return retVal;
+                return (pageCheck == 0) ? false : true;
             }
             [DebuggerStepThrough()]
             set
@@ -561,8 +559,7 @@ namespace torneTec.PlatformObjects
                 // Only Enabled reads as true; any other stored code, not just Disabled, reads as
                 // false. Read errors reach the caller because this getter has no catch.
                 AutomaticPageSwitchValue confirmAutoPageSwitch = (AutomaticPageSwitchValue)DeviceExtension.GetPropertyValueFromDeviceProperty("AllowAutomaticPageSwitch");
-                bool retVal = (AutomaticPageSwitchValue.Enabled == confirmAutoPageSwitch) ? true : false;
-                return retVal;
+                return (AutomaticPageSwitchValue.Enabled == confirmAutoPageSwitch) ? true : false;
             }
             [DebuggerStepThrough()]
             set
@@ -692,8 +689,7 @@ namespace torneTec.PlatformObjects
                 // Same shape as VerifyPageConsistency: no catch, and any nonzero code reads as
                 // true.
                 int shadow = (int)DeviceExtension.GetPropertyValueFromDeviceProperty("CrossReadEnabled");
-                bool retVal = (shadow == 0) ? false : true;
-                return retVal;
+                return (shadow == 0) ? false : true;
             }
             [DebuggerStepThrough()]
             set
@@ -909,10 +905,10 @@ namespace torneTec.PlatformObjects
                 try
                 {
                     m_device.CheckDeviceStateDisconnected();
-                    object oValue = (DsDaqAccessService)value;
+                    object oValue = value;
                     // The device decides whether to accept the service; a false result becomes an
                     // exception that reaches only automated callers.
-                    bool result = DeviceExtension.SetDevicePropertyValue("MeasurementService", (object)oValue);
+                    bool result = DeviceExtension.SetDevicePropertyValue("MeasurementService", oValue);
                     if (!result)
                     {
                         throw (new COMException(RDVResources.IDS_PROPERTY_NOT_AVAILABLE));
@@ -1111,8 +1107,7 @@ namespace torneTec.PlatformObjects
         {
             // Uses the same list and remapping as the ResumeOnlineCalibrationBehavior setter's
             // selectable check.
-            bool returnval = IsSelectableCmd("AutomaticReconnectBehaviour", behavior);
-            return returnval;
+            return IsSelectableCmd("AutomaticReconnectBehaviour", behavior);
         }
         
         /// <summary>
@@ -1124,8 +1119,7 @@ namespace torneTec.PlatformObjects
         {
             // Uses the same list and remapping as the StartOnlineCalibrationBehavior setter's
             // selectable check.
-            bool returnval = IsSelectableCmd("PredefinedBehavior", behavior);
-            return returnval;
+            return IsSelectableCmd("PredefinedBehavior", behavior);
         }
         #region private methods
 

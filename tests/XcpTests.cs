@@ -141,6 +141,10 @@ namespace torneTec.PlatformObjects.Tests
             settings.ChecksumCalculation.UseChecksumCalculation = false;
             settings.ChecksumCalculation.UseChecksumCalculation = true;
             Assert.Equal(XCPChecksumCalculationType.XCP_CS_CRC_32, settings.ChecksumCalculation.Algorithm);
+            // Switching on a calculation that is already on keeps the active algorithm.
+            settings.ChecksumCalculation.Algorithm = XCPChecksumCalculationType.XCP_CS_ADD_12;
+            settings.ChecksumCalculation.UseChecksumCalculation = true;
+            Assert.Equal("ADD_12", Device.Properties["SelectedCSAlgorithm"]);
             string dll = Path.GetTempFileName();
             platform.XCPSettings.ChecksumCalculation.ChecksumDLLFullPath = (string)EditPath(Path.GetDirectoryName(dll), dll);
             settings.SeedAndKeySettings.SeedAndKeyDLLFullPath = dll;
@@ -261,6 +265,8 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Equal(new[] { "CAN 1", "CAN 2" }, property.Converter.GetStandardValues(new Context(selection)).Cast<string>());
             Assert.Equal(2, selection.AvailableInstances.Count);
             property.SetValue(selection, new DynamicDropdownUITypeEditor().EditValue(new Context(new[] { selection }), new DropDown(1), "CAN 1"));
+            // A single selected object with no value yet offers its list too.
+            Assert.Equal("CAN 1", new DynamicDropdownUITypeEditor().EditValue(new Context(selection), new DropDown(0), null));
 
             Assert.Equal("CAN 2", Device.Properties["ACTIVE_TL_INSTANCE_NAME"]);
             ITransportLayerInfo layer = ((XcpRasterProvider)platform.Raster.RasterProvider.First()).TransportLayerInfo;

@@ -61,12 +61,12 @@ namespace torneTec.PlatformObjects.KLine
         /// Invalid objects throw only while the automation flag is set. Internal code can still
         /// read an invalidated object without an exception.
         /// </summary>
-        private void IsValid()
+        private void ThrowIfInvalid()
         {
             if (!this.valid && AutomationFlag.IsAutomated)
             {
                 // The fixed HRESULT tells the COM client that this object is no longer usable.
-                throw new COMException(ManagedResources.Invalidobject, unchecked((int)0x80010108));
+                throw new COMException(ManagedResources.Invalidobject, (int)KLineHelper.NativeRPCHResults.RPC_E_DISCONNECTED);
             }
         }
         #endregion
@@ -77,9 +77,9 @@ namespace torneTec.PlatformObjects.KLine
         /// </summary>
         internal PmKLineChannel AddChannel(int channelIndex)
         {
-            PmKLineChannel tchannel = new PmKLineChannel(this.interfaceSelection, channelIndex, this);
-			this.channels.Add(tchannel);
-            return tchannel;
+            PmKLineChannel channel = new PmKLineChannel(this.interfaceSelection, channelIndex, this);
+			this.channels.Add(channel);
+            return channel;
         }
 
         /// <summary>
@@ -108,8 +108,8 @@ namespace torneTec.PlatformObjects.KLine
         {
             if (obj is PmKLineInterface)
             {
-                PmKLineInterface kobj = (PmKLineInterface)obj;
-                return (kobj.SerialNumber.Equals(this.serialNumber) && this.Vendor.Name.Equals(kobj.Vendor.Name) && kobj.Name.Equals(this.name));
+                PmKLineInterface other = (PmKLineInterface)obj;
+                return (other.SerialNumber.Equals(this.serialNumber) && this.Vendor.Name.Equals(other.Vendor.Name) && other.Name.Equals(this.name));
             }
             return false;
         }
@@ -129,7 +129,7 @@ namespace torneTec.PlatformObjects.KLine
         {
             get
             {
-                IsValid();
+                ThrowIfInvalid();
                 return this.channels;
             }
         }
@@ -137,12 +137,12 @@ namespace torneTec.PlatformObjects.KLine
         {
             get
             {
-                IsValid();
+                ThrowIfInvalid();
                 return this.supportsFlashingOfUserId;
             }
             set
             {
-                IsValid();
+                ThrowIfInvalid();
                 this.supportsFlashingOfUserId = value;
             }
         }
@@ -150,7 +150,7 @@ namespace torneTec.PlatformObjects.KLine
         {
             get
             {
-                IsValid();
+                ThrowIfInvalid();
                 return this.name;
             }
         }
@@ -158,7 +158,7 @@ namespace torneTec.PlatformObjects.KLine
         {
             get
             {
-                IsValid();
+                ThrowIfInvalid();
                 return this.serialNumber;
             }
         }
@@ -166,12 +166,12 @@ namespace torneTec.PlatformObjects.KLine
         {
             get
             {
-                IsValid();
+                ThrowIfInvalid();
                 return this.userIdentifier;
             }
             set
             {
-                IsValid();
+                ThrowIfInvalid();
                 this.userIdentifier = value;
             }
         }
@@ -179,7 +179,7 @@ namespace torneTec.PlatformObjects.KLine
         {
             get
             {
-                IsValid();
+                ThrowIfInvalid();
                 return this.vendor;
             }
         }
@@ -198,7 +198,7 @@ namespace torneTec.PlatformObjects.KLine
                     return m_STAInvoker.Call(STAProxy);
                 }
 
-                // The flag is scoped to this call, which makes IsValid throw for invalidated
+                // The flag is scoped to this call, which makes ThrowIfInvalid throw for invalidated
                 // objects only during automation access.
                 using (new AutomationFlag(true))
                 {
@@ -283,15 +283,15 @@ namespace torneTec.PlatformObjects.KLine
                     // Configuration may be blocked through an AppDomain slot. The slot is honoured
                     // only when it is a two-element array holding a bool false and a string
                     // message.
-                    object[] tchk = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
-                    if ((tchk != null) && (tchk.Length == 2) && (tchk[0] is bool) && !((bool)tchk[0]))
+                    object[] configurationAllowed = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
+                    if ((configurationAllowed != null) && (configurationAllowed.Length == 2) && (configurationAllowed[0] is bool) && !((bool)configurationAllowed[0]))
                     {
-                        string tmsg = tchk[1] as string;
+                        string refusalMessage = configurationAllowed[1] as string;
                         // When configuration is blocked but no message string is present, the
                         // write still goes through.
-                        if (tmsg != null)
+                        if (refusalMessage != null)
                         {
-                            throw new InvalidOperationException(tmsg);
+                            throw new InvalidOperationException(refusalMessage);
                         }
                     }
                     // Assigned through the public property, so an invalidated object throws here

@@ -46,7 +46,7 @@ public class PmKLineInterfaceVendor : Automation.IPmKLineInterfaceVendor
 				return m_STAInvoker.Call(CreatedDelegateRB);
 			}
 				
-			// The automation flag marks this call as coming from a client, so IsValid throws on an
+			// The automation flag marks this call as coming from a client, so ThrowIfInvalid throws on an
 			// invalidated vendor instead of returning stale data.
 			using (new torneTec.Common.Automation.AutomationFlag(true))
 			{
@@ -91,13 +91,13 @@ public class PmKLineInterfaceVendor : Automation.IPmKLineInterfaceVendor
 		}
 	}
 
-	private void IsValid()
+	private void ThrowIfInvalid()
 	{ 
 		// Internal callers can still read an invalidated vendor; only automated access is
 		// rejected.
 		if (!this.valid && torneTec.Common.Automation.AutomationFlag.IsAutomated)
 		{ 
-			throw new COMException(torneTec.Common.ManagedResources.Resource.Invalidobject, -2147417848);
+			throw new COMException(torneTec.Common.ManagedResources.Resource.Invalidobject, (int)KLineHelper.NativeRPCHResults.RPC_E_DISCONNECTED);
 		}
 	}
 
@@ -146,7 +146,7 @@ public class PmKLineInterfaceVendor : Automation.IPmKLineInterfaceVendor
 		{ 
 			return false;
 		}
-		// Reads the other object's public Name, which runs IsValid on it.
+		// Reads the other object's public Name, which runs ThrowIfInvalid on it.
 		return this.name.Equals(((PmKLineInterfaceVendor)obj).Name);
 	}
 
@@ -166,7 +166,7 @@ public class PmKLineInterfaceVendor : Automation.IPmKLineInterfaceVendor
 	{ 
 		get
 		{ 
-			IsValid();
+			ThrowIfInvalid();
 			return this.availableInterfaces;
 		}
 	}
@@ -178,7 +178,7 @@ public class PmKLineInterfaceVendor : Automation.IPmKLineInterfaceVendor
 	{ 
 		get
 		{ 
-			IsValid();
+			ThrowIfInvalid();
 			return this.name;
 		}
 	}

@@ -113,9 +113,9 @@ namespace torneTec.PlatformObjects.UITypeEditors
         {
             try
             {
-                // Late binding through dynamic: context.Instance must be indexable and its first
-                // element must expose a List<string> GetDropdownItemList member.
-                dynamic instance = context.Instance;
+                // Late binding through dynamic: the first selected object, or the single one, must
+                // expose a List<string> GetDropdownItemList member.
+                dynamic instance = context.Instance as object[] ?? new[] { context.Instance };
                 dropdownItemList.Items.Clear();
                 // With several selected objects, only the first one's list is offered.
                 List<string> availableItems = instance[0].GetDropdownItemList; // reads the GetDropdownItemList member of the first object instance.
@@ -141,9 +141,9 @@ namespace torneTec.PlatformObjects.UITypeEditors
 
                 if (null != typeEditorService)
                 {
-                    // A null value throws here; when the current value is not in the list, nothing
+                    // When the current value is null or not in the list, nothing
                     // is preselected.
-                    int idx = dropdownItemList.FindStringExact(resultValue.ToString());
+                    int idx = (null != resultValue) ? dropdownItemList.FindStringExact(resultValue.ToString()) : -1;
 
                     if (idx != -1)
                     {

@@ -19,10 +19,10 @@ namespace torneTec.PlatformObjects.UITypeEditors
 
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
-            // Only a multi-object selection (an object[] instance) is searched. The first
-            // DeviceExtensionBase found supplies help. A device from an earlier call stays set if
-            // none is found.
-            object[] instances = context.Instance as object[];
+            // A multi-object selection (an object[] instance) is searched, and a single object as
+            // an array of one. The first DeviceExtensionBase found supplies help. A device from an
+            // earlier call stays set if none is found.
+            object[] instances = context.Instance as object[] ?? new[] { context.Instance };
             if (instances != null)
             {
                 foreach (object instance in instances)
@@ -45,9 +45,9 @@ namespace torneTec.PlatformObjects.UITypeEditors
                 segmentsDialog.ShowDialog();
                 segmentsDialog.HelpRequested -= new HelpEventHandler(OnHelpRequested);
             }
-            // Always returns null, even when no dialog was shown; the dialog edits the segments
-            // object in place.
-            return null;
+            // Always returns the original value, even when no dialog was shown; the dialog edits
+            // the segments object in place.
+            return value;
         }
 
         public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)

@@ -127,18 +127,16 @@ namespace torneTec.PlatformObjects.XCP
 
         private ICSCContextChangeTransportLayer CreateChangeTransportLayerContext(ICSCSequence sequence, DeviceExtensionBase platform)
         {
-            torneTec.PlatformManagement.PlatformObjects.COMUsingPlatform cumPF = platform;
-
             // The old name must be read from the platform before WriteSelectedInstance runs, and
             // that read throws if the current selection cannot be resolved.
-            ICSCContextChangeTransportLayer ctch_cntxt = sequence.CreateInitialContext() as ICSCContextChangeTransportLayer;
+            ICSCContextChangeTransportLayer context = sequence.CreateInitialContext() as ICSCContextChangeTransportLayer;
 
-            ctch_cntxt.VariableDescription = platform.ActiveVariableDescription;
-            ctch_cntxt.PlatformId = platform.PoExperimentName;
-            ctch_cntxt.RasterService = cumPF.RasterService;
-            ctch_cntxt.OldTransportLayerName = this.instanceSelection.SelectedInstance.TransportLayerInstance;
-            ctch_cntxt.NewTransportLayerName = this.TransportLayerInstance;
-            return ctch_cntxt;
+            context.VariableDescription = platform.ActiveVariableDescription;
+            context.PlatformId = platform.PoExperimentName;
+            context.RasterService = platform.RasterService;
+            context.OldTransportLayerName = this.instanceSelection.SelectedInstance.TransportLayerInstance;
+            context.NewTransportLayerName = this.TransportLayerInstance;
+            return context;
         }
         #endregion
 

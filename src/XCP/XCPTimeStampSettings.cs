@@ -222,10 +222,10 @@ namespace torneTec.PlatformObjects.XCP
         /// Only sizes 1, 2 and 4 are mapped. XCP_TS_SIZE_OFF throws, which is why the Size getter
         /// replaces OFF before translating. The initial None is never returned.
         /// </summary>
-        private PlatformManagement.Automation.XCPTimeStampSize Translate(TimeStampSize tssiz)
+        private PlatformManagement.Automation.XCPTimeStampSize Translate(TimeStampSize size)
         {
             PlatformManagement.Automation.XCPTimeStampSize result = PlatformManagement.Automation.XCPTimeStampSize.XCPTimeStampSizeNone;
-            switch (tssiz)
+            switch (size)
             {
                 case TimeStampSize.XCP_TS_SIZE_1:
                     {
@@ -462,14 +462,13 @@ namespace torneTec.PlatformObjects.XCP
             get
             {
                 // The unboxing cast requires the device to return an int.
-                int result = (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty(@"XcpTSTicks");
-                return result;
+                return (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty(@"XcpTSTicks");
             }
             set
             {
                 m_XcpBasePlatform.CheckDeviceStateDisconnected();
 
-                IXcpPlatformBase xcpbp;
+                IXcpPlatformBase xcpPlatform;
                 // The value is boxed so that a correction returned through corr can replace it
                 // directly.
                 object val = value;
@@ -479,10 +478,10 @@ namespace torneTec.PlatformObjects.XCP
                 // setting the new ticks
                 try
                 {
-                    xcpbp = (IXcpPlatformBase)m_XcpBasePlatform.Device;
+                    xcpPlatform = (IXcpPlatformBase)m_XcpBasePlatform.Device;
                     // The identifier is passed to the device as given. corr stays null when the
                     // value is accepted unchanged.
-                    xcpbp.VerifyPropertyValue(16777222, val, ref corr);
+                    xcpPlatform.VerifyPropertyValue(16777222, val, ref corr);
                 }
                 catch (Exception e)
                 {
@@ -536,8 +535,7 @@ namespace torneTec.PlatformObjects.XCP
             get
             {
                 int tsEnabeld = (int)m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("XcpTimestampEnabled");
-                bool tsEnabeldBool = tsEnabeld == 0 ? false : true;
-                return tsEnabeldBool;
+                return tsEnabeld == 0 ? false : true;
             }
             set
             {

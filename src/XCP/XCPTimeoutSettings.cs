@@ -77,8 +77,7 @@ namespace torneTec.PlatformObjects.XCP
             {
                 // The cast assumes the stored device property is a boxed int; any other stored
                 // type throws InvalidCastException here.
-                int value = (int)(m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("TimeoutT1"));
-                return value;
+                return (int)(m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("TimeoutT1"));
             }
             set
             {
@@ -86,7 +85,7 @@ namespace torneTec.PlatformObjects.XCP
                 // is never asked to check the value.
                 m_XcpBasePlatform.CheckDeviceStateDisconnected();
                 torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP.IXcpPlatformBase device;
-                object inval = (object) value;
+                object inval = value;
                 object outval = null;
                 bool verificationResult = true;
                 try
@@ -148,15 +147,14 @@ namespace torneTec.PlatformObjects.XCP
         {
             get
             {
-                int value = (int)(m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("TimeoutT2"));
-                return value;
+                return (int)(m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("TimeoutT2"));
             }
             set
             {
                 // Same flow as T1; only the property name and the verification identifier differ.
                 m_XcpBasePlatform.CheckDeviceStateDisconnected();
                 torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP.IXcpPlatformBase device;
-                object inval = (object) value;
+                object inval = value;
                 object outval = null;
                 bool verificationResult = true;
                 try
@@ -208,15 +206,14 @@ namespace torneTec.PlatformObjects.XCP
         {
             get
             {
-                int value = (int)(m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("TimeoutT7"));
-                return value;
+                return (int)(m_XcpBasePlatform.GetPropertyValueFromDeviceProperty("TimeoutT7"));
             }
             set
             {
                 // Same flow as T1; only the property name and the verification identifier differ.
                 m_XcpBasePlatform.CheckDeviceStateDisconnected();
                 torneTec.Common.InterfaceDefinitions.DeviceInterfacesLib.XCP.IXcpPlatformBase device;
-                object inval = (object) value;
+                object inval = value;
                 object outval = null;
                 bool verificationResult = true;
                 try
@@ -306,12 +303,12 @@ namespace torneTec.PlatformObjects.XCP
                         object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
                         if ((data != null) && (data.Length == 2) && ((data[0] is bool) && (!((bool)data[0]))))
                         {
-                            string b = data[1] as string;
+                            string message = data[1] as string;
                             // A block flag with no string message is ignored and the write goes
                             // ahead.
-                            if (b != null)
+                            if (message != null)
                             {
-                                throw new InvalidOperationException(b);
+                                throw new InvalidOperationException(message);
                             }
                         }
                         // Runs inside the automation scope, so the device check and the
@@ -357,10 +354,10 @@ namespace torneTec.PlatformObjects.XCP
                         object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
                         if ((data != null) && (data.Length == 2) && ((data[0] is bool) && (!((bool)data[0]))))
                         {
-                            string b = data[1] as string;
-                            if (b != null)
+                            string message = data[1] as string;
+                            if (message != null)
                             {
-                                throw new InvalidOperationException(b);
+                                throw new InvalidOperationException(message);
                             }
                         }
                         this.T2 = value;
@@ -404,10 +401,10 @@ namespace torneTec.PlatformObjects.XCP
                         object[] data = AppDomain.CurrentDomain.GetData("torneTec.PlatformManagement.Automation.ConfigurationAllowed") as object[];
                         if ((data != null) && (data.Length == 2) && ((data[0] is bool) && (!((bool)data[0]))))
                         {
-                            string b = data[1] as string;
-                            if (b != null)
+                            string message = data[1] as string;
+                            if (message != null)
                             {
-                                throw new InvalidOperationException(b);
+                                throw new InvalidOperationException(message);
                             }
                         }
                         this.T7 = value;
