@@ -181,12 +181,12 @@ namespace torneTec.PlatformObjects.Common
                 // parameter stays as passed.
                 InitialPageType newValue = value;
                 // Only platforms using the Variants page concept accept a chosen initial page. On
-                // any other concept the requested value never reaches the base unchanged: an
-                // automated platform rejects it and an interactive one stores LastUsedPage
-                // instead.
+                // any other concept only LastUsedPage reaches the base: an automated platform
+                // rejects a value that explicitly uses a variant and an interactive one stores
+                // LastUsedPage instead.
                 if (PageConcept.Variants != DeviceExtension.PageConcept)
                 {
-                    if (DeviceExtension.IsAutomated)
+                    if (DeviceExtension.IsAutomated && InitialPageType.LastUsedPage != value)
                     {
                         // Automated callers get an ArgumentException with no message, so a script
                         // sees the refusal instead of finding a different value stored.
@@ -201,7 +201,7 @@ namespace torneTec.PlatformObjects.Common
                     }
                 }
                 // Reached with the caller's value under Variants and with LastUsedPage otherwise;
-                // the automated non-Variants case has already thrown.
+                // an automated non-Variants value that uses a variant has already thrown.
                 base.InitialPage = newValue;
             }
         }
