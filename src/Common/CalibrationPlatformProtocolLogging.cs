@@ -280,7 +280,7 @@ namespace torneTec.PlatformObjects.Common
                     }
                 }
 
-                //if verification was successful, use corrected value, and set it
+                //if verification was successful, use corrected value
                 if (verificationSupported)
                 {
                     // A corrected value means the input was not acceptable. Automation must get an
@@ -298,10 +298,10 @@ namespace torneTec.PlatformObjects.Common
                             tvalue = verifiedValue;
                         }
                     }
-                    //set the value to the device
-                    bool ok = m_BasePlatform.SetDevicePropertyValue("LogFileDir", tvalue);
-                    EvalBool(ok);
                 }
+                //set the value to the device
+                bool ok = m_BasePlatform.SetDevicePropertyValue("LogFileDir", tvalue);
+                EvalBool(ok);
 
                 //notify changes
                 if (PropertyChanged != null)
@@ -386,7 +386,7 @@ namespace torneTec.PlatformObjects.Common
                     }
                 }
 
-                //if verification was successful, use corrected value, and set it
+                //if verification was successful, use corrected value
                 if (verificationSupported)
                 {
                     // A non-null verifiedValue is the device's corrected value. Scripts get an
@@ -403,10 +403,10 @@ namespace torneTec.PlatformObjects.Common
                             tvalue = verifiedValue;
                         }
                     }
-                    //set the value to the device
-                    bool ok = m_BasePlatform.SetDevicePropertyValue("MaxFileSize", tvalue);
-                    EvalBool(ok);
                 }
+                //set the value to the device
+                bool ok = m_BasePlatform.SetDevicePropertyValue("MaxFileSize", tvalue);
+                EvalBool(ok);
 
                 //notify changes
                 if (PropertyChanged != null)
