@@ -2262,14 +2262,14 @@ namespace torneTec.PlatformObjects
                 // Every value set is remembered as recent, including values from automation.
                 AddUniqueRecentApplicationProcess(appName);
 
-                // Inherited values are refreshed before the new name is stored, so RefreshIP still
-                // sees the old process name.
+                // Stored before inherited values are refreshed, so RefreshIP sees the new name.
+                DevicePropertyAccess.SerializedApplicationProcess = appName;
+
                 if (InheritanceEnabled)
                 {
                     UpdateAffectedInheritanceProperties();
                 }
 
-                DevicePropertyAccess.SerializedApplicationProcess = appName;
                 UpdateGrid("ApplicationProcess");
             }
         }
