@@ -263,7 +263,10 @@ namespace torneTec.PlatformObjects.Controls.InterfaceSelectionControl.View
                 }
             }
 
-            return availableSize;
+            // An unbounded width or height is answered with what the columns asked for.
+            return new Size(
+                double.IsInfinity(availableSize.Width) ? this.Columns.Sum(column => column.DesiredSize.Width) : availableSize.Width,
+                double.IsInfinity(availableSize.Height) ? this.Columns.Select(column => column.DesiredSize.Height).DefaultIfEmpty().Max() : availableSize.Height);
         }
 
         private static void OnColumnsSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
