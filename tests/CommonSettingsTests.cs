@@ -65,6 +65,12 @@ namespace torneTec.PlatformObjects.Tests
                 RestrictedEnumUITypeEditor.ValidValues(settings, "StartOnlineCalibrationBehavior", typeof(OnlineCalibrationBehavior)));
             Assert.Throws<ArgumentException>(() => automation.StartOnlineCalibrationBehavior = OnlineCalibrationBehavior.StoreToNVRam);
             Assert.Contains(TypeDescriptor.GetProperties(settings, new Attribute[] { BrowsableAttribute.Yes }).Cast<PropertyDescriptor>(), p => p.Name == "InitialPage");
+
+            // Without the Variants page concept only a value that uses a variant is refused.
+            Device.Properties["ActivePageConcept"] = "WP";
+            automation.InitialPage = InitialPageType.LastUsedPage;
+            Assert.Equal(InitialPageType.LastUsedPage, automation.InitialPage);
+            Assert.Throws<ArgumentException>(() => automation.InitialPage = InitialPageType.GroupSpecific);
         }
 
         [Fact]
@@ -112,6 +118,13 @@ namespace torneTec.PlatformObjects.Tests
             Assert.Throws<ArgumentException>(() => automation.MaximumFileSize = 20 * MB);
             logging.MaxFileSizeForGrid = 20;
             Assert.Equal(10, logging.MaxFileSizeForGrid);
+
+            // A grid edit the device can't verify is still written.
+            Device.Checks[0x0100000a] = Device.Checks[0x0100000b] = value => throw new COMException("not verifiable");
+            logging.MaxFileSizeForGrid = 3;
+            Assert.Equal(3, logging.MaxFileSizeForGrid);
+            logging.LogFilesDirectoryName = "logs";
+            Assert.Equal("logs", automation.LogFilesDirectoryName);
         }
 
         [Fact]

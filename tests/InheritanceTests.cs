@@ -209,8 +209,8 @@ namespace torneTec.PlatformObjects.Tests
 
             settings.ApplicationProcess = Choose(new ApplicationProcessEditor(), settings, settings.ApplicationProcess, "Bus (running)");
             Assert.Equal("Bus", settings.ApplicationProcess);
-            Assert.True(child.IsConnectPossible);
             Assert.Equal("192.168.0.11", Ip(child));
+            Assert.True(child.IsConnectPossible);
             Assert.Equal(new[] { "Bus (running, recently used)", "Model (running)" }, settings.ApplicationProcessList);
 
             settings.ApplicationProcess = "Other";
